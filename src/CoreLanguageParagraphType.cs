@@ -1,0 +1,4 @@
+public enum CoreLanguageParagraphType
+{
+    TEXT, HEADLINE, PICTURE, WEB_LINK, LIST_ELEMENT, EVENT_LINK, EVENT_BUTTON, EVENT_ICON
+}

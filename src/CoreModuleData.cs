@@ -1,0 +1,5 @@
+public class CoreModuleData
+{
+
+    public static string[] moduleInitializerTypeNames = { "CoreCamera", "CoreLanguage", "CoreSceneManager", "CoreUI" };
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CoreModuleRegistrar:MonoBehaviour{
+	
+	private void Start () {
+		}
+	
+	private void Update () {
+		}
+	}

@@ -1,0 +1,1 @@
+public enum CoreUIWidgetDisplayType { Full, Medium, Minimal, Hidden }

@@ -1,0 +1,1 @@
+public enum CoreUIWidgetShowType {  OnlyFull, MediumAndFull, Always }

@@ -1,0 +1,4 @@
+public enum CoreUIWidgetType
+{
+    Unknown, Information, Control
+}

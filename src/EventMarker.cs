@@ -1,0 +1,6 @@
+public class EventMarker : Marker
+{
+
+    public string eventName;
+    public EventMarkerIcon symbol;
+}

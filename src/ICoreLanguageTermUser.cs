@@ -1,0 +1,4 @@
+public interface ICoreLanguageTermUser
+{
+    void ReloadTerm();
+}

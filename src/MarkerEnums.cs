@@ -1,0 +1,3 @@
+public enum MarkerDisplayType { NONE, ALL }
+
+public enum EventMarkerIcon { CAMERA }

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MarkerHidingRectangle
+{
+
+    public Rect rect = new Rect();
+}

@@ -1,0 +1,4 @@
+namespace PrefabEvolution
+{
+    public enum PrefabHideMode { Open, Closed }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SceneSupplier : MonoBehaviour {
+	
+	public static string currentScene {
+		get {
+			string level = Application.loadedLevelName;
+			return level;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+public class VertexControlledMarkerPlacer : MonoBehaviour
+{
+
+    public VertexControlledMarker marker;
+    public Action placeFunction;
+}
