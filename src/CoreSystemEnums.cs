@@ -1,6 +1,6 @@
 public enum BluetoothState { NOT_FOUND, CONNECTED }
 
-public enum CoreMarkerDisplayType { NONE, ALL }
+public enum CoreMarkerDisplayType { NONE, ALL, DISABLED, kWorldspaceFad, kWorldspaceTag }
 
 public enum IMGFormat { Tga, Jpg }
 

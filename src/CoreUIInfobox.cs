@@ -268,7 +268,7 @@ public class CoreUIInfobox : CoreUIObject, IPointerDownHandler, IEventSystemHand
 	}
 	
 	private CoreUITextButton CreateTextButton (System.Action callFunction, bool highlighted = false, bool interactable = true) {
-		CoreUITextButton textButton = CoreUISupplier.InstantiateObject(highlighted ? CoreUILayout.coreUITextButtonHighlighted : CoreUILayout.coreUITextButton, panel, false);
+		CoreUITextButton textButton = CoreUISupplier.InstantiateObject<CoreUITextButton>(highlighted ? CoreUILayout.coreUITextButtonHighlighted : CoreUILayout.coreUITextButton, panel, false);
 		textButton.interactable = interactable;
 		textButton.callFunction = callFunction;
 		return textButton;

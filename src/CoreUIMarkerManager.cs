@@ -74,7 +74,7 @@ public class CoreUIMarkerManager : MonoBehaviour
 		for(int i=markerList.Count-1; i>=0; i--)
 		{
 			CoreUIMarker marker = markerList[i];
-			if(CoreMarker.displayType == CoreMarker.DisplayType.DisplayNone)
+			if(CoreMarker.displayType == CoreMarkerDisplayType.NONE)
 			{
 				markerList.Remove(marker);
 				marker.Close();
@@ -95,7 +95,7 @@ public class CoreUIMarkerManager : MonoBehaviour
 			}
 		}
 
-		if(CoreMarker.displayType != CoreMarker.DisplayType.DisplayNone)
+		if(CoreMarker.displayType != CoreMarkerDisplayType.NONE)
 		{
 			for(int i=0; i<registeredMarkers.Count; i++)
 			{

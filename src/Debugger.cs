@@ -148,5 +148,26 @@ public class Debugger
 
     private static void CreateLog(object message, DebugLevel messageLevel, DebugType messageType)
     {
+        if (storeLogs)
+        {
+            DebuggerLog log = new DebuggerLog(message, Time.realtimeSinceStartup, GetStackTrace(), messageLevel, messageType);
+            List<DebuggerLog>[] logs = { lowLogs, mediumLogs, highLogs, extremeLogs };
+            logs[(int)messageLevel].Add(log);
+        }
+        if (debugLogs && messageLevel >= consoleDebugLevel)
+        {
+            switch (messageType)
+            {
+                case DebugType.INFO:
+                    Debug.Log(message);
+                    break;
+                case DebugType.WARNING:
+                    Debug.LogWarning(message);
+                    break;
+                case DebugType.ERROR:
+                    Debug.LogError(message);
+                    break;
+            }
+        }
     }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RTLNamespace;
 using System.Collections.Generic;
 
 public class FloodFill : MonoBehaviour {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using RTLNamespace;
 
 public class GUIArmatureAquarium : MonoBehaviour {
 	

@@ -1,5 +1,4 @@
 using System;
-using RTL;
 using System.Text;
 using UnityEngine;
 

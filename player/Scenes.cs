@@ -1,0 +1,79 @@
+// The app's scenes and prefabs, built in code as the scene and prefab files would hold them
+// (those files are not written), registered with the engine stand-in.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Scenes{
+
+	public const string appScene = "MyBloodPressure";
+
+	public static void Register(){
+		Engine.scenes[appScene] = App;
+		Engine.buildingAssets = true;
+		try{
+			Prefabs();
+			}
+		finally{
+			Engine.buildingAssets = false;
+			}
+		}
+
+	/// <summary>The app's scene: what its scene file holds.</summary>
+	private static void App(){
+		new GameObject("CoreBase").AddComponent<CoreBase>();
+		}
+
+	/// <summary>The prefabs that the code loads from Resources.</summary>
+	private static void Prefabs(){
+		Prefab("CoreCameraInput");
+		CoreCameraBackground background = Prefab("CoreCameraBackground", typeof(Canvas), typeof(CoreCameraBackground)).GetComponent<CoreCameraBackground>();
+		background.canvas = background.GetComponent<Canvas>();
+		background.rawImage = Child<RawImage>(background, "rawImage");
+		background.aspectRatioFitter = background.rawImage.gameObject.AddComponent<AspectRatioFitter>();
+		background.fadeRawImage = Child<RawImage>(background, "fadeRawImage");
+		background.fadeAspectRatioFitter = background.fadeRawImage.gameObject.AddComponent<AspectRatioFitter>();
+		Prefab("CoreCameraLight", typeof(Light), typeof(CoreCameraLight));
+		CoreCameraColorBlend blend = Fill(Prefab("CoreCameraColorBlend", typeof(Canvas), typeof(CoreCameraColorBlend)).GetComponent<CoreCameraColorBlend>());
+		blend.canvas = blend.GetComponent<Canvas>();
+		}
+
+	// ---- helpers ----
+
+	/// <summary>A prefab that Resources.Load finds under its name, with the given components.</summary>
+	private static GameObject Prefab(string name, params Type[] components){
+		bool ui = Array.Exists(components, t => t == typeof(Canvas) || typeof(Graphic).IsAssignableFrom(t));
+		GameObject go = new GameObject(name, ui);
+		foreach(Type t in components){
+			go.AddComponent(t);
+			}
+		Engine.prefabs[name] = go;
+		return go;
+		}
+
+	/// <summary>A child of the component's object, with a component of the given type.</summary>
+	private static T Child<T>(Component parent, string name) where T : Component{
+		GameObject child = new GameObject(name, parent.transform is RectTransform);
+		child.transform.SetParent(parent.transform, false);
+		return child.AddComponent<T>();
+		}
+
+	/// <summary>Gives a component the child objects that its empty reference fields name, as a prefab holds them.</summary>
+	private static T Fill<T>(T component) where T : Component{
+		bool ui = component.transform is RectTransform;
+		for(Type t = component.GetType(); t != typeof(MonoBehaviour); t = t.BaseType){
+			foreach(FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)){
+				bool serialized = (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && !f.IsNotSerialized;
+				if(!serialized || f.GetValue(component) as UnityEngine.Object != null){
+					continue;
+					}
+				if(f.FieldType == typeof(GameObject) || (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.FieldType != typeof(Canvas))){
+					GameObject child = Child<Transform>(component, f.Name).gameObject;
+					f.SetValue(component, f.FieldType == typeof(GameObject) ? child : (object)(child.GetComponent(f.FieldType) ?? child.AddComponent(f.FieldType)));
+					}
+				}
+			}
+		return component;
+		}
+	}
