@@ -74,7 +74,12 @@ public static class Program{
 				break;
 			case "type":{
 				InputField field = Get<InputField>(Find(words[1]));
-				field.text = words.Length > 2 ? rest.Substring(words[1].Length).Trim() : "";
+				string typed = "";
+				foreach(char c in words.Length > 2 ? rest.Substring(words[1].Length).Trim() : ""){
+					char added = field.onValidateInput == null ? c : field.onValidateInput(typed, typed.Length, c);
+					typed += added == '\0' ? "" : added.ToString();
+					}
+				field.text = typed;
 				field.onEndEdit.Invoke(field.text);
 				Console.WriteLine(Path(field.transform) + " = " + field.text);
 				break;
@@ -309,6 +314,9 @@ public static class Program{
 		}
 
 	private static void Pick(string value){
-		throw new ArgumentException("no picker is open");
+		if(!NativePicker.Answer(value)){
+			throw new ArgumentException("no picker is open");
+			}
+		Console.WriteLine("picked " + value);
 		}
 	}

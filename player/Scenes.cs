@@ -11,6 +11,7 @@ public static class Scenes{
 
 	public static void Register(){
 		Engine.scenes[appScene] = App;
+		PaintingScene.Register();
 		Engine.buildingAssets = true;
 		try{
 			Prefabs();
@@ -23,11 +24,27 @@ public static class Scenes{
 	/// <summary>The app's scene: what its scene file holds.</summary>
 	private static void App(){
 		new GameObject("CoreBase").AddComponent<CoreBase>();
+		AppScene.Build();
 		}
 
 	/// <summary>The prefabs that the code loads from Resources.</summary>
 	private static void Prefabs(){
-		Prefab("CoreCameraInput");
+		GameObject cameraInput = Prefab("CoreCameraInput");
+		CameraInput(cameraInput, CoreCameraInput.ActionType.RotateHorizontal, CoreInputRule.MouseRules.MoveHorizontal, 0);
+		CameraInput(cameraInput, CoreCameraInput.ActionType.RotateVertical, CoreInputRule.MouseRules.MoveVertical, 0);
+		foreach(int button in new[]{1, 2}){
+			CameraInput(cameraInput, CoreCameraInput.ActionType.DragHorizontal, CoreInputRule.MouseRules.MoveHorizontal, button);
+			CameraInput(cameraInput, CoreCameraInput.ActionType.DragVertical, CoreInputRule.MouseRules.MoveVertical, button);
+			}
+		CameraInput(cameraInput, CoreCameraInput.ActionType.Zoom, CoreInputRule.MouseRules.ScrollWheel, -1);
+		foreach((KeyCode key, CoreCameraInput.ActionType action, float value) in new[]{
+			(KeyCode.LeftArrow, CoreCameraInput.ActionType.RotateHorizontal, -10f), (KeyCode.RightArrow, CoreCameraInput.ActionType.RotateHorizontal, 10f),
+			(KeyCode.UpArrow, CoreCameraInput.ActionType.RotateVertical, 10f), (KeyCode.DownArrow, CoreCameraInput.ActionType.RotateVertical, -10f)}){
+			CoreCameraInput input = Child<CoreCameraInput>(cameraInput.transform, key.ToString());
+			input.actionType = action;
+			input.valueMultiplier = value;
+			input.rules = new[]{new CoreInputRule{ruleType = CoreInputRule.RuleType.Keyboard, useKeyCode = true, keyCode = key, keyboardRule = CoreInputRule.KeyboardRules.Hold}};
+			}
 		CoreCameraBackground background = Prefab("CoreCameraBackground", typeof(Canvas), typeof(CoreCameraBackground)).GetComponent<CoreCameraBackground>();
 		background.canvas = background.GetComponent<Canvas>();
 		background.rawImage = Child<RawImage>(background, "rawImage");
@@ -37,12 +54,22 @@ public static class Scenes{
 		Prefab("CoreCameraLight", typeof(Light), typeof(CoreCameraLight));
 		CoreCameraColorBlend blend = Fill(Prefab("CoreCameraColorBlend", typeof(Canvas), typeof(CoreCameraColorBlend)).GetComponent<CoreCameraColorBlend>());
 		blend.canvas = blend.GetComponent<Canvas>();
+		UIPrefabs.Register();
+		}
+
+	/// <summary>A camera input that holds while the mouse button is down (none for -1) and gives the rule's value.</summary>
+	private static void CameraInput(GameObject parent, CoreCameraInput.ActionType action, CoreInputRule.MouseRules rule, int button){
+		CoreCameraInput input = Child<CoreCameraInput>(parent.transform, action + (button > 0 ? " " + button : ""));
+		input.actionType = action;
+		CoreInputRule value = new CoreInputRule{ruleType = CoreInputRule.RuleType.Mouse, mouseRule = rule};
+		input.rules = button < 0 ? new[]{value} : new[]{new CoreInputRule{ruleType = CoreInputRule.RuleType.Mouse, mouseRule = CoreInputRule.MouseRules.Hold, mouseButton = button}, value};
+		input.ruleValueIndex = input.rules.Length - 1;
 		}
 
 	// ---- helpers ----
 
 	/// <summary>A prefab that Resources.Load finds under its name, with the given components.</summary>
-	private static GameObject Prefab(string name, params Type[] components){
+	internal static GameObject Prefab(string name, params Type[] components){
 		bool ui = Array.Exists(components, t => t == typeof(Canvas) || typeof(Graphic).IsAssignableFrom(t));
 		GameObject go = new GameObject(name, ui);
 		foreach(Type t in components){
@@ -53,14 +80,14 @@ public static class Scenes{
 		}
 
 	/// <summary>A child of the component's object, with a component of the given type.</summary>
-	private static T Child<T>(Component parent, string name) where T : Component{
+	internal static T Child<T>(Component parent, string name) where T : Component{
 		GameObject child = new GameObject(name, parent.transform is RectTransform);
 		child.transform.SetParent(parent.transform, false);
 		return child.AddComponent<T>();
 		}
 
 	/// <summary>Gives a component the child objects that its empty reference fields name, as a prefab holds them.</summary>
-	private static T Fill<T>(T component) where T : Component{
+	internal static T Fill<T>(T component) where T : Component{
 		bool ui = component.transform is RectTransform;
 		for(Type t = component.GetType(); t != typeof(MonoBehaviour); t = t.BaseType){
 			foreach(FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)){

@@ -332,6 +332,7 @@ public class CamScript : MonoBehaviour {
 			outline = false;
 		}
 		FloodFill f = GameObject.Find ("PainterCamera").GetComponent<FloodFill> () as FloodFill;
+		if (!f.FillRenderTarget (x, y, color, debugColor, floodFillOutline, tempFloodFillTexture, actualRenderTexture, 1, outline)) return;
 		undoBufferFloodFillPos = Next(undoBufferFloodFillPos);
 
 		isUndoFloodFill[undoBufferPos] = true;

@@ -3,29 +3,30 @@ using UnityEngine.UI;
 
 public static class CoreUILayout
 {
-    // - prefabs (Resources, by the name of the field) -
+    // - prefabs (Resources, by the name of the field; loaded when read, so that the prefabs, whose
+    //   components read the durations below, can be registered before the first read) -
 
-    public static GameObject coreUIInfobox = Load("CoreUIInfobox");
-    public static GameObject coreUIMainInfoboxContent = Load("CoreUIMainInfoboxContent");
-    public static GameObject coreUIMainInfoboxPanelContent = Load("CoreUIMainInfoboxPanelContent");
-    public static GameObject coreUIUpdateInfoboxContent = Load("CoreUIUpdateInfoboxContent");
-    public static GameObject coreUINewsInfoboxContent = Load("CoreUINewsInfoboxContent");
-    public static GameObject coreUIQuitInfoboxContent = Load("CoreUIQuitInfoboxContent");
-    public static GameObject coreUIWelcomeInfoboxContent = Load("CoreUIWelcomeInfoboxContent");
-    public static GameObject coreUIMailInfoboxContent = Load("CoreUIMailInfoboxContent");
-    public static GameObject coreUISceneSelectionInfoboxContent = Load("CoreUISceneSelectionInfoboxContent");
-    public static GameObject coreUISceneLayoutInfoboxContent = Load("CoreUISceneLayoutInfoboxContent");
-    public static GameObject coreUILanguageTermContent = Load("CoreUILanguageTermContent");
-    public static GameObject coreUIOptionsMenuContent = Load("CoreUIOptionsMenuContent");
-    public static GameObject coreUIOptionsMenuButton = Load("CoreUIOptionsMenuButton");
-    public static GameObject coreUITermText = Load("CoreUITermText");
-    public static GameObject coreUITermHeadline = Load("CoreUITermHeadline");
-    public static GameObject coreUITermListElement = Load("CoreUITermListElement");
-    public static GameObject coreUITermPicture = Load("CoreUITermPicture");
-    public static GameObject coreUIMarker = Load("CoreUIMarker");
-    public static GameObject coreUIPrivilegeBackground = Load("CoreUIPrivilegeBackground");
-    public static GameObject coreUITextButton = Load("CoreUITextButton");
-    public static GameObject coreUITextButtonHighlighted = Load("CoreUITextButtonHighlighted");
+    public static GameObject coreUIInfobox { get { return Load("CoreUIInfobox"); } }
+    public static GameObject coreUIMainInfoboxContent { get { return Load("CoreUIMainInfoboxContent"); } }
+    public static GameObject coreUIMainInfoboxPanelContent { get { return Load("CoreUIMainInfoboxPanelContent"); } }
+    public static GameObject coreUIUpdateInfoboxContent { get { return Load("CoreUIUpdateInfoboxContent"); } }
+    public static GameObject coreUINewsInfoboxContent { get { return Load("CoreUINewsInfoboxContent"); } }
+    public static GameObject coreUIQuitInfoboxContent { get { return Load("CoreUIQuitInfoboxContent"); } }
+    public static GameObject coreUIWelcomeInfoboxContent { get { return Load("CoreUIWelcomeInfoboxContent"); } }
+    public static GameObject coreUIMailInfoboxContent { get { return Load("CoreUIMailInfoboxContent"); } }
+    public static GameObject coreUISceneSelectionInfoboxContent { get { return Load("CoreUISceneSelectionInfoboxContent"); } }
+    public static GameObject coreUISceneLayoutInfoboxContent { get { return Load("CoreUISceneLayoutInfoboxContent"); } }
+    public static GameObject coreUILanguageTermContent { get { return Load("CoreUILanguageTermContent"); } }
+    public static GameObject coreUIOptionsMenuContent { get { return Load("CoreUIOptionsMenuContent"); } }
+    public static GameObject coreUIOptionsMenuButton { get { return Load("CoreUIOptionsMenuButton"); } }
+    public static GameObject coreUITermText { get { return Load("CoreUITermText"); } }
+    public static GameObject coreUITermHeadline { get { return Load("CoreUITermHeadline"); } }
+    public static GameObject coreUITermListElement { get { return Load("CoreUITermListElement"); } }
+    public static GameObject coreUITermPicture { get { return Load("CoreUITermPicture"); } }
+    public static GameObject coreUIMarker { get { return Load("CoreUIMarker"); } }
+    public static GameObject coreUIPrivilegeBackground { get { return Load("CoreUIPrivilegeBackground"); } }
+    public static GameObject coreUITextButton { get { return Load("CoreUITextButton"); } }
+    public static GameObject coreUITextButtonHighlighted { get { return Load("CoreUITextButtonHighlighted"); } }
 
     public static Sprite[] uiElements = Resources.LoadAll<Sprite>("CoreUIElements");
 

@@ -31,7 +31,7 @@ public class BootTests{
 		Assert.Equal("1.0", CoreBase.applicationVersion);
 		Assert.True(CoreModuleManager.ModuleInstalled("CoreBase"));
 		Assert.True(CoreModuleManager.ModuleInstalled("CoreCamera"));
-		Assert.False(CoreModuleManager.ModuleInstalled("CoreUI"));
+		Assert.True(CoreModuleManager.ModuleInstalled("CoreUI"));
 		int changes = 0;
 		CoreEventSystem.AddEventListener(CoreScreenEvent.RESOLUTION_CHANGE, () => changes++);
 		Program.Frames(2);
@@ -137,7 +137,7 @@ public class BootTests{
 		Assert.Equal("MyBloodPressure", ClassSupplier.GetStaticFieldOfClass(data, "applicationName"));
 		Assert.Equal("fallback", ClassSupplier.GetStaticFieldOfClass(data, "noSuchField", "fallback"));
 		Assert.Null(ClassSupplier.GetClass("NoSuchClass"));
-		Assert.Null(ClassSupplier.GetStaticFunction("CoreUI", "StaticInit"));
+		Assert.NotNull(ClassSupplier.GetStaticFunction("CoreUI", "StaticInit"));
 		Assert.NotNull(ClassSupplier.GetStaticFunction("CoreLanguage", "StaticInit"));
 	}
 }

@@ -99,6 +99,10 @@ namespace UnityEngine{
 			}
 		public void ReadPixels(Rect source, int destX, int destY){
 			RenderTexture from = RenderTexture.active;
+			if(from != null && source.x == 0 && source.y == 0 && (int)source.width == from.w && (int)source.height == from.h && destX == 0 && destY == 0 && w == from.w && h == from.h){
+				Array.Copy(from.Pixels, Pixels, pixels.Length);
+				return;
+				}
 			for(int j = 0; j < (int)source.height; j++){
 				for(int i = 0; i < (int)source.width; i++){
 					int sx = (int)source.x + i, sy = (int)source.y + j;
@@ -187,6 +191,10 @@ namespace UnityEngine{
 	public static class Graphics{
 		public static void Blit(Texture source, RenderTexture dest){
 			Color[] p = dest.Pixels;
+			if(source.w == dest.w && source.h == dest.h){
+				Array.Copy(source.Pixels, p, p.Length);
+				return;
+				}
 			for(int y = 0; y < dest.h; y++){
 				for(int x = 0; x < dest.w; x++){
 					p[y * dest.w + x] = source.Sample((x + 0.5f) / dest.w, (y + 0.5f) / dest.h);
@@ -376,6 +384,8 @@ namespace UnityEngine{
 		public static int depth;
 		public static GUISkin skin;
 		public static void DrawTexture(Rect position, Texture image){
+			}
+		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode){
 			}
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend){
 			}
