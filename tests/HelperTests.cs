@@ -55,10 +55,11 @@ public class HelperTests{
 	[Fact]
 	public void TimerCountsRealTimeOverFramesAndOnlyTheScaledOneStopsWhenPaused(){
 		InProcess.Start();
+		CoreBasePrefs.applicationPaused = true;
+		Program.Frames(1);
 		TimeSupplier plain = new TimeSupplier(1f);
 		TimeSupplier scaled = new TimeSupplier(1f, true);
 		float plainStart = plain.percent, scaledStart = scaled.percent;
-		CoreBasePrefs.applicationPaused = true;
 		try{
 			Program.Frames(15);
 			Near(plainStart + 0.5f, plain.percent);
