@@ -232,6 +232,20 @@ public static class Program{
 				}
 			return type == typeof(Vector3) ? new Vector3(v[0], v[1], v[2]) : new Color(v[0], v[1], v[2], v.Length > 3 ? v[3] : 1);
 			}
+		if(type.IsArray){
+			string[] items = text.Length == 0 ? new string[0] : text.Split(';');
+			Array array = Array.CreateInstance(type.GetElementType(), items.Length);
+			for(int i = 0; i < items.Length; i++){
+				array.SetValue(Parse(items[i], type.GetElementType()), i);
+				}
+			return array;
+			}
+		if(type == typeof(Material)){
+			return new Material(Shader.Find(text));
+			}
+		if(type == typeof(Mesh)){
+			return new Mesh{vertices = (Vector3[])Parse(text, typeof(Vector3[]))};
+			}
 		if(type == typeof(GameObject)){
 			return Find(text);
 			}

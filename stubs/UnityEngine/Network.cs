@@ -83,7 +83,8 @@ namespace UnityEngine{
 				return -1;
 				}
 			}
-		public bool isDone{get{return task.IsCompleted;}}
+		// As in the engine, a ping that nothing answers is never done.
+		public bool isDone{get{return task.IsCompleted && task.Result >= 0;}}
 		public int time{get{return isDone ? (int)task.Result : -1;}}
 		}
 	}

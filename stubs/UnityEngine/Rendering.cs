@@ -4,6 +4,7 @@
 // renderer: Camera.Render, GUI drawing, materials, shaders, lights and physics keep what is set
 // and draw nothing.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine{
@@ -242,7 +243,9 @@ namespace UnityEngine{
 			mainTexture = source.mainTexture;
 			renderQueue = source.renderQueue;
 			}
+		public readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		public void SetFloat(string name, float value){
+			floats[name] = value;
 			}
 		public void SetColor(string name, Color value){
 			if(name == "_Color"){
@@ -334,7 +337,9 @@ namespace UnityEngine{
 			}
 		public void SetBool(string name, bool value){
 			}
+		public float normalizedTime;
 		public void ForceStateNormalizedTime(float normalizedTime){
+			this.normalizedTime = normalizedTime;
 			}
 		}
 
