@@ -18,6 +18,7 @@ public class AntialiasedLines : MonoBehaviour
 	private Color[] pixels;
 	private int width;
 	private int height;
+	private bool erase;
 
 	public void SetDrawlineProperties(float thickness, int edgePixels)
 	{
@@ -43,6 +44,9 @@ public class AntialiasedLines : MonoBehaviour
 		RenderTexture.active = oldActive;
 
 		pixels = buffer.GetPixels();
+		//mit dem Radiergummi-Material des Renderers (HPDrawing.setRubber) wird die Linie ausradiert
+		Renderer rend = GetComponent<Renderer>();
+		erase = rend != null && rend.material != null && rend.material.shader.name == "Unlit/Rubber";
 	}
 
 	/// <summary>
@@ -89,6 +93,11 @@ public class AntialiasedLines : MonoBehaviour
 				float srcAlpha = src.a * coverage;
 				int i = y * width + x;
 				Color dst = pixels[i];
+				if (erase)
+				{
+					pixels[i].a = dst.a * (1f - srcAlpha);
+					continue;
+				}
 
 				//src über dst legen (nicht vormultipliziertes Alpha)
 				float outAlpha = srcAlpha + dst.a * (1f - srcAlpha);
