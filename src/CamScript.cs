@@ -332,7 +332,10 @@ public class CamScript : MonoBehaviour {
 			outline = false;
 		}
 		FloodFill f = GameObject.Find ("PainterCamera").GetComponent<FloodFill> () as FloodFill;
-		if (!f.FillRenderTarget (x, y, color, debugColor, floodFillOutline, tempFloodFillTexture, actualRenderTexture, 1, outline)) return;
+		if (!f.FillRenderTarget (x, y, color, debugColor, floodFillOutline, tempFloodFillTexture, actualRenderTexture, 1, outline)) {
+			CreateFinalTexture ();
+			return;
+		}
 		undoBufferFloodFillPos = Next(undoBufferFloodFillPos);
 
 		isUndoFloodFill[undoBufferPos] = true;
