@@ -1,6 +1,7 @@
 // The "Painting" scene, built in code as its scene file would hold it.
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class PaintingScene{
 
@@ -43,6 +44,9 @@ public static class PaintingScene{
 		viewer.drawTexture = new Texture2D(16, 16);
 		viewer.drawTexture.SetPixels(Enumerable.Repeat(Color.white, 16 * 16).ToArray());
 		new GameObject("GUIControl").AddComponent<GUIControl>();
+		// the canvas is drawn by OnGUI; a click here shows the layers together (GetActualPainting) for `shot`
+		RawImage canvas = new GameObject("Canvas").AddComponent<RawImage>();
+		canvas.gameObject.AddComponent<Button>().onClick.AddListener(() => canvas.texture = CamScript.GetActualPainting());
 		}
 
 	/// <summary>A camera that renders into a texture of the given size (none for 0).</summary>

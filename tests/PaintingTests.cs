@@ -21,18 +21,23 @@ public class PaintingTests{
 	}
 
 	[Fact]
-	public void PlayerLoadsThePaintingScene(){
-		string output = new PlayerRun().Run("call Application.LoadLevel Painting", "frames 2", "show", "call DrawingTemplateHolder.SetLevel 0", "call CamScript.FloodFill 300 300 0,1,0,1", "frames 1");
-		Assert.Contains("\nPainterCamera\n", output);
-		Assert.Contains("\nCameraHPDrawing_rubber2\n", output);
-		Assert.Contains("DrawingTemplateHolder.SetLevel = True", output);
-		Assert.DoesNotContain("error:", output.Substring(output.IndexOf("> call Application.LoadLevel")));
+	public void PlayerDrawsFillsAndShotsThePainting(){
+		string file = System.IO.Path.Combine(new PlayerRun().dataPath, "painting.png");
+		string output = new PlayerRun().Run("call Application.LoadLevel Painting", "frames 5", "call HPDrawing.DrawLine 0,500 1046,500 4 1,0,0,1 1",
+			"call CamScript.FloodFill 300 300 0,1,0,1", "frames 1", "click Canvas", "shot Canvas " + file);
+		Assert.DoesNotContain("error:", output);
+		Texture2D shot = new Texture2D(2, 2);
+		shot.LoadImage(System.IO.File.ReadAllBytes(file));
+		AssertColor(Color.red, shot.GetPixel(300, 500));
+		AssertColor(Color.green, shot.GetPixel(300, 300), 0.01f);
+		AssertColor(Color.white, shot.GetPixel(300, 700));
 	}
 
 	[Fact]
-	public void LinesAndPointsAreDrawnAntialiasedAndRubberSwitchesTheMaterial(){
+	public void LinesAreDrawnAntialiasedTheRubberErasesAndUndoRedoStepThroughStrokes(){
 		LoadPainting();
 		RenderTexture lines = GameObject.Find("CameraHPDrawing").GetComponent<Camera>().targetTexture;
+		CamScript.PrepareLineDraw();
 		HPDrawing.DrawLine(new Vector2(100, 500), new Vector2(900, 500), 5, Color.red, 2);
 		AssertColor(Color.red, At(lines, 500, 500));
 		bool soft = false;
@@ -43,19 +48,44 @@ public class PaintingTests{
 		Assert.Equal(0, At(lines, 500, 600).a);
 		HPDrawing.DrawPoint(new Vector2(300, 200), new Color(0, 0, 1, 1));
 		AssertColor(new Color(0, 0, 1, 1), At(lines, 300, 200));
-		Renderer renderer = GameObject.Find("CameraHPDrawing").GetComponent<Renderer>();
+		Program.Frames(1);
+		CamScript.PrepareRubberDraw();
 		HPDrawing.setRubber(true);
-		Assert.Equal("rubber", renderer.material.name);
+		HPDrawing.DrawLine(new Vector2(500, 400), new Vector2(500, 600), 5, Color.black, 1);
 		HPDrawing.setRubber(false);
-		Assert.Equal("normal", renderer.material.name);
+		CamScript.FinalizeRubberDraw();
+		Program.Frames(1);
+		Assert.Equal(0, At(lines, 500, 500).a);
+		AssertColor(Color.red, At(lines, 300, 500));
+		CamScript.UndoLastStep();
+		Program.Frames(1);
+		AssertColor(Color.red, At(lines, 500, 500));
+		CamScript.UndoLastStep();
+		Program.Frames(1);
+		Assert.Equal(0, At(lines, 300, 500).a);
+		CamScript.RedoLastStep();
+		Program.Frames(1);
+		CamScript.RedoLastStep();
+		Program.Frames(1);
+		AssertColor(Color.red, At(lines, 300, 500));
+		Assert.Equal(0, At(lines, 500, 500).a);
 	}
 
 	[Fact]
-	public void FloodFillStopsAtLinesAndUndoRedoStepThroughThreeChanges(){
+	public void FloodFillStopsAtTheOutlineAndLinesAndUndoRedoStepThroughThreeChanges(){
 		LoadPainting();
-		DrawingTemplateHolder.SetLevel(0);
+		// template art with a black ring from 20 to 80 percent
+		Texture2D template = new Texture2D(100, 100);
+		for(int y = 0; y < 100; y++){
+			for(int x = 0; x < 100; x++){
+				bool ring = (x == 20 || x == 80) && y >= 20 && y <= 80 || (y == 20 || y == 80) && x >= 20 && x <= 80;
+				template.SetPixel(x, y, ring ? Color.black : Color.white);
+			}
+		}
+		Graphics.Blit(template, DrawingTemplateHolder.resizedTexture);
+		CamScript.originChanged = true;
 		Program.Frames(1);
-		HPDrawing.DrawLineList(new List<Vector2>{new Vector2(200, 200), new Vector2(600, 200), new Vector2(600, 600), new Vector2(200, 600), new Vector2(200, 200)}, 2, Color.black, 1);
+		HPDrawing.DrawLine(new Vector2(0, 500), new Vector2(1046, 500), 2, Color.black, 1);
 		Color[] fills = {Color.red, Color.green, new Color(0, 0, 1, 1), Color.yellow};
 		foreach(Color c in fills){
 			CamScript.FloodFill(400, 400, c);
@@ -63,8 +93,8 @@ public class PaintingTests{
 		}
 		Texture2D painting = CamScript.GetActualPainting();
 		AssertColor(Color.yellow, At(painting, 400, 400), 0.01f);
-		AssertColor(Color.black, At(painting, 200, 400));
-		Assert.Equal(0, At(painting, 800, 800).a);
+		AssertColor(Color.white, At(painting, 400, 600));
+		AssertColor(Color.white, At(painting, 100, 400));
 		for(int i = 0; i < 4; i++){
 			CamScript.UndoLastStep();
 			Program.Frames(1);
@@ -87,8 +117,8 @@ public class PaintingTests{
 				AssertColor(new Color(1, 1, 1, 0), At(DrawingTemplateHolder.resizedTexture, 10, 10));
 				DrawingTemplateHolder.packageLevel = package;
 				Assert.True(DrawingTemplateHolder.SetLevel(level));
-				// the blank placeholder art is transparent black
-				AssertColor(new Color(0, 0, 0, 0), At(DrawingTemplateHolder.resizedTexture, 10, 10));
+				// the blank placeholder art is white
+				AssertColor(Color.white, At(DrawingTemplateHolder.resizedTexture, 10, 10));
 			}
 		}
 		DrawingTemplateHolder.packageLevel = 0;
