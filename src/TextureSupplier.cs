@@ -98,14 +98,14 @@ public class TextureSupplier
 			pixels = texture.GetPixels();
 		}
 		
-		if(maxCoordWithAlpha.x - minCoordWithAlpha.x <= 0 ||
-		   maxCoordWithAlpha.y - minCoordWithAlpha.y <= 0)
+		if(maxCoordWithAlpha.x - minCoordWithAlpha.x < 0 ||
+		   maxCoordWithAlpha.y - minCoordWithAlpha.y < 0)
 		{
 			Debug.LogError("Texture seems to have no pixels with alpha >= the specified threshold. Returning null");
 			return null;
 		}
 		
-		returnTexture = new Texture2D((int)(maxCoordWithAlpha.x - minCoordWithAlpha.x), (int)(maxCoordWithAlpha.y - minCoordWithAlpha.y),TextureFormat.ARGB32, false);
+		returnTexture = new Texture2D((int)(maxCoordWithAlpha.x - minCoordWithAlpha.x) + 1, (int)(maxCoordWithAlpha.y - minCoordWithAlpha.y) + 1,TextureFormat.ARGB32, false);
 		
 		Color[] croppingPixels = returnTexture.GetPixels();
 		
