@@ -11,6 +11,7 @@ public static class Scenes{
 
 	public static void Register(){
 		Engine.scenes[appScene] = App;
+		Engine.scenes[CoreSceneData.loadingSceneName] = Loading;
 		PaintingScene.Register();
 		Engine.buildingAssets = true;
 		try{
@@ -25,6 +26,12 @@ public static class Scenes{
 	private static void App(){
 		new GameObject("CoreBase").AddComponent<CoreBase>();
 		AppScene.Build();
+		}
+
+	/// <summary>The loading scene: CoreBase and the object with CoreLoadingScene.</summary>
+	private static void Loading(){
+		new GameObject("CoreBase").AddComponent<CoreBase>();
+		new GameObject("CoreLoadingScene").AddComponent<CoreLoadingScene>();
 		}
 
 	/// <summary>The prefabs that the code loads from Resources.</summary>
