@@ -149,4 +149,75 @@ public class SceneTests : IDisposable{
 		Assert.Equal("Vessels", Application.loadedLevelName);
 		Assert.Same(vessels, CoreSceneManager.currentScene);
 	}
+	[Fact]
+	public void AfterAChangeAThumbnailOfTheSetSizeIsKeptInPlayerPrefsAndReadBackByANewLink(){
+		CoreSceneData.autoCreateThumbnails = CoreSceneData.saveThumbnailsToPlayerPrefs = true;
+		CoreSceneData.thumbnailCropEmptySpace = false;
+		CoreSceneData.thumbnailWidth = 64;
+		CoreSceneData.thumbnailHeight = 32;
+		StartWithGrid();
+		Program.Frames(3);
+		Assert.Null(CoreSceneThumbnailCreator.instance);
+		Assert.Equal((64, 32), (home.GetThumbnail().width, home.GetThumbnail().height));
+		CoreSceneManager.LoadScene(heart);
+		Program.Frames(3);
+		CoreSceneManager.LoadScene(heartCut);
+		Program.Frames(3);
+		Assert.True(PlayerPrefs.HasKey("thumbnailData_Heart_"));
+		Texture2D read = new CoreSceneLink("Heart", "Heart cut", "cut").GetThumbnail();
+		Assert.Equal((64, 32, TextureWrapMode.Clamp), (read.width, read.height, read.wrapMode));
+		// cropped: the stand-in draws nothing, so the crop finds no pixels and no thumbnail is kept
+		CoreSceneData.thumbnailCropEmptySpace = true;
+		StartWithGrid();
+		Program.Frames(3);
+		Assert.Null(home.GetThumbnail());
+	}
+
+	[Fact]
+	public void TheNavigatorAndTheSceneSelectionBoxShowTheGridAndLoadTheChosenScene(){
+		CoreUIData.createNavigator = true;
+		try{
+			StartWithGrid();
+			vessels = CoreSceneData.sceneStructure[1, 1] = new CoreSceneTermLink("Vessels", "talvirix_information");
+			Reinitialize();
+			InProcess.Start();
+			Program.Frames(2);
+			Assert.Equal("Home", CoreUINavigator.instance.textSetter.textField.text);
+			Assert.False(CoreUINavigator.instance.switchLeftButton.interactable);
+			Program.Run("click CoreBase/Modules/CoreUI/CoreUIMainContainer/CoreUINavigator/switchRightButton");
+			Program.Frames(2);
+			Assert.Same(heart, CoreSceneManager.currentScene);
+			Assert.Equal("Heart", CoreUINavigator.instance.textSetter.textField.text);
+			Assert.True(CoreUINavigator.instance.switchLeftButton.interactable);
+			CoreUISceneSelectionInfoboxContent selection = CoreUIInfoboxManager.CreateSceneSelectionInfobox();
+			Program.Frames(2);
+			CoreUISceneSelectionButton[] buttons = selection.GetComponentsInChildren<CoreUISceneSelectionButton>();
+			Assert.Equal(6, buttons.Length);
+			CoreUISceneSelectionButton toVessels = Array.Find(buttons, b => b.coreSceneLink == vessels);
+			Assert.True(toVessels.linkTop.enabled);
+			toVessels.button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			Program.Frames(30);
+			Assert.Equal("Vessels", Application.loadedLevelName);
+			Assert.Equal("Blood pressure", CoreUINavigator.instance.textSetter.textField.text);
+		}
+		finally{
+			CoreUIData.createNavigator = false;
+			CoreLanguageTermUser.RemoveLanguageTermUser(vessels as CoreSceneTermLink);
+		}
+	}
+
+	[Fact]
+	public void ATermLinkTakesItsTitleFromItsTermAndFollowsALanguageSwitch(){
+		InProcess.Start();
+		CoreSceneTermLink link = new CoreSceneTermLink("Heart", "talvirix_information");
+		try{
+			Assert.Equal("Blood pressure", link.term.title);
+			CoreLanguage.SetActualLanguage("german");
+			Assert.Equal("Blutdruck", link.term.title);
+		}
+		finally{
+			CoreLanguageTermUser.RemoveLanguageTermUser(link);
+			CoreLanguage.SetActualLanguage("english");
+		}
+	}
 }
