@@ -29,6 +29,7 @@ public class SceneTests : IDisposable{
 			pair.Key.SetValue(null, pair.Value);
 		}
 		Reinitialize();
+		CoreLanguageTermUser.RemoveLanguageTermUser(vessels as CoreSceneTermLink);
 	}
 
 	/// <summary>Lets the next StaticInit read CoreSceneData again, as a new start of the app would.</summary>
@@ -39,12 +40,12 @@ public class SceneTests : IDisposable{
 		CoreSceneManager.sceneToLoad = null;
 	}
 
-	/// <summary>Starts the app with a grid of the app's scene (home), Heart with a second state and Vessels below it.</summary>
+	/// <summary>Starts the app with a grid of the app's scene (home), Heart with a second state and Vessels (a term link) below it.</summary>
 	private void StartWithGrid(bool loadingScene = false, bool loadingSceneForStates = false){
 		home = new CoreSceneLink(Scenes.appScene, "Home");
 		heart = new CoreSceneLink("Heart", "Heart");
 		heartCut = new CoreSceneLink("Heart", "Heart cut", "cut");
-		vessels = new CoreSceneLink("Vessels", "Vessels");
+		vessels = new CoreSceneTermLink("Vessels", "talvirix_information");
 		CoreSceneData.sceneStructure = new CoreSceneLink[,]{{home, heart, heartCut}, {null, vessels, null}};
 		CoreSceneData.homeScene = CoreSceneData.startScene = home;
 		CoreSceneData.useLoadingScene = loadingScene;
@@ -178,9 +179,6 @@ public class SceneTests : IDisposable{
 		CoreUIData.createNavigator = true;
 		try{
 			StartWithGrid();
-			vessels = CoreSceneData.sceneStructure[1, 1] = new CoreSceneTermLink("Vessels", "talvirix_information");
-			Reinitialize();
-			InProcess.Start();
 			Program.Frames(2);
 			Assert.Equal("Home", CoreUINavigator.instance.textSetter.textField.text);
 			Assert.False(CoreUINavigator.instance.switchLeftButton.interactable);
@@ -202,7 +200,6 @@ public class SceneTests : IDisposable{
 		}
 		finally{
 			CoreUIData.createNavigator = false;
-			CoreLanguageTermUser.RemoveLanguageTermUser(vessels as CoreSceneTermLink);
 		}
 	}
 
