@@ -86,6 +86,14 @@ public static class Scenes{
 		return child.AddComponent<T>();
 		}
 
+	/// <summary>Gives a text the CoreUITextSetter that sets it.</summary>
+	internal static CoreUITextSetter Setter(Text text){
+		CoreUITextSetter setter = text.gameObject.AddComponent<CoreUITextSetter>();
+		setter.textField = text;
+		setter.rectTransform = text.rectTransform;
+		return setter;
+		}
+
 	/// <summary>Gives a component the child objects that its empty reference fields name, as a prefab holds them.</summary>
 	internal static T Fill<T>(T component) where T : Component{
 		bool ui = component.transform is RectTransform;
@@ -97,6 +105,9 @@ public static class Scenes{
 					}
 				if(f.FieldType == typeof(GameObject) || (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.FieldType != typeof(Canvas))){
 					GameObject child = Child<Transform>(component, f.Name).gameObject;
+					if(f.FieldType == typeof(CoreUITextSetter)){
+						Setter(child.AddComponent<Text>());
+						}
 					f.SetValue(component, f.FieldType == typeof(GameObject) ? child : (object)(child.GetComponent(f.FieldType) ?? child.AddComponent(f.FieldType)));
 					}
 				}
