@@ -88,7 +88,9 @@ public static class AppScene{
 		On(settings.scanButton, settings.ScanButtonClicked);
 		On(Scenes.Child<Button>(settings.settingsPanel.transform, "close"), settings.CloseClick);
 		settings.backgroundBlue = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+		settings.backgroundBlue.name = "backgroundBlue";
 		settings.backgroundRed = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+		settings.backgroundRed.name = "backgroundRed";
 
 		// users: the list with its UserUI template, and the add, rename and delete dialogs
 		Transform panel = settings.userPanel.transform;

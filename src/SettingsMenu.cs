@@ -107,7 +107,7 @@ public class SettingsMenu : MonoBehaviour
 		devicesText.GetComponent<CoreUITextSetter>().SetTermText("talvirix_texts", "bluetooth_devices");
 		searchText.GetComponent<CoreUITextSetter>().SetTermText("talvirix_texts", "search");
 		soundText.GetComponent<CoreUITextSetter>().SetTermText("talvirix_texts", "sound");
-		backgroundButtonText.GetComponent<CoreUITextSetter>().SetTermText("talvirix_texts", "background");
+		backgroundText.GetComponent<CoreUITextSetter>().SetTermText("talvirix_texts", "background");
 		modelText.GetComponent<CoreUITextSetter>().SetTermText("talvirix_texts", "model");
 		languageText.GetComponent<CoreUITextSetter>().SetTermText("talvirix_texts", "language");
 		userText.GetComponent<CoreUITextSetter>().SetTermText("talvirix_texts", "manage_users");

@@ -100,7 +100,7 @@ public class CameraTests{
 	public void SettersSetTheBackgroundFadeLightAndCamera(){
 		InProcess.Start();
 		foreach(string line in new[]{
-			"add Views/B CoreCameraBackgroundSetter", "set Views/B CoreCameraBackgroundSetter color 1,0,0", "set Views/B CoreCameraBackgroundSetter fillMode STRETCH",
+			"call MPB_Control/backgroundFader CoreCameraBackgroundFader set_enabled false", "add Views/B CoreCameraBackgroundSetter", "set Views/B CoreCameraBackgroundSetter color 1,0,0", "set Views/B CoreCameraBackgroundSetter fillMode STRETCH",
 			"add Views/F CoreCameraBackgroundFader", "set Views/F CoreCameraBackgroundFader color 0,0,1", "set Views/F CoreCameraBackgroundFader fadePercent 0.5",
 			"add Views/L CoreCameraLightSetter", "set Views/L CoreCameraLightSetter overrideIntensity true", "set Views/L CoreCameraLightSetter intensity 2",
 			"set Views/L CoreCameraLightSetter overrideRotation true", "set Views/L CoreCameraLightSetter rotation 10,20,0",

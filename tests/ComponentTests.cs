@@ -167,7 +167,7 @@ public class ComponentTests{
 
 	[Fact]
 	public void InputSupplierLogsThePressedKeyAndDateMeTheCultureAndADate(){
-		string output = new PlayerRun().Run("add Keys InputSupplier", "key A", "frames 1", "add Date DateMe", "frames 1");
+		string output = new PlayerRun().Run("frames 5", "add Keys InputSupplier", "key A", "frames 1", "add Date DateMe", "frames 1");
 		Assert.Contains("> key A\nA\n> frames 1\nNone\n", output);
 		Assert.Contains(System.Globalization.CultureInfo.CurrentCulture.EnglishName + "\n" + new DateTime(2009, 12, 24) + "\n", output);
 	}

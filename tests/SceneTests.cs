@@ -196,7 +196,7 @@ public class SceneTests : IDisposable{
 			toVessels.button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 			Program.Frames(30);
 			Assert.Equal("Vessels", Application.loadedLevelName);
-			Assert.Equal("Blood pressure", CoreUINavigator.instance.textSetter.textField.text);
+			Assert.Equal("Blutdruck", CoreUINavigator.instance.textSetter.textField.text);
 		}
 		finally{
 			CoreUIData.createNavigator = false;
@@ -208,9 +208,9 @@ public class SceneTests : IDisposable{
 		InProcess.Start();
 		CoreSceneTermLink link = new CoreSceneTermLink("Heart", "talvirix_information");
 		try{
-			Assert.Equal("Blood pressure", link.term.title);
-			CoreLanguage.SetActualLanguage("german");
 			Assert.Equal("Blutdruck", link.term.title);
+			CoreLanguage.SetActualLanguage("english");
+			Assert.Equal("Blood pressure", link.term.title);
 		}
 		finally{
 			CoreLanguageTermUser.RemoveLanguageTermUser(link);

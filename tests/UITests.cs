@@ -27,7 +27,7 @@ public class UITests{
 			CoreUIData.createMainInfobox = CoreUIData.createNavigator = CoreUIData.showWelcomeScreen = false;
 		}
 		Assert.NotNull(Find(boxes + "MainInfobox/panel/CoreUIMainInfoboxPanelContent(Clone)/settingsButton"));
-		Assert.Equal("Welcome", Find(boxes + "WelcomeInfoBox/titleBar/titleTextSetter").GetComponent<Text>().text);
+		Assert.Equal("Willkommen", Find(boxes + "WelcomeInfoBox/titleBar/titleTextSetter").GetComponent<Text>().text);
 		Assert.NotNull(Find("CoreBase/Modules/CoreUI/CoreUIMainContainer/CoreUINavigator"));
 	}
 
