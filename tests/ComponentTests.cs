@@ -234,4 +234,26 @@ public class ComponentTests{
 		Object.Destroy(prefab.gameObject);
 		Object.Destroy(copy.gameObject);
 	}
+
+	// ---- sliders ----
+
+	[Fact]
+	public void TheSpeedSliderTurnsItsTrackIntoASpeedAndBackAndLeavesRoomForItsHandle(){
+		InProcess.Start();
+		Run("add MPB_Control/Speed Slider", "add MPB_Control/Speed/Area RectTransform", "add MPB_Control/Speed/Handle RectTransform",
+			"set MPB_Control/Speed/Handle RectTransform sizeDelta 20,20", "add MPB_Control/Speed SpeedSlider", "set MPB_Control/Speed SpeedSlider slider MPB_Control/Speed",
+			"set MPB_Control/Speed SpeedSlider sliderArea MPB_Control/Speed/Area", "set MPB_Control/Speed SpeedSlider sliderHandle MPB_Control/Speed/Handle");
+		Slider slider = Get<Slider>("MPB_Control/Speed");
+		SpeedSlider.value = 0.25f;
+		Near(0.25f, slider.value);
+		SpeedSlider.value = 4;
+		Near(Mathf.Pow(4, 0.25f) * 0.5f, slider.value);
+		Near(4, SpeedSlider.value);
+		slider.value = 1;
+		Near(16, SpeedSlider.value);
+		SpeedSlider.Reset();
+		Near(1, SpeedSlider.value);
+		Program.Frames(1);
+		Assert.Equal(new Vector2(-20, 0), Get<RectTransform>("MPB_Control/Speed/Area").sizeDelta);
+	}
 }
