@@ -131,7 +131,7 @@ public static class AppScene{
 		entry.systolicValueText.text = "120";
 		entry.diastolicValueText.text = "80";
 		entry.heartRateValueText.text = "65";
-		Nest(dialog.gameObject, entry.titleText, entry.day, entry.month, entry.year, entry.hour, entry.minute);
+		Nest(dialog.gameObject, entry.titleText, entry.day, entry.month, entry.year, entry.hour, entry.minute, entry.okText, entry.cancelText);
 		Term(Setter(entry.titleText), "add_measurement");
 		Term(Setter(entry.okText), "ok");
 		Term(Setter(entry.cancelText), "cancel");

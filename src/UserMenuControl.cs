@@ -179,7 +179,7 @@ public class UserMenuControl : MonoBehaviour
 				BluetoothManager.instance.SetUser(item.id);
 			}
 		}
-
+		userContainer.Save();
 	}
 
 	IEnumerator SaveContainer()
