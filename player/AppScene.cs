@@ -72,6 +72,7 @@ public static class AppScene{
 		settings.devicePrefab = Scenes.Fill(Scenes.Child<Device>(Scenes.Child<VerticalLayoutGroup>(settings.settingsPanel.transform, "devices"), "devicePrefab"));
 		Scenes.Fill(settings);
 		On(settings.devicePrefab.buttonComponent, settings.devicePrefab.OnButtonClicked);
+		settings.devicePrefab.gameObject.SetActive(false);
 		foreach(Button b in new[]{settings.soundButton, settings.backgroundButton, settings.modelButton, settings.languageButton, settings.userButton, settings.scanButton}){
 			b.transform.SetParent(settings.settingsPanel.transform, false);
 			}

@@ -450,7 +450,7 @@ public class BluetoothManager : MonoBehaviour
 			                                               DidUpdateNotifiationStateForCharacteristicAction, 
 			                                               DidUpdateCharacteristicValueAction, false);
 		}
-		else if(characteristic == "2A37")
+		else if(IsHeartRateCharacteristic(characteristic))
 		{// subscribe to receive new information about heart rate
 			Debug.Log("Application: Subscribing to heart rate measurement");
 			// datastring: "2A37"
