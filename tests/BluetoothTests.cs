@@ -74,6 +74,8 @@ public class BluetoothTests : IDisposable{
 	public void PlayStartsTheCuffWhoseLiveValuesMoveTheShownOnesAndWhoseReadingGoesToTheActiveUsersFile(){
 		Start("ble-devices.txt");
 		Program.Run("call BluetoothManager BluetoothManager SetUser 2");
+		// a later reading by hand: the chart's repaint puts the cuff's before it
+		BluetoothManager.instance.AddMeasurement(new BloodPressureMeasurement{systolic = 130, diastolic = 85, timeStamp = new DateTime(2030, 1, 1)});
 		Click("MPB_Control/messungsButton", 40);
 		string before = Text("MPB_Control/systolicValueTextSetter");
 		Click("MPB_Control/playButton", 15);
@@ -82,14 +84,14 @@ public class BluetoothTests : IDisposable{
 		Assert.NotEqual(before, live);
 		Assert.NotEqual(live, Text("MPB_Control/systolicValueTextSetter"));
 		Assert.True(MPB_Control.instance.stopButton.gameObject.activeSelf);
-		Assert.Single(Saved("measurements-2.xml"));
+		Assert.Equal(2, Saved("measurements-2.xml").Length);
 
 		Program.Frames(60);
 		Assert.Equal(("120", "80", "65"), Shown());
 		Assert.True(MPB_Control.instance.playButton.gameObject.activeSelf);
-		BloodPressureMeasurement reading = Saved("measurements-2.xml").Last();
+		BloodPressureMeasurement reading = Saved("measurements-2.xml").Single(m => m.timeStamp.Year == 2026);
 		Assert.Equal((120f, 80f, 65f, new DateTime(2026, 5, 14, 9, 30, 0)), (reading.systolic, reading.diastolic, reading.pulseRate, reading.timeStamp));
-		Assert.Equal(120f, BloodPressurePainter.measurements.Last().systolic);
+		Assert.Equal(new[]{2000, 2026, 2030}, BloodPressurePainter.measurements.Select(m => m.timeStamp.Year));
 		Assert.Single(Saved("measurements.xml"));
 	}
 
