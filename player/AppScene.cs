@@ -155,16 +155,17 @@ public static class AppScene{
 		painter.systolicColor = MPB_Control.valuebox_red;
 		painter.diastolicColor = new Color(0.1f, 0.3f, 0.8f);
 		painter.pulseRateColor = new Color(0.6f, 0.6f, 0.6f);
-		foreach((Button button, Text text, UnityAction set) in new (Button, Text, UnityAction)[]{
-			(diagram.timeSpan1, diagram.timeSpan1Text, diagram.SetTimeSpan1), (diagram.timeSpan7, diagram.timeSpan7Text, diagram.SetTimeSpan7),
-			(diagram.timeSpan28, diagram.timeSpan28Text, diagram.SetTimeSpan28), (diagram.timeSpan84, diagram.timeSpan84Text, diagram.SetTimeSpan84),
-			(diagram.timeSpan365, diagram.timeSpan365Text, diagram.SetTimeSpan365),
-			(Scenes.Child<Button>(diagram, "timeChooserMorgens"), diagram.timeChooserMorgensText, diagram.SetTimeChooserMorgens),
-			(Scenes.Child<Button>(diagram, "timeChooserMittags"), diagram.timeChooserMittagsText, diagram.SetTimeChooserMittags),
-			(Scenes.Child<Button>(diagram, "timeChooserAbends"), diagram.timeChooserAbendsText, diagram.SetTimeChooserAbends),
-			(Scenes.Child<Button>(diagram, "timeChooser24h"), diagram.timeChooser24hText, diagram.SetTimeChooser24h)}){
+		foreach((Button button, Text text, string term, UnityAction set) in new (Button, Text, string, UnityAction)[]{
+			(diagram.timeSpan1, diagram.timeSpan1Text, "3days", diagram.SetTimeSpan1), (diagram.timeSpan7, diagram.timeSpan7Text, "1week", diagram.SetTimeSpan7),
+			(diagram.timeSpan28, diagram.timeSpan28Text, "4weeks", diagram.SetTimeSpan28), (diagram.timeSpan84, diagram.timeSpan84Text, "12weeks", diagram.SetTimeSpan84),
+			(diagram.timeSpan365, diagram.timeSpan365Text, "1year", diagram.SetTimeSpan365),
+			(Scenes.Child<Button>(diagram, "timeChooserMorgens"), diagram.timeChooserMorgensText, "morning", diagram.SetTimeChooserMorgens),
+			(Scenes.Child<Button>(diagram, "timeChooserMittags"), diagram.timeChooserMittagsText, "noon", diagram.SetTimeChooserMittags),
+			(Scenes.Child<Button>(diagram, "timeChooserAbends"), diagram.timeChooserAbendsText, "evening", diagram.SetTimeChooserAbends),
+			(Scenes.Child<Button>(diagram, "timeChooser24h"), diagram.timeChooser24hText, "24h", diagram.SetTimeChooser24h)}){
 			Nest(container.gameObject, button);
 			Nest(button.gameObject, Setter(text));
+			Term(text, term);
 			On(button, set);
 			}
 		Nest(container.gameObject, diagram.arrow, diagram.arrowImage);
@@ -178,6 +179,9 @@ public static class AppScene{
 		for(int i = 0; i < diagram.xAxisButtons.Length; i++){
 			diagram.xAxisButtons[i] = Scenes.Child<Button>(axis, "xAxisButton" + i);
 			diagram.xAxisTexts[i] = Scenes.Child<Text>(diagram.xAxisButtons[i], "text");
+			// dark labels; DiagramControl hides the unused ones in the buttons' (clear) pressed colour
+			diagram.xAxisTexts[i].color = Color.gray;
+			diagram.xAxisButtons[i].colors.pressedColor = Color.clear;
 			}
 		diagram.diagramContainer.SetActive(false);
 		}
