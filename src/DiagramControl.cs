@@ -199,6 +199,7 @@ public class DiagramControl : MonoBehaviour
         timeSpan7Text.GetComponent<CoreUITextSetter>().SetTermText("talvirix_texts", "1week");
         timeSpan28Text.GetComponent<CoreUITextSetter>().SetTermText("talvirix_texts", "4weeks");
         timeSpan84Text.GetComponent<CoreUITextSetter>().SetTermText("talvirix_texts", "12weeks");
+        timeSpan365Text.GetComponent<CoreUITextSetter>().SetTermText("talvirix_texts", "1year");
 
         timeChooserMorgensText.GetComponent<CoreUITextSetter>().SetTermText("talvirix_texts", "morning");
         timeChooserMittagsText.GetComponent<CoreUITextSetter>().SetTermText("talvirix_texts", "noon");
