@@ -8,6 +8,8 @@ public static class InProcess{
 	public static void Start(){
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory("mbp-test-").FullName);
 		// a new process would start without the listeners that the last test's scene left behind
+		// and in portrait, the screen that the last test's chart may have turned
+		UnityEngine.Screen.orientation = UnityEngine.ScreenOrientation.Portrait;
 		((IList)typeof(CoreEventSystem).GetField("eventListeners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		Program.Start();
 	}
