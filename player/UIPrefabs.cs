@@ -120,9 +120,11 @@ public static class UIPrefabs{
 		mail.preview.gameObject.AddComponent<LayoutElement>();
 		mail.termContentContainer = Scenes.Child<VerticalLayoutGroup>(mail, "termContentContainer").transform as RectTransform;
 		mail.sendingPanel = Stretch(Scenes.Child<CoreUIObject>(mail, "sendingPanel").transform as RectTransform).GetComponent<CoreUIObject>();
+		Set(mail.sendingPanel, "_hidden", true);
 		mail.sendingText = TextSetter(mail.sendingPanel.transform, "sendingText");
 		mail.sendingDetails = TextSetter(mail.sendingPanel.transform, "sendingDetails");
 		mail.okButton = TextButton(mail.sendingPanel.transform, "okButton");
+		mail.okButton.button.onClick.AddListener(Listener<UnityAction>(mail, nameof(CoreUIMailInfoboxContent.OKButtonClick)));
 		}
 
 	private static void SceneSelection(){
@@ -297,9 +299,9 @@ public static class UIPrefabs{
 		return (D)Delegate.CreateDelegate(typeof(D), target, own ?? target.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.Instance));
 		}
 
-	/// <summary>Sets a serialized field as the prefab file holds it (the setters' properties would run the UI code).</summary>
-	private static void Set(CoreUITextSetter setter, string field, object value){
-		typeof(CoreUITextSetter).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(setter, value);
+	/// <summary>Sets a serialized field as the prefab file holds it (their properties would run the UI code).</summary>
+	private static void Set(Component component, string field, object value){
+		component.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(component, value);
 		}
 
 	private static RectTransform Rect(Component parent, string name, Vector2 anchorMin, Vector2 anchorMax, float height){

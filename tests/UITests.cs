@@ -114,6 +114,108 @@ public class UITests{
 		Assert.Contains("OpenURL: http://project.example/", console.ToString());
 	}
 
+	[Fact]
+	public void TheLayoutBoxScalesTheTextsSavesOnOKAndTurnsBackOnCancel(){
+		InProcess.Start();
+		CoreUILayout.Reset();
+		CoreUIInfoboxManager.CreateMainInfobox();
+		Program.Frames(20);
+		Text title = Find(boxes + "MainInfobox/titleBar/titleTextSetter").GetComponent<Text>();
+		int size = title.fontSize;
+		string layout = boxes + "LayoutInfobox/content/CoreUISceneLayoutInfoboxContent(Clone)/";
+		OpenLayout();
+		Program.Run("slide " + layout + "textScrollBar 1");
+		Assert.Equal(2 * size, title.fontSize);
+		Program.Run("click " + boxes + "LayoutInfobox/panel/CoreUITextButton(Clone)");
+		Program.Frames(40);
+		Assert.Null(Find(boxes + "LayoutInfobox"));
+		Assert.Equal(size, title.fontSize);
+
+		OpenLayout();
+		Program.Run("slide " + layout + "layoutScrollBar 0");
+		Assert.Equal(5f, CoreUILayout.layoutSize);
+		Program.Run("click " + boxes + "LayoutInfobox/panel/CoreUITextButtonHighlighted(Clone)");
+		Program.Frames(20);
+		Assert.Null(Find(boxes + "LayoutInfobox"));
+		Assert.Equal(0f, PlayerPrefs.GetFloat("coreUILayouot_layoutSize", 1));
+		Assert.Equal(0.5f, PlayerPrefs.GetFloat("coreUILayouot_textSize", 1));
+	}
+
+	private static void OpenLayout(){
+		CoreUIMainInfoboxContent.instance.ShowOptionsContent();
+		Program.Frames(2);
+		Option("layout").ButtonClick();
+		Program.Frames(20);
+	}
+
+	[Fact]
+	public void TheMailBoxRefusesABadAddressAndSendsTheScreenshotAndTheText(){
+		LocalServer.Answer(("/bodyxqmailer/img.php", "ok"), ("/bodyxqmailer/mail.php", "ok"));
+		CoreUIMailInfoboxContent mail = OpenMail();
+		string path = Program.Path(mail.transform) + "/";
+		Program.Run("type " + path + "fromInputField me@host");
+		Assert.Equal("No '.' found in domain", mail.fromErrorContentTextSetter.textField.text);
+		Assert.True(mail.fromErrorContentTextSetter.gameObject.activeInHierarchy);
+		CoreUITextButton send = mail.infobox.panel.GetComponentsInChildren<CoreUITextButton>()[1];
+		Assert.False(send.button.interactable);
+		Program.Run("type " + path + "fromInputField me@host.example");
+		Program.Run("type " + path + "toInputField you@host.example");
+		Assert.False(mail.fromErrorContentTextSetter.gameObject.activeInHierarchy);
+		Program.Run("type " + path + "commentInputField Look at this");
+		send.button.onClick.Invoke();
+		FramesUntil(() => mail.okButton.gameObject.activeInHierarchy);
+		Assert.Equal(Color.green, mail.sendingText.textField.color);
+		Assert.Contains("JFIF", LocalServer.received["/bodyxqmailer/img.php"]);
+		string sent = LocalServer.received["/bodyxqmailer/mail.php"];
+		Assert.Contains("adr=you%40host.example", sent);
+		Assert.Contains("from=me%40host.example", sent);
+		Assert.Contains("add=Look+at+this", sent);
+		Program.Run("click " + path + "sendingPanel/okButton");
+		Program.Frames(20);
+		Assert.Null(CoreUIMainInfoboxContent.instance.infobox.transform.parent.Find("MailInfobox"));
+	}
+
+	[Fact]
+	public void TheMailBoxShowsTheServersErrorAndOKLetsSendAgain(){
+		LocalServer.Answer();
+		CoreUIMailInfoboxContent mail = OpenMail();
+		Assert.True(mail.sendingPanel.hidden);
+		string path = Program.Path(mail.transform) + "/";
+		Program.Run("type " + path + "fromInputField me@host.example");
+		Program.Run("type " + path + "toInputField you@host.example");
+		CoreUITextButton send = mail.infobox.panel.GetComponentsInChildren<CoreUITextButton>()[1];
+		send.button.onClick.Invoke();
+		FramesUntil(() => mail.okButton.gameObject.activeInHierarchy);
+		Assert.Equal(Color.red, mail.sendingText.textField.color);
+		Assert.Equal("404 Not Found", mail.sendingDetails.textField.text);
+		Program.Run("click " + path + "sendingPanel/okButton");
+		Program.Frames(20);
+		Assert.True(mail.sendingPanel.hidden);
+		Assert.True(send.button.interactable);
+	}
+
+	private static CoreUIMailInfoboxContent OpenMail(){
+		InProcess.Start();
+		CoreUIInfoboxManager.CreateMainInfobox();
+		Program.Frames(20);
+		CoreUIMainInfoboxContent.instance.ShowOptionsContent();
+		Program.Frames(2);
+		Option("share").ButtonClick();
+		Program.Frames(2);
+		Option("mail").ButtonClick();
+		Program.Frames(20);
+		return CoreUIInfoboxManager.instance.GetComponentInChildren<CoreUIMailInfoboxContent>();
+	}
+
+	/// <summary>Runs frames until the condition holds (the server answers in real time), at most 5 s.</summary>
+	private static void FramesUntil(Func<bool> done){
+		System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+		while(!done() && watch.ElapsedMilliseconds < 5000){
+			Program.Frames(1);
+			System.Threading.Thread.Sleep(5);
+		}
+	}
+
 	/// <summary>The options menu's button for the entry (the back button for null).</summary>
 	private static CoreUIOptionsButton Option(string id){
 		return Array.Find(CoreUIMainInfoboxContent.instance.GetComponentsInChildren<CoreUIOptionsButton>(), b => id == null ? b.optionsEntry == null : b.optionsEntry != null && b.optionsEntry.uniqueId == id);
