@@ -216,6 +216,73 @@ public class UITests{
 		}
 	}
 
+	[Fact]
+	public void NewNewsOpenTheNewsBoxWhichPagesThroughTheRelevantEntries(){
+		LocalServer.Answer(("/data/news2.xml", "<NewsContainer>"
+			+ "<News date=\"2026-12-01\" relevance=\"all\"><Paragraph text=\"Charts\" /><Paragraph text=\"Export\" /></News>"
+			+ "<News date=\"2026-11-01\" relevance=\"OtherApp\"><Paragraph text=\"Other\" /></News>"
+			+ "<News date=\"2026-10-01\" relevance=\"OtherApp,MyBloodPressure\"><Paragraph text=\"Cuffs\" /></News></NewsContainer>"));
+		InProcess.Start();
+		CoreNewsManager.LoadNews();
+		FramesUntil(() => CoreUINewsInfoboxContent.instance != null);
+		Program.Frames(20);
+		CoreUINewsInfoboxContent news = CoreUINewsInfoboxContent.instance;
+		Assert.Equal("2026-12-01", PlayerPrefs.GetString("coreBase_newestNewsDate"));
+		Assert.Equal("1/2 - 2026-12-01", news.dateText.textField.text);
+		Assert.Equal(new[]{"Charts", "Export"}, Array.ConvertAll(news.contentContainer.GetComponentsInChildren<Text>(), t => t.text));
+		CoreUITextButton[] buttons = news.infobox.panel.GetComponentsInChildren<CoreUITextButton>();
+		Assert.False(buttons[1].button.interactable);
+		buttons[0].button.onClick.Invoke();
+		Program.Frames(1);
+		Assert.Equal("2/2 - 2026-10-01", news.dateText.textField.text);
+		Assert.Equal(new[]{"Cuffs"}, Array.ConvertAll(news.contentContainer.GetComponentsInChildren<Text>(), t => t.text));
+		Assert.False(buttons[0].button.interactable);
+		Assert.True(buttons[1].button.interactable);
+	}
+
+	[Theory]
+	[InlineData("1.2", "1.2")]
+	[InlineData("0.9", null)]
+	public void TheUpdateEntryOffersANewerVersionWithDownloadOrSaysNoUpdate(string version, string offered){
+		LocalServer.Answer(("/data/versions.xml", "<VersionEntries><entries>"
+			+ "<VersionEntry id=\"OtherApp\" version=\"3.0\" download=\"http://other.example/\" whatsNew=\"Other\" />"
+			+ "<VersionEntry id=\"MyBloodPressure\" version=\"" + version + "\" download=\"http://download.example/mbp\" whatsNew=\"Charts\" />"
+			+ "</entries></VersionEntries>"));
+		CoreBase.isStandalone = true;
+		try{
+			InProcess.Start();
+		}
+		finally{
+			CoreBase.isStandalone = false;
+		}
+		CoreUIInfoboxManager.CreateMainInfobox();
+		Program.Frames(20);
+		CoreUIMainInfoboxContent.instance.ShowOptionsContent();
+		Program.Frames(2);
+		Option("update").ButtonClick();
+		FramesUntil(() => CoreUIUpdateInfoboxContent.instance != null);
+		Program.Frames(20);
+		CoreUIUpdateInfoboxContent update = CoreUIUpdateInfoboxContent.instance;
+		if(offered == null){
+			Assert.Equal("You are using the latest version.", update.description.textField.text);
+			Assert.False(update.content.gameObject.activeSelf);
+			return;
+		}
+		Assert.Equal("1.0", update.currentVersion.textField.text);
+		Assert.Equal(offered, update.newVersion.textField.text);
+		Assert.Equal("Charts", update.whatsNew.textField.text);
+		System.IO.StringWriter console = new System.IO.StringWriter();
+		System.IO.TextWriter old = Console.Out;
+		Console.SetOut(console);
+		try{
+			Program.Run("click " + boxes + "UpdateInfobox/panel/CoreUITextButtonHighlighted(Clone)");
+		}
+		finally{
+			Console.SetOut(old);
+		}
+		Assert.Contains("OpenURL: http://download.example/mbp", console.ToString());
+	}
+
 	/// <summary>The options menu's button for the entry (the back button for null).</summary>
 	private static CoreUIOptionsButton Option(string id){
 		return Array.Find(CoreUIMainInfoboxContent.instance.GetComponentsInChildren<CoreUIOptionsButton>(), b => id == null ? b.optionsEntry == null : b.optionsEntry != null && b.optionsEntry.uniqueId == id);
