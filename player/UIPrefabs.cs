@@ -204,7 +204,7 @@ public static class UIPrefabs{
 		Set(TextSetter(listElement.transform, "text"), "_useLanguageTerm", true);
 		GameObject picture = Scenes.Prefab("CoreUITermPicture", typeof(VerticalLayoutGroup));
 		picture.AddComponent<RectTransform>();
-		Scenes.Child<RawImage>(picture.transform, "picture").gameObject.AddComponent<CoreUIRawImageAspectRatio>();
+		Scenes.Child<RawImage>(picture.transform, "picture").gameObject.AddComponent<CoreUIRawImageAspectRatio>().direction = CoreUIRawImageAspectRatio.Direction.VERTICAL_BY_HORIZONTAL;
 		TextSetter(picture.transform, "text");
 		}
 

@@ -283,6 +283,58 @@ public class UITests{
 		Assert.Contains("OpenURL: http://download.example/mbp", console.ToString());
 	}
 
+	[Fact]
+	public void TheTermContentShowsEachParagraphTypeAndTheLanguageListSwitchesEveryLabel(){
+		InProcess.Start();
+		AddTestTerm();
+		CoreUIInfoboxManager.CreateMainInfobox();
+		Program.Frames(20);
+		CoreUIMainInfoboxContent.languageTerm = CoreLanguage.GetLanguageTerm("ui_test_term");
+		Program.Frames(2);
+		CoreUILanguageTermContent content = CoreUIMainInfoboxContent.instance.GetComponentInChildren<CoreUILanguageTermContent>();
+		Assert.Equal(new[]{"Heart", "Pumps", "\u2022", "Beats", "Muscle"}, Array.ConvertAll(content.contentContainer.GetComponentsInChildren<Text>(), t => t.text));
+		Assert.Equal(1.5f, content.contentContainer.GetChild(0).GetComponent<CoreUITextSetter>().sizeMulti);
+		RawImage picture = content.GetComponentInChildren<RawImage>();
+		Assert.NotNull(picture.texture);
+		Assert.NotEqual(0, picture.rectTransform.rect.width);
+		Assert.Equal(picture.rectTransform.rect.width * picture.texture.height / picture.texture.width, picture.GetComponent<LayoutElement>().preferredHeight, 3);
+		Text title = CoreUIMainInfoboxContent.instance.infobox.titleTextSetter.textField;
+		Assert.Equal("Test heart", title.text);
+
+		CoreUIMainInfoboxContent.instance.ShowOptionsContent();
+		Program.Frames(2);
+		Option("language").ButtonClick();
+		Program.Frames(2);
+		Assert.Equal(new[]{"English", "Deutsch"}, Array.ConvertAll(CoreUIMainInfoboxContent.instance.GetComponentsInChildren<CoreUIOptionsButton>(), b => b.text.text)[..^1]);
+		try{
+			Option("language_german").ButtonClick();
+			Program.Frames(2);
+			Assert.Equal("german", CoreLanguage.actualLanguage.name);
+			Assert.False(CoreUIMainInfoboxContent.instance.showingOptions);
+			Assert.Equal(new[]{"Herz", "Pumpt", "\u2022", "Schl\u00e4gt", "Muskel"}, Array.ConvertAll(content.contentContainer.GetComponentsInChildren<Text>(), t => t.text));
+			Assert.Equal("Testherz", title.text);
+		}
+		finally{
+			CoreLanguage.SetActualLanguage("english");
+		}
+	}
+
+	/// <summary>Adds a term with a paragraph of each type, in English and German, to the loaded languages (once).</summary>
+	private static void AddTestTerm(){
+		if(CoreLanguage.languages[0].GetTerm("ui_test_term") != CoreLanguageTerm.emptyTerm){
+			return;
+		}
+		string[][] texts = {new[]{"english", "Test heart", "Heart", "Pumps", "Beats", "Muscle"}, new[]{"german", "Testherz", "Herz", "Pumpt", "Schl\u00e4gt", "Muskel"}};
+		foreach(string[] t in texts){
+			CoreLanguageContainer data = XMLSupplier.DeserializeObject<CoreLanguageContainer>("<CoreLanguageContainer><Language name=\"" + t[0] + "\"><Term name=\"ui_test_term\" title=\"" + t[1] + "\"><Content name=\"default\" title=\"" + t[1] + "\" published=\"true\">"
+				+ "<Paragraph ind=\"0\" type=\"HEADLINE\" text=\"" + t[2] + "\" /><Paragraph ind=\"1\" type=\"TEXT\" text=\"" + t[3] + "\" /><Paragraph ind=\"2\" type=\"LIST_ELEMENT\" text=\"" + t[4] + "\" />"
+				+ "<Paragraph ind=\"3\" type=\"PICTURE\" path=\"CoreCameraBackgroundImage\" text=\"" + t[5] + "\" /><Paragraph ind=\"4\" type=\"TEXT\" text=\"\" /></Content></Term></Language></CoreLanguageContainer>", true);
+			CoreLanguage language = Array.Find(CoreLanguage.languages, l => l.name == t[0]);
+			language.MergeWith(data.languages[0]);
+			language.Init();
+		}
+	}
+
 	/// <summary>The options menu's button for the entry (the back button for null).</summary>
 	private static CoreUIOptionsButton Option(string id){
 		return Array.Find(CoreUIMainInfoboxContent.instance.GetComponentsInChildren<CoreUIOptionsButton>(), b => id == null ? b.optionsEntry == null : b.optionsEntry != null && b.optionsEntry.uniqueId == id);
