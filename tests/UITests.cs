@@ -335,6 +335,47 @@ public class UITests{
 		}
 	}
 
+	[Fact]
+	public void ASceneMarkerGetsAPinWhoseClickShowsItsTermAndDispatchesItsEventAndTheDisplayTypeHidesIt(){
+		InProcess.Start();
+		CoreUIInfoboxManager.CreateMainInfobox();
+		Program.Run("add Pin CoreMarker");
+		CoreMarker marker = Find("Pin").GetComponent<CoreMarker>();
+		marker.transform.position = Camera.main.transform.position + Camera.main.transform.forward * 5;
+		marker.useTerm = true;
+		marker.termID = "talvirix_information";
+		marker.isEventDispatcher = true;
+		marker.eventToDispatch = "pin_clicked";
+		int dispatched = 0;
+		Action count = () => dispatched++;
+		CoreEventSystem.AddEventListener("pin_clicked", count);
+		try{
+			Program.Frames(20);
+			CoreUIMarker pin = CoreUIMarkerManager.instance.GetComponentInChildren<CoreUIMarker>();
+			Assert.Same(marker, pin.markerInstance);
+			Assert.False(pin.hidden);
+			Assert.Equal("Blood pressure", pin.textSetter.textField.text);
+			Program.Run("click " + Program.Path(pin.textTransform));
+			Program.Frames(2);
+			Assert.Equal(1, dispatched);
+			Assert.Equal("talvirix_information", CoreUIMainInfoboxContent.languageTerm.name);
+
+			CoreMarker.displayType = CoreMarkerDisplayType.DISABLED;
+			Program.Frames(20);
+			Assert.True(pin.hidden);
+			CoreMarker.displayType = CoreMarkerDisplayType.NONE;
+			Program.Frames(20);
+			Assert.Null(CoreUIMarkerManager.instance.GetComponentInChildren<CoreUIMarker>());
+			CoreMarker.displayType = CoreMarkerDisplayType.ALL;
+			Program.Frames(20);
+			Assert.False(CoreUIMarkerManager.instance.GetComponentInChildren<CoreUIMarker>().hidden);
+		}
+		finally{
+			CoreMarker.displayType = CoreMarkerDisplayType.ALL;
+			CoreEventSystem.RemoveEventListener("pin_clicked", count);
+		}
+	}
+
 	/// <summary>The options menu's button for the entry (the back button for null).</summary>
 	private static CoreUIOptionsButton Option(string id){
 		return Array.Find(CoreUIMainInfoboxContent.instance.GetComponentsInChildren<CoreUIOptionsButton>(), b => id == null ? b.optionsEntry == null : b.optionsEntry != null && b.optionsEntry.uniqueId == id);
