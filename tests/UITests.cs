@@ -80,12 +80,17 @@ public class UITests{
 	}
 
 	[Fact]
-	public void OptionsMenuShowsTheModuleVersionsAndTheAboutLinkAndGoesBack(){
+	public void OptionsMenuMutesTheSoundShowsTheModuleVersionsAndTheAboutLinkAndGoesBack(){
 		InProcess.Start();
 		CoreUIInfoboxManager.CreateMainInfobox();
 		Program.Frames(20);
 		CoreUIMainInfoboxContent.instance.ShowOptionsContent();
 		Program.Frames(2);
+		bool muted = CoreBasePrefs.soundMuted;
+		Option("sound").ButtonClick();
+		Assert.NotEqual(muted, CoreBasePrefs.soundMuted);
+		Assert.Same(CoreUILayout.uiElements[muted ? 24 : 23], Option("sound").image.sprite);
+		Option("sound").ButtonClick();
 		Option("system").ButtonClick();
 		Program.Frames(2);
 		Option("version_info").ButtonClick();
@@ -115,7 +120,7 @@ public class UITests{
 	}
 
 	[Fact]
-	public void TheLayoutBoxScalesTheTextsSavesOnOKAndTurnsBackOnCancel(){
+	public void TheLayoutBoxScalesTextsAndSettersSavesOnOKTurnsBackOnCancelAndResetClearsIt(){
 		InProcess.Start();
 		CoreUILayout.Reset();
 		CoreUIInfoboxManager.CreateMainInfobox();
@@ -123,6 +128,15 @@ public class UITests{
 		Text title = Find(boxes + "MainInfobox/titleBar/titleTextSetter").GetComponent<Text>();
 		int size = title.fontSize;
 		string layout = boxes + "LayoutInfobox/content/CoreUISceneLayoutInfoboxContent(Clone)/";
+		const string sized = "CoreBase/Modules/CoreUI/CoreUIMainContainer/Sized";
+		Program.Run("add " + sized + " LayoutElement");
+		Program.Run("add " + sized + " CoreUILayoutSetter");
+		Program.Run("set " + sized + " CoreUILayoutSetter layoutElement " + sized);
+		Program.Run("set " + sized + " CoreUILayoutSetter setPreferredHeight true");
+		Program.Run("set " + sized + " CoreUILayoutSetter heightMulti 3");
+		Program.Frames(1);
+		LayoutElement element = Find(sized).GetComponent<LayoutElement>();
+		Assert.Equal(30f, element.preferredHeight);
 		OpenLayout();
 		Program.Run("slide " + layout + "textScrollBar 1");
 		Assert.Equal(2 * size, title.fontSize);
@@ -133,12 +147,22 @@ public class UITests{
 
 		OpenLayout();
 		Program.Run("slide " + layout + "layoutScrollBar 0");
-		Assert.Equal(5f, CoreUILayout.layoutSize);
+		Assert.Equal(15f, element.preferredHeight);
 		Program.Run("click " + boxes + "LayoutInfobox/panel/CoreUITextButtonHighlighted(Clone)");
 		Program.Frames(20);
 		Assert.Null(Find(boxes + "LayoutInfobox"));
 		Assert.Equal(0f, PlayerPrefs.GetFloat("coreUILayouot_layoutSize", 1));
 		Assert.Equal(0.5f, PlayerPrefs.GetFloat("coreUILayouot_textSize", 1));
+
+		CoreUIMainInfoboxContent.instance.ShowOptionsContent();
+		Program.Frames(2);
+		foreach(string entry in new[]{"system", "settings", "reset"}){
+			Option(entry).ButtonClick();
+			Program.Frames(2);
+		}
+		Assert.False(PlayerPrefs.HasKey("coreUILayouot_layoutSize"));
+		Assert.Equal(30f, element.preferredHeight);
+		Assert.Equal("system", CoreUIOptionsMenu.currentOptionsEntry.uniqueId);
 	}
 
 	private static void OpenLayout(){
@@ -373,6 +397,55 @@ public class UITests{
 		finally{
 			CoreMarker.displayType = CoreMarkerDisplayType.ALL;
 			CoreEventSystem.RemoveEventListener("pin_clicked", count);
+		}
+	}
+
+	[Fact]
+	public void WidgetsFollowTheDisplayTypeOfTheirTypeAndAnEventButtonSetsItsLookAndTheTerm(){
+		InProcess.Start();
+		CoreUIInfoboxManager.CreateMainInfobox();
+		const string container = "CoreBase/Modules/CoreUI/CoreUIMainContainer/";
+		Program.Run("add " + container + "Info CoreUIWidget");
+		Program.Run("set " + container + "Info CoreUIWidget _showType MediumAndFull");
+		Program.Run("add " + container + "Control CoreUIWidget");
+		Program.Run("set " + container + "Control CoreUIWidget _widgetType Control");
+		Program.Run("add " + container + "Control Text");
+		Program.Run("add " + container + "Control CoreUIEventButton");
+		Program.Run("set " + container + "Control CoreUIEventButton buttonTextObject " + container + "Control");
+		Program.Run("set " + container + "Control CoreUIEventButton coreUIWidget " + container + "Control");
+		Program.Run("set " + container + "Control CoreUIEventButton buttonText Go");
+		Program.Run("set " + container + "Control CoreUIEventButton activeForegroundColor 1,0,0");
+		Program.Run("set " + container + "Control CoreUIEventButton setMainInfoBoxTerm true");
+		Program.Run("set " + container + "Control CoreUIEventButton termID talvirix_information");
+		Program.Frames(20);
+		CoreUIWidget info = Find(container + "Info").GetComponent<CoreUIWidget>();
+		CoreUIWidget control = Find(container + "Control").GetComponent<CoreUIWidget>();
+		try{
+			CoreUIWidget.informationDisplayType = CoreUIWidgetDisplayType.Minimal;
+			Program.Frames(20);
+			Assert.Equal(1, info.hidingPercent);
+			Assert.Equal(0, control.hidingPercent);
+			CoreUIWidget.informationDisplayType = CoreUIWidgetDisplayType.Medium;
+			CoreUIWidget.controlDisplayType = CoreUIWidgetDisplayType.Hidden;
+			Program.Frames(20);
+			Assert.Equal(0, info.hidingPercent);
+			Assert.Equal(1, control.hidingPercent);
+			CoreUIWidget.controlDisplayType = CoreUIWidgetDisplayType.Full;
+			CoreUIEventButton button = control.GetComponent<CoreUIEventButton>();
+			button.hidden = true;
+			Program.Frames(20);
+			Assert.Equal(1, control.hidingPercent);
+			button.hidden = false;
+
+			button.isActive = true;
+			Text text = control.GetComponent<Text>();
+			Assert.Equal("Go", text.text);
+			Assert.Equal(Color.red, text.color);
+			Program.Run("call " + container + "Control CoreUIEventButton CallEvent");
+			Assert.Equal("talvirix_information", CoreUIMainInfoboxContent.languageTerm.name);
+		}
+		finally{
+			CoreUIWidget.informationDisplayType = CoreUIWidget.controlDisplayType = CoreUIWidgetDisplayType.Full;
 		}
 	}
 
