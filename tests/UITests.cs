@@ -185,6 +185,8 @@ public class UITests{
 		Program.Run("type " + path + "fromInputField me@host.example");
 		Program.Run("type " + path + "toInputField you@host.example");
 		Assert.False(mail.fromErrorContentTextSetter.gameObject.activeInHierarchy);
+		Assert.Equal("Blood pressure", mail.subjectInputField.text);
+		Assert.Equal(Screen.width, mail.preview.texture.width);
 		Program.Run("type " + path + "commentInputField Look at this");
 		send.button.onClick.Invoke();
 		FramesUntil(() => mail.okButton.gameObject.activeInHierarchy);
@@ -194,6 +196,8 @@ public class UITests{
 		Assert.Contains("adr=you%40host.example", sent);
 		Assert.Contains("from=me%40host.example", sent);
 		Assert.Contains("add=Look+at+this", sent);
+		Assert.Contains("subject=Blood+pressure", sent);
+		Assert.Contains("text=%0ABlood+pressure+is+the+pressure", sent);
 		Program.Run("click " + path + "sendingPanel/okButton");
 		Program.Frames(20);
 		Assert.Null(CoreUIMainInfoboxContent.instance.infobox.transform.parent.Find("MailInfobox"));
@@ -222,6 +226,7 @@ public class UITests{
 		InProcess.Start();
 		CoreUIInfoboxManager.CreateMainInfobox();
 		Program.Frames(20);
+		CoreUIMainInfoboxContent.languageTerm = CoreLanguage.GetLanguageTerm("talvirix_information");
 		CoreUIMainInfoboxContent.instance.ShowOptionsContent();
 		Program.Frames(2);
 		Option("share").ButtonClick();
@@ -265,9 +270,9 @@ public class UITests{
 	}
 
 	[Theory]
-	[InlineData("1.2", "1.2")]
-	[InlineData("0.9", null)]
-	public void TheUpdateEntryOffersANewerVersionWithDownloadOrSaysNoUpdate(string version, string offered){
+	[InlineData("1.2", true)]
+	[InlineData("0.9", false)]
+	public void TheUpdateEntryOffersANewerVersionWithDownloadOrSaysNoUpdate(string version, bool newer){
 		LocalServer.Answer(("/data/versions.xml", "<VersionEntries><entries>"
 			+ "<VersionEntry id=\"OtherApp\" version=\"3.0\" download=\"http://other.example/\" whatsNew=\"Other\" />"
 			+ "<VersionEntry id=\"MyBloodPressure\" version=\"" + version + "\" download=\"http://download.example/mbp\" whatsNew=\"Charts\" />"
@@ -287,13 +292,13 @@ public class UITests{
 		FramesUntil(() => CoreUIUpdateInfoboxContent.instance != null);
 		Program.Frames(20);
 		CoreUIUpdateInfoboxContent update = CoreUIUpdateInfoboxContent.instance;
-		if(offered == null){
+		if(!newer){
 			Assert.Equal("You are using the latest version.", update.description.textField.text);
 			Assert.False(update.content.gameObject.activeSelf);
 			return;
 		}
 		Assert.Equal("1.0", update.currentVersion.textField.text);
-		Assert.Equal(offered, update.newVersion.textField.text);
+		Assert.Equal("1.2", update.newVersion.textField.text);
 		Assert.Equal("Charts", update.whatsNew.textField.text);
 		System.IO.StringWriter console = new System.IO.StringWriter();
 		System.IO.TextWriter old = Console.Out;
