@@ -125,6 +125,9 @@ public static class UIPrefabs{
 		mail.sendingDetails = TextSetter(mail.sendingPanel.transform, "sendingDetails");
 		mail.okButton = TextButton(mail.sendingPanel.transform, "okButton");
 		mail.okButton.button.onClick.AddListener(Listener<UnityAction>(mail, nameof(CoreUIMailInfoboxContent.OKButtonClick)));
+		Set(mail.okButton.textSetter, "_useLanguageTerm", true);
+		Set(mail.okButton.textSetter, "_termID", "core_system");
+		Set(mail.okButton.textSetter, "_languageTermParagraphID", "ok");
 		}
 
 	private static void SceneSelection(){

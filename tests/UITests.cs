@@ -84,17 +84,11 @@ public class UITests{
 		InProcess.Start();
 		CoreUIInfoboxManager.CreateMainInfobox();
 		Program.Frames(20);
-		CoreUIMainInfoboxContent.instance.ShowOptionsContent();
-		Program.Frames(2);
 		bool muted = CoreBasePrefs.soundMuted;
-		Option("sound").ButtonClick();
+		Options("sound");
 		Assert.NotEqual(muted, CoreBasePrefs.soundMuted);
 		Assert.Same(CoreUILayout.uiElements[muted ? 24 : 23], Option("sound").image.sprite);
-		Option("sound").ButtonClick();
-		Option("system").ButtonClick();
-		Program.Frames(2);
-		Option("version_info").ButtonClick();
-		Program.Frames(2);
+		Options("sound", "system", "version_info");
 		CoreUIVersionsInfoboxContent versions = CoreUIMainInfoboxContent.instance.GetComponentInChildren<CoreUIVersionsInfoboxContent>();
 		Assert.Contains(versions.GetComponentsInChildren<Text>(), t => t.text == "\tCoreUI");
 		Assert.Contains(versions.GetComponentsInChildren<Text>(), t => t.text == CoreUI.moduleVersion);
@@ -137,7 +131,8 @@ public class UITests{
 		Program.Frames(1);
 		LayoutElement element = Find(sized).GetComponent<LayoutElement>();
 		Assert.Equal(30f, element.preferredHeight);
-		OpenLayout();
+		Options("layout");
+		Program.Frames(20);
 		Program.Run("slide " + layout + "textScrollBar 1");
 		Assert.Equal(2 * size, title.fontSize);
 		Program.Run("click " + boxes + "LayoutInfobox/panel/CoreUITextButton(Clone)");
@@ -145,7 +140,8 @@ public class UITests{
 		Assert.Null(Find(boxes + "LayoutInfobox"));
 		Assert.Equal(size, title.fontSize);
 
-		OpenLayout();
+		Options("layout");
+		Program.Frames(20);
 		Program.Run("slide " + layout + "layoutScrollBar 0");
 		Assert.Equal(15f, element.preferredHeight);
 		Program.Run("click " + boxes + "LayoutInfobox/panel/CoreUITextButtonHighlighted(Clone)");
@@ -154,22 +150,20 @@ public class UITests{
 		Assert.Equal(0f, PlayerPrefs.GetFloat("coreUILayouot_layoutSize", 1));
 		Assert.Equal(0.5f, PlayerPrefs.GetFloat("coreUILayouot_textSize", 1));
 
-		CoreUIMainInfoboxContent.instance.ShowOptionsContent();
-		Program.Frames(2);
-		foreach(string entry in new[]{"system", "settings", "reset"}){
-			Option(entry).ButtonClick();
-			Program.Frames(2);
-		}
+		Options("system", "settings", "reset");
 		Assert.False(PlayerPrefs.HasKey("coreUILayouot_layoutSize"));
 		Assert.Equal(30f, element.preferredHeight);
 		Assert.Equal("system", CoreUIOptionsMenu.currentOptionsEntry.uniqueId);
 	}
 
-	private static void OpenLayout(){
+	/// <summary>Shows the main infobox's options menu and clicks the entries in turn.</summary>
+	private static void Options(params string[] entries){
 		CoreUIMainInfoboxContent.instance.ShowOptionsContent();
 		Program.Frames(2);
-		Option("layout").ButtonClick();
-		Program.Frames(20);
+		foreach(string entry in entries){
+			Option(entry).ButtonClick();
+			Program.Frames(2);
+		}
 	}
 
 	[Fact]
@@ -191,6 +185,7 @@ public class UITests{
 		send.button.onClick.Invoke();
 		FramesUntil(() => mail.okButton.gameObject.activeInHierarchy);
 		Assert.Equal(Color.green, mail.sendingText.textField.color);
+		Assert.Equal("OK", mail.okButton.text.text);
 		Assert.Contains("JFIF", LocalServer.received["/bodyxqmailer/img.php"]);
 		string sent = LocalServer.received["/bodyxqmailer/mail.php"];
 		Assert.Contains("adr=you%40host.example", sent);
@@ -227,11 +222,7 @@ public class UITests{
 		CoreUIInfoboxManager.CreateMainInfobox();
 		Program.Frames(20);
 		CoreUIMainInfoboxContent.languageTerm = CoreLanguage.GetLanguageTerm("talvirix_information");
-		CoreUIMainInfoboxContent.instance.ShowOptionsContent();
-		Program.Frames(2);
-		Option("share").ButtonClick();
-		Program.Frames(2);
-		Option("mail").ButtonClick();
+		Options("share", "mail");
 		Program.Frames(20);
 		return CoreUIInfoboxManager.instance.GetComponentInChildren<CoreUIMailInfoboxContent>();
 	}
@@ -286,9 +277,7 @@ public class UITests{
 		}
 		CoreUIInfoboxManager.CreateMainInfobox();
 		Program.Frames(20);
-		CoreUIMainInfoboxContent.instance.ShowOptionsContent();
-		Program.Frames(2);
-		Option("update").ButtonClick();
+		Options("update");
 		FramesUntil(() => CoreUIUpdateInfoboxContent.instance != null);
 		Program.Frames(20);
 		CoreUIUpdateInfoboxContent update = CoreUIUpdateInfoboxContent.instance;
@@ -330,10 +319,7 @@ public class UITests{
 		Text title = CoreUIMainInfoboxContent.instance.infobox.titleTextSetter.textField;
 		Assert.Equal("Test heart", title.text);
 
-		CoreUIMainInfoboxContent.instance.ShowOptionsContent();
-		Program.Frames(2);
-		Option("language").ButtonClick();
-		Program.Frames(2);
+		Options("language");
 		Assert.Equal(new[]{"English", "Deutsch"}, Array.ConvertAll(CoreUIMainInfoboxContent.instance.GetComponentsInChildren<CoreUIOptionsButton>(), b => b.text.text)[..^1]);
 		try{
 			Option("language_german").ButtonClick();
