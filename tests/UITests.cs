@@ -237,12 +237,13 @@ public class UITests{
 	}
 
 	[Fact]
-	public void NewNewsOpenTheNewsBoxWhichPagesThroughTheRelevantEntries(){
+	public void NewNewsOpenTheNewsBoxWhichPagesThroughTheRelevantEntriesAndTheOptionsEntryOpensItAgain(){
 		LocalServer.Answer(("/data/news2.xml", "<NewsContainer>"
 			+ "<News date=\"2026-12-01\" relevance=\"all\"><Paragraph text=\"Charts\" /><Paragraph text=\"Export\" /></News>"
 			+ "<News date=\"2026-11-01\" relevance=\"OtherApp\"><Paragraph text=\"Other\" /></News>"
 			+ "<News date=\"2026-10-01\" relevance=\"OtherApp,MyBloodPressure\"><Paragraph text=\"Cuffs\" /></News></NewsContainer>"));
 		InProcess.Start();
+		CoreUIInfoboxManager.CreateMainInfobox();
 		CoreNewsManager.LoadNews();
 		FramesUntil(() => CoreUINewsInfoboxContent.instance != null);
 		Program.Frames(20);
@@ -258,6 +259,11 @@ public class UITests{
 		Assert.Equal(new[]{"Cuffs"}, Array.ConvertAll(news.contentContainer.GetComponentsInChildren<Text>(), t => t.text));
 		Assert.False(buttons[0].button.interactable);
 		Assert.True(buttons[1].button.interactable);
+		news.infobox.Close();
+		Program.Frames(20);
+		Options("news");
+		Program.Frames(20);
+		Assert.Equal("1/2 - 2026-12-01", CoreUINewsInfoboxContent.instance.dateText.textField.text);
 	}
 
 	[Theory]
