@@ -167,7 +167,7 @@ public class UITests{
 	}
 
 	[Fact]
-	public void TheMailBoxRefusesABadAddressAndSendsTheScreenshotAndTheText(){
+	public void TheMailBoxRefusesBadCharactersAndAddressesAndSendsTheScreenshotAndTheText(){
 		LocalServer.Answer(("/bodyxqmailer/img.php", "ok"), ("/bodyxqmailer/mail.php", "ok"));
 		CoreUIMailInfoboxContent mail = OpenMail();
 		string path = Program.Path(mail.transform) + "/";
@@ -176,7 +176,8 @@ public class UITests{
 		Assert.True(mail.fromErrorContentTextSetter.gameObject.activeInHierarchy);
 		CoreUITextButton send = mail.infobox.panel.GetComponentsInChildren<CoreUITextButton>()[1];
 		Assert.False(send.button.interactable);
-		Program.Run("type " + path + "fromInputField me@host.example");
+		Program.Run("type " + path + "fromInputField m<e+x@ho+st.example");
+		Assert.Equal("me+x@host.example", mail.fromInputField.text);
 		Program.Run("type " + path + "toInputField you@host.example");
 		Assert.False(mail.fromErrorContentTextSetter.gameObject.activeInHierarchy);
 		Assert.Equal("Blood pressure", mail.subjectInputField.text);
@@ -189,7 +190,7 @@ public class UITests{
 		Assert.Contains("JFIF", LocalServer.received["/bodyxqmailer/img.php"]);
 		string sent = LocalServer.received["/bodyxqmailer/mail.php"];
 		Assert.Contains("adr=you%40host.example", sent);
-		Assert.Contains("from=me%40host.example", sent);
+		Assert.Contains("from=me%2Bx%40host.example", sent);
 		Assert.Contains("add=Look+at+this", sent);
 		Assert.Contains("subject=Blood+pressure", sent);
 		Assert.Contains("text=%0ABlood+pressure+is+the+pressure", sent);
