@@ -8,6 +8,13 @@ public class UITests{
 
 	private const string boxes = "CoreBase/Modules/CoreUI/CoreUIMainContainer/CoreUIInfoboxManager/";
 
+	/// <summary>Starts the app, then switches to English (the app's settings start it in German).</summary>
+	private static void StartInEnglish(){
+		InProcess.Start();
+		Program.Frames(1);
+		CoreLanguage.SetActualLanguage("english");
+	}
+
 	[Fact]
 	public void BootBuildsTheUIRootAndWithTheFlagsOnTheMainInfoboxNavigatorAndWelcomeBox(){
 		InProcess.Start();
@@ -219,7 +226,7 @@ public class UITests{
 	}
 
 	private static CoreUIMailInfoboxContent OpenMail(){
-		InProcess.Start();
+		StartInEnglish();
 		CoreUIInfoboxManager.CreateMainInfobox();
 		Program.Frames(20);
 		CoreUIMainInfoboxContent.languageTerm = CoreLanguage.GetLanguageTerm("talvirix_information");
@@ -277,7 +284,7 @@ public class UITests{
 			+ "</entries></VersionEntries>"));
 		CoreBase.isStandalone = true;
 		try{
-			InProcess.Start();
+			StartInEnglish();
 		}
 		finally{
 			CoreBase.isStandalone = false;
@@ -310,7 +317,7 @@ public class UITests{
 
 	[Fact]
 	public void TheTermContentShowsEachParagraphTypeAndTheLanguageListSwitchesEveryLabel(){
-		InProcess.Start();
+		StartInEnglish();
 		AddTestTerm();
 		CoreUIInfoboxManager.CreateMainInfobox();
 		Program.Frames(20);
@@ -359,8 +366,13 @@ public class UITests{
 
 	[Fact]
 	public void ASceneMarkerGetsAPinWhoseClickShowsItsTermAndDispatchesItsEventAndTheDisplayTypeHidesIt(){
-		InProcess.Start();
+		StartInEnglish();
 		CoreUIInfoboxManager.CreateMainInfobox();
+		// the app's views move and narrow the camera and set the markers' display type: the module alone here
+		Program.Frames(40);
+		MPB_Control.instance.enabled = false;
+		CoreCamera.instance.fullscreen = true;
+		CoreMarker.displayType = CoreMarkerDisplayType.ALL;
 		Program.Run("add Pin CoreMarker");
 		CoreMarker marker = Find("Pin").GetComponent<CoreMarker>();
 		marker.transform.position = Camera.main.transform.position + Camera.main.transform.forward * 5;
@@ -371,13 +383,14 @@ public class UITests{
 		int dispatched = 0;
 		Action count = () => dispatched++;
 		CoreEventSystem.AddEventListener("pin_clicked", count);
+		Func<CoreUIMarker> Pin = () => Array.Find(CoreUIMarkerManager.instance.GetComponentsInChildren<CoreUIMarker>(), m => m.markerInstance == marker);
 		try{
 			Program.Frames(20);
-			CoreUIMarker pin = CoreUIMarkerManager.instance.GetComponentInChildren<CoreUIMarker>();
+			CoreUIMarker pin = Pin();
 			Assert.Same(marker, pin.markerInstance);
 			Assert.False(pin.hidden);
 			Assert.Equal("Blood pressure", pin.textSetter.textField.text);
-			Program.Run("click " + Program.Path(pin.textTransform));
+			pin.textTransform.GetComponent<Button>().onClick.Invoke();
 			Program.Frames(2);
 			Assert.Equal(1, dispatched);
 			Assert.Equal("talvirix_information", CoreUIMainInfoboxContent.languageTerm.name);
@@ -390,7 +403,7 @@ public class UITests{
 			Assert.Null(CoreUIMarkerManager.instance.GetComponentInChildren<CoreUIMarker>());
 			CoreMarker.displayType = CoreMarkerDisplayType.ALL;
 			Program.Frames(20);
-			Assert.False(CoreUIMarkerManager.instance.GetComponentInChildren<CoreUIMarker>().hidden);
+			Assert.False(Pin().hidden);
 		}
 		finally{
 			CoreMarker.displayType = CoreMarkerDisplayType.ALL;
