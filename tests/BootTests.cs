@@ -32,6 +32,8 @@ public class BootTests{
 		Assert.True(CoreModuleManager.ModuleInstalled("CoreBase"));
 		Assert.True(CoreModuleManager.ModuleInstalled("CoreCamera"));
 		Assert.True(CoreModuleManager.ModuleInstalled("CoreUI"));
+		// the first frames take in the screen that the last test in this process left
+		Program.Frames(2);
 		int changes = 0;
 		CoreEventSystem.AddEventListener(CoreScreenEvent.RESOLUTION_CHANGE, () => changes++);
 		Program.Frames(2);
