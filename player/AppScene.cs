@@ -2,7 +2,6 @@
 // controller on a canvas of its own, the children that its fields reference (Scenes.Fill), and what
 // the scene says beyond that: shared references, the buttons' and sliders' listeners, term ids, the
 // chart's colours. Art that the project lacks (backgrounds, icons) is left blank.
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -45,7 +44,7 @@ public static class AppScene{
 		foreach(CoreCameraTransitionInstance view in new[]{control.transitionBaseView, control.transitionHeartDetail, control.transitionArterieDetail,
 			control.transitionMuscleCell, control.transitionEndothelCell, control.transitionHeartMuscleCell}){
 			view.coreCameraTransition.goalValues = new CoreCameraValues{zoom = zoom -= 2};
-			typeof(CoreCameraTransitionInstance).GetField("gotValues", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, true);
+			UIPrefabs.Set(view, "gotValues", true);
 			}
 		control.heartRotator.target = control.heartObject.transform;
 		control.arterieRotator.target = control.arterieObject.transform;
@@ -235,8 +234,8 @@ public static class AppScene{
 	/// <summary>A paragraph of talvirix_texts on the text's setter, as the scene file sets it.</summary>
 	private static void Term(Component text, string paragraph){
 		CoreUITextSetter setter = text.GetComponent<CoreUITextSetter>();
-		foreach((string field, object value) in new (string, object)[]{("_useLanguageTerm", true), ("_termID", "talvirix_texts"), ("_languageTermParagraphID", paragraph)}){
-			typeof(CoreUITextSetter).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(setter, value);
-			}
+		UIPrefabs.Set(setter, "_useLanguageTerm", true);
+		UIPrefabs.Set(setter, "_termID", "talvirix_texts");
+		UIPrefabs.Set(setter, "_languageTermParagraphID", paragraph);
 		}
 	}

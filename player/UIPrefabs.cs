@@ -303,7 +303,7 @@ public static class UIPrefabs{
 		}
 
 	/// <summary>Sets a serialized field as the prefab file holds it (their properties would run the UI code).</summary>
-	private static void Set(Component component, string field, object value){
+	internal static void Set(Component component, string field, object value){
 		component.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(component, value);
 		}
 
