@@ -243,7 +243,7 @@ namespace UnityEngine{
 			mainTexture = source.mainTexture;
 			renderQueue = source.renderQueue;
 			}
-		public readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+		internal readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		public void SetFloat(string name, float value){
 			floats[name] = value;
 			}
@@ -337,7 +337,7 @@ namespace UnityEngine{
 			}
 		public void SetBool(string name, bool value){
 			}
-		public float normalizedTime;
+		internal float normalizedTime;
 		public void ForceStateNormalizedTime(float normalizedTime){
 			this.normalizedTime = normalizedTime;
 			}
