@@ -40,10 +40,10 @@ public static class AppScene{
 		control.backButton = Scenes.Child<CanvasGroup>(control, "backButton").gameObject.AddComponent<CoreUIObject>();
 		control.soundButton = Scenes.Child<CanvasGroup>(control, "soundButton").gameObject.AddComponent<CoreUIObject>();
 		Scenes.Fill(control);
-		float zoom = 12;
+		float zoom = 11;
 		foreach(CoreCameraTransitionInstance view in new[]{control.transitionBaseView, control.transitionHeartDetail, control.transitionArterieDetail,
 			control.transitionMuscleCell, control.transitionEndothelCell, control.transitionHeartMuscleCell}){
-			view.coreCameraTransition.goalValues = new CoreCameraValues{zoom = zoom -= 2};
+			view.coreCameraTransition.goalValues = new CoreCameraValues{zoom = zoom -= 1};
 			UIPrefabs.Set(view, "gotValues", true);
 			}
 		control.heartRotator.target = control.heartObject.transform;
