@@ -233,9 +233,6 @@ public static class AppScene{
 
 	/// <summary>A paragraph of talvirix_texts on the text's setter, as the scene file sets it.</summary>
 	private static void Term(Component text, string paragraph){
-		CoreUITextSetter setter = text.GetComponent<CoreUITextSetter>();
-		UIPrefabs.Set(setter, "_useLanguageTerm", true);
-		UIPrefabs.Set(setter, "_termID", "talvirix_texts");
-		UIPrefabs.Set(setter, "_languageTermParagraphID", paragraph);
+		UIPrefabs.Term(text.GetComponent<CoreUITextSetter>(), "talvirix_texts", paragraph);
 		}
 	}

@@ -125,9 +125,7 @@ public static class UIPrefabs{
 		mail.sendingDetails = TextSetter(mail.sendingPanel.transform, "sendingDetails");
 		mail.okButton = TextButton(mail.sendingPanel.transform, "okButton");
 		mail.okButton.button.onClick.AddListener(Listener<UnityAction>(mail, nameof(CoreUIMailInfoboxContent.OKButtonClick)));
-		Set(mail.okButton.textSetter, "_useLanguageTerm", true);
-		Set(mail.okButton.textSetter, "_termID", "core_system");
-		Set(mail.okButton.textSetter, "_languageTermParagraphID", "ok");
+		Term(mail.okButton.textSetter, "core_system", "ok");
 		}
 
 	private static void SceneSelection(){
@@ -305,6 +303,13 @@ public static class UIPrefabs{
 	/// <summary>Sets a serialized field as the prefab file holds it (their properties would run the UI code).</summary>
 	internal static void Set(Component component, string field, object value){
 		component.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(component, value);
+		}
+
+	/// <summary>A paragraph of a term on the setter, as the prefab or scene file sets it.</summary>
+	internal static void Term(CoreUITextSetter setter, string termID, string paragraph){
+		Set(setter, "_useLanguageTerm", true);
+		Set(setter, "_termID", termID);
+		Set(setter, "_languageTermParagraphID", paragraph);
 		}
 
 	private static RectTransform Rect(Component parent, string name, Vector2 anchorMin, Vector2 anchorMax, float height){

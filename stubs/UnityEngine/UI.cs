@@ -245,6 +245,13 @@ namespace UnityEngine.UI{
 		public bool interactable = true;
 		public ColorBlock colors = new ColorBlock{normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.white, disabledColor = Color.white, colorMultiplier = 1};
 		public Graphic targetGraphic;
+		/// <summary>A slider's or scrollbar's value: kept, and its listeners told, when it changes.</summary>
+		protected static void SetValue(ref float field, float value, UnityEvent<float> changed){
+			if(value != field){
+				field = value;
+				changed.Invoke(value);
+				}
+			}
 		public Selectable FindSelectableOnDown(){
 			Selectable best = null;
 			float bestDistance = float.MaxValue;
@@ -278,13 +285,7 @@ namespace UnityEngine.UI{
 		public float maxValue = 1;
 		public RectTransform handleRect;
 		private float valueField;
-		public float value{get{return valueField;}set{
-			float v = Mathf.Clamp(value, minValue, maxValue);
-			if(v != valueField){
-				valueField = v;
-				onValueChanged.Invoke(v);
-				}
-			}}
+		public float value{get{return valueField;}set{SetValue(ref valueField, Mathf.Clamp(value, minValue, maxValue), onValueChanged);}}
 		}
 
 	public class Scrollbar : Selectable{
@@ -294,13 +295,7 @@ namespace UnityEngine.UI{
 		public float size = 0.2f;
 		public RectTransform handleRect;
 		private float valueField;
-		public float value{get{return valueField;}set{
-			float v = Mathf.Clamp01(value);
-			if(v != valueField){
-				valueField = v;
-				onValueChanged.Invoke(v);
-				}
-			}}
+		public float value{get{return valueField;}set{SetValue(ref valueField, Mathf.Clamp01(value), onValueChanged);}}
 		}
 
 	public class InputField : Selectable, IPointerClickHandler{

@@ -1,33 +1,8 @@
 // Stand-in for the startechplus.ble Bluetooth LE plug-in: the iOS bridge, which BluetoothManager picks
-// on iOS. That device bridge does not exist on this platform, so it reports nothing.
-using System;
-
+// on iOS. That device bridge does not exist on this platform, so it reports nothing (DeviceBleBridge).
 namespace startechplus.ble
 {
-	public class iOSBleBridge : IBleBridge
+	public class iOSBleBridge : DeviceBleBridge
 	{
-		public void Startup(bool asCentral, Action startupAction, Action<string> errorAction, Action<string> stateUpdateAction, Action<string, string> didUpdateRssiAction)
-		{
-		}
-
-		public void ScanForPeripheralsWithServiceUUIDs(string[] serviceUUIDs, Action<string, string> discoveredAction)
-		{
-		}
-
-		public void ConnectToPeripheralWithIdentifier(string peripheralId, Action<string, string> connectedAction, Action<string, string> discoveredServiceAction, Action<string, string, string> discoveredCharacteristicAction, Action<string, string, string, string> discoveredDescriptorAction, Action<string, string> disconnectedAction)
-		{
-		}
-
-		public void DisconnectFromPeripheralWithIdentifier(string peripheralId, Action<string, string> disconnectedAction)
-		{
-		}
-
-		public void SubscribeToCharacteristicWithIdentifiers(string peripheralId, string service, string characteristic, Action<string, string, string> notificationStateAction, Action<string, string, string, byte[]> valueAction, bool isIndication)
-		{
-		}
-
-		public void WriteCharacteristicWithIdentifiers(string peripheralId, string service, string characteristic, byte[] data, int length, bool withResponse, Action<string, string, string> didWriteAction)
-		{
-		}
 	}
 }
