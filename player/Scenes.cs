@@ -93,11 +93,12 @@ public static class Scenes{
 		return child.AddComponent<T>();
 		}
 
-	/// <summary>Gives a text the CoreUITextSetter that sets it.</summary>
+	/// <summary>Gives a text the CoreUITextSetter that sets it; its text is empty, as a scene's serialized string is.</summary>
 	internal static CoreUITextSetter Setter(Text text){
 		CoreUITextSetter setter = text.gameObject.AddComponent<CoreUITextSetter>();
 		setter.textField = text;
 		setter.rectTransform = text.rectTransform;
+		UIPrefabs.Set(setter, "_text", "");
 		return setter;
 		}
 

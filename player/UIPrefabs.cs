@@ -255,11 +255,7 @@ public static class UIPrefabs{
 
 	/// <summary>A text with its CoreUITextSetter.</summary>
 	private static CoreUITextSetter TextSetter(Transform parent, string name){
-		Text text = Scenes.Child<Text>(parent, name);
-		CoreUITextSetter setter = text.gameObject.AddComponent<CoreUITextSetter>();
-		setter.textField = text;
-		setter.rectTransform = text.rectTransform;
-		return setter;
+		return Scenes.Setter(Scenes.Child<Text>(parent, name));
 		}
 
 	private static CoreUITextSetter TextSetter(Component parent, string name){
