@@ -24,7 +24,7 @@ public static class AppScene{
 		control.controlBluthochdruck = Scenes.Fill(control.arterieObject.AddComponent<ControlBluthochdruck>());
 		control.schnittControl = Scenes.Fill(new GameObject("ArterieSchnitt").AddComponent<ControlBluthochdruckSchnitt>());
 		control.arterieObjectSchnitt = control.schnittControl.gameObject;
-		control.controlMuscleCell = new GameObject("HeartMuscleCell").AddComponent<ControlHeartMuscleCell>();
+		control.controlMuscleCell = Scenes.Fill(new GameObject("HeartMuscleCell").AddComponent<ControlHeartMuscleCell>());
 		settings.heartComplete = Scenes.Child<Transform>(control.heartObject.transform, "HeartComplete").gameObject;
 		settings.heartCut = Scenes.Child<Transform>(control.heartObject.transform, "HeartCut").gameObject;
 		new GameObject("OscilloControl").AddComponent<OscilloControl>().animators = new[]{control.heartObject.AddComponent<HeartAnimatorBase>()};
@@ -39,6 +39,8 @@ public static class AppScene{
 		Scenes.Child<CanvasGroup>(control.infobox.content, "TALVIRIXInfoboxContent").gameObject.AddComponent<TALVIRIXInfoboxContent>();
 		control.backButton = Scenes.Child<CanvasGroup>(control, "backButton").gameObject.AddComponent<CoreUIObject>();
 		control.soundButton = Scenes.Child<CanvasGroup>(control, "soundButton").gameObject.AddComponent<CoreUIObject>();
+		// one state text: RefreshTexts reloads it as statusTextSetter, SetState sets its paragraph as stateTextSetter
+		control.statusTextSetter = control.stateTextSetter = Scenes.Setter(Scenes.Child<Text>(control, "stateTextSetter"));
 		Scenes.Fill(control);
 		float zoom = 11;
 		foreach(CoreCameraTransitionInstance view in new[]{control.transitionBaseView, control.transitionHeartDetail, control.transitionArterieDetail,

@@ -1,6 +1,6 @@
 // The start: does the host's part for the app's scripts. It registers the app's scenes and
 // prefabs (Scenes.cs), loads the app's scene, runs frames at 30 per second of game time and reads
-// the commands of shared/DESIGN.md from standard input or from a script file.
+// the commands of README.md from standard input or from a script file.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -177,16 +177,15 @@ public static class Program{
 
 	public static GameObject Find(string path, bool make = false){
 		string[] parts = path.Split('/');
-		GameObject root = Engine.roots.FirstOrDefault(r => r.name == parts[0]);
-		if(root == null && make){
-			root = new GameObject(parts[0]);
+		Transform t = Child(Engine.roots.Select(r => r.transform), parts[0]);
+		if(t == null && make){
+			t = new GameObject(parts[0]).transform;
 			}
-		if(root == null){
+		if(t == null){
 			throw new ArgumentException("no object " + path);
 			}
-		Transform t = root.transform;
 		for(int i = 1; i < parts.Length; i++){
-			Transform next = t.Find(parts[i]);
+			Transform next = Child(t.Cast<Transform>(), parts[i]);
 			if(next == null && make){
 				next = new GameObject(parts[i]).transform;
 				next.SetParent(t, false);
@@ -194,6 +193,15 @@ public static class Program{
 			t = next ?? throw new ArgumentException("no object " + path);
 			}
 		return t.gameObject;
+		}
+
+	/// <summary>The object of that name among the given siblings; NAME#N is the N-th active one, in the order show lists them.</summary>
+	private static Transform Child(IEnumerable<Transform> siblings, string name){
+		int mark = name.LastIndexOf('#');
+		if(mark < 0 || !int.TryParse(name.Substring(mark + 1), out int n)){
+			return siblings.FirstOrDefault(s => s.name == name);
+			}
+		return siblings.Where(s => s.name == name.Substring(0, mark) && s.gameObject.activeSelf).ElementAtOrDefault(n - 1);
 		}
 
 	private static T Get<T>(GameObject go) where T : Component{
@@ -262,13 +270,24 @@ public static class Program{
 		if(!go.activeInHierarchy){
 			Console.WriteLine(Path(go.transform) + " is inactive");
 			}
-		else if(!button.interactable){
+		else if(!Reachable(button)){
 			Console.WriteLine(Path(go.transform) + " is not interactable");
 			}
 		else{
 			Console.WriteLine("clicked " + Path(go.transform));
 			button.onClick.Invoke();
 			}
+		}
+
+	/// <summary>Whether the engine's pointer can press the button: interactable, under no CanvasGroup that is not interactable or blocks no raycasts.</summary>
+	private static bool Reachable(Button button){
+		for(Transform t = button.transform; t != null; t = t.parent){
+			CanvasGroup group = t.GetComponent<CanvasGroup>();
+			if(group != null && (!group.interactable || !group.blocksRaycasts)){
+				return false;
+				}
+			}
+		return button.interactable;
 		}
 
 	private static void Call(string[] words){
@@ -303,7 +322,7 @@ public static class Program{
 					parts.Add("input \"" + field.text + "\"");
 					break;
 				case Button button:
-					parts.Add(button.interactable ? "button" : "button (not interactable)");
+					parts.Add(Reachable(button) ? "button" : "button (not interactable)");
 					break;
 				case Image image:
 					parts.Add("image " + image.color + (image.sprite != null ? " sprite " + image.sprite.name : ""));

@@ -45,8 +45,8 @@ public static class Scenes{
 			}
 		CameraInput(cameraInput, CoreCameraInput.ActionType.Zoom, CoreInputRule.MouseRules.ScrollWheel, -1);
 		foreach((KeyCode key, CoreCameraInput.ActionType action, float value) in new[]{
-			(KeyCode.LeftArrow, CoreCameraInput.ActionType.RotateHorizontal, -10f), (KeyCode.RightArrow, CoreCameraInput.ActionType.RotateHorizontal, 10f),
-			(KeyCode.UpArrow, CoreCameraInput.ActionType.RotateVertical, 10f), (KeyCode.DownArrow, CoreCameraInput.ActionType.RotateVertical, -10f)}){
+			(KeyCode.LeftArrow, CoreCameraInput.ActionType.RotateHorizontal, -0.005f), (KeyCode.RightArrow, CoreCameraInput.ActionType.RotateHorizontal, 0.005f),
+			(KeyCode.UpArrow, CoreCameraInput.ActionType.RotateVertical, 0.005f), (KeyCode.DownArrow, CoreCameraInput.ActionType.RotateVertical, -0.005f)}){
 			CoreCameraInput input = Child<CoreCameraInput>(cameraInput.transform, key.ToString());
 			input.actionType = action;
 			input.valueMultiplier = value;
@@ -61,14 +61,15 @@ public static class Scenes{
 		Prefab("CoreCameraLight", typeof(Light), typeof(CoreCameraLight));
 		CoreCameraColorBlend blend = Fill(Prefab("CoreCameraColorBlend", typeof(Canvas), typeof(CoreCameraColorBlend)).GetComponent<CoreCameraColorBlend>());
 		blend.canvas = blend.GetComponent<Canvas>();
+		blend.SetColor(Color.clear);
 		UIPrefabs.Register();
 		}
 
-	/// <summary>A camera input that holds while the mouse button is down (none for -1) and gives the rule's value.</summary>
+	/// <summary>A camera input that holds while the mouse button is down (none for -1) and gives the rule's value, a move as a share of the screen.</summary>
 	private static void CameraInput(GameObject parent, CoreCameraInput.ActionType action, CoreInputRule.MouseRules rule, int button){
 		CoreCameraInput input = Child<CoreCameraInput>(parent.transform, action + (button > 0 ? " " + button : ""));
 		input.actionType = action;
-		CoreInputRule value = new CoreInputRule{ruleType = CoreInputRule.RuleType.Mouse, mouseRule = rule};
+		CoreInputRule value = new CoreInputRule{ruleType = CoreInputRule.RuleType.Mouse, mouseRule = rule, screenRelativeValues = true};
 		input.rules = button < 0 ? new[]{value} : new[]{new CoreInputRule{ruleType = CoreInputRule.RuleType.Mouse, mouseRule = CoreInputRule.MouseRules.Hold, mouseButton = button}, value};
 		input.ruleValueIndex = input.rules.Length - 1;
 		}

@@ -186,7 +186,7 @@ public class CoreUIOptionsMenu
     private static void NewsCallFunction(object o)
     {
 
-        if (CoreUINewsInfoboxContent.instance != null)
+        if (CoreUIMainInfoboxContent.instance != null)
         {
             CoreUIMainInfoboxContent.instance.ShowLanguageTermContent();
         }
@@ -196,7 +196,7 @@ public class CoreUIOptionsMenu
 
     private static void UpdateCallFunction(object o)
     {
-        if (CoreUINewsInfoboxContent.instance != null)
+        if (CoreUIMainInfoboxContent.instance != null)
         {
             CoreUIMainInfoboxContent.instance.ShowLanguageTermContent();
         }

@@ -83,7 +83,12 @@ public class AppTests{
 		Assert.Equal("90", Text("MPB_Control/heartRateTextSetter"));
 		ClickMarker("HerzmuskelzelleMarkerClick");
 		Assert.Equal(("Herzmuskelzelle", MPB_Control.TALVIRIXState.DetailHerzmuskelzelle), (InfoboxTitle(), MPB_Control.instance.currentState));
-		Assert.True(MPB_Control.instance.controlMuscleCell.gameObject.activeSelf);
+		ControlHeartMuscleCell cell = MPB_Control.instance.controlMuscleCell;
+		Assert.True(cell.gameObject.activeSelf);
+		Program.Run("slide MPB_Control/pressureSlider 0.9");
+		Program.Frames(1);
+		Assert.Equal((Mathf.Sin(cell.animTime * Mathf.PI) * 100f, (1f - cell.micronutrientSupply) * 100f), (cell.morph.percents[0], cell.morph.percents[1]));
+		Assert.True(cell.morph.percents[1] > 80);
 		Click("MPB_Control/backButton");
 		Assert.Equal(MPB_Control.TALVIRIXState.DetailHerz, MPB_Control.instance.currentState);
 		Click("MPB_Control/backButton");
@@ -91,10 +96,11 @@ public class AppTests{
 
 		Click("MPB_Control/schnittToFullScreen");
 		Assert.Equal("Die Arterie", InfoboxTitle());
-		foreach((string marker, string title, MPB_Control.TALVIRIXState state) in new[]{
-			("MuskelzelleMarkerClick", "Glatte Muskelzelle", MPB_Control.TALVIRIXState.DetailGlatteMuskelzelle),
-			("EndothelzelleMarkerClick", "Endothel", MPB_Control.TALVIRIXState.DetailEndothelzelle)}){
-			ClickMarker(marker);
+		// the artery's second pin, clicked by its place among the pins as the player lists them
+		foreach((System.Action click, string title, MPB_Control.TALVIRIXState state) in new (System.Action, string, MPB_Control.TALVIRIXState)[]{
+			(() => Click("CoreBase/Modules/CoreUI/CoreUIMainContainer/CoreUIMarkerManager/CoreUIMarker#2/textTransform"), "Glatte Muskelzelle", MPB_Control.TALVIRIXState.DetailGlatteMuskelzelle),
+			(() => ClickMarker("EndothelzelleMarkerClick"), "Endothel", MPB_Control.TALVIRIXState.DetailEndothelzelle)}){
+			click();
 			Assert.Equal((title, state), (InfoboxTitle(), MPB_Control.instance.currentState));
 			Click("MPB_Control/backButton");
 			Assert.Equal(("Die Arterie", MPB_Control.TALVIRIXState.DetailArterie), (InfoboxTitle(), MPB_Control.instance.currentState));
@@ -104,13 +110,16 @@ public class AppTests{
 	}
 
 	[Fact]
-	public void TheTextButtonFoldsTheInfoboxAndTheSoundButtonSwitchesTheHeartSounds(){
+	public void TheTextButtonFoldsTheInfoboxAndTheSettingsNotTheHiddenSoundButtonSwitchTheHeartSounds(){
 		InProcess.Start();
 		Program.Frames(40);
 		bool minimized = MPB_Control.instance.infobox.minimized;
 		Click("MPB_Control/textButton");
 		Assert.NotEqual(minimized, MPB_Control.instance.infobox.minimized);
 		Click("MPB_Control/soundButton");
+		Assert.False(HeartAnimatorBase.globalPlaySounds);
+		Click("MPB_Control/settingsButton");
+		Click("Settings/settingsPanel/soundButton");
 		Assert.True(HeartAnimatorBase.globalPlaySounds);
 		Assert.True(MPB_Control.instance.soundOnImage.activeSelf);
 		Assert.False(MPB_Control.instance.soundOffImage.activeSelf);
@@ -120,12 +129,13 @@ public class AppTests{
 	public void TheSettingsPanelOpensClosesAndTheLanguageButtonSwitchesEveryControllersTexts(){
 		InProcess.Start();
 		Program.Frames(5);
+		Program.Run("slide MPB_Control/pressureSlider 0.5");
 		Click("MPB_Control/settingsButton");
 		Assert.True(Program.Find("Settings/settingsPanel").activeSelf);
 		Assert.True(CoreCameraInputManager.lockAll);
 		Click("Settings/settingsPanel/languageButton");
 		Assert.Equal(("English", "Language", "Background"), (Text("Settings/settingsPanel/languageButton/Text2"), Text("Settings/settingsPanel/languageButton/Text1"), Text("Settings/settingsPanel/backgroundButton/Text1")));
-		Assert.Equal(("Heart rate", "Blood pressure"), (Text("MPB_Control/heartRateDescTextSetter"), InfoboxTitle()));
+		Assert.Equal(("Heart rate", "Blood pressure", "Hypertension grade 1"), (Text("MPB_Control/heartRateDescTextSetter"), InfoboxTitle(), Text("MPB_Control/stateTextSetter")));
 		Assert.Equal(("4 weeks", "Evening"), (Text("Diagram/diagramContainer/timeSpan28/timeSpan28Text"), Text("Diagram/diagramContainer/timeChooserAbends/timeChooserAbendsText")));
 		Assert.Equal(("Manage users", "Systolic"), (UserMenuControl.instance.titleText.text, DataEntryControl.instance.systolicText.text));
 		Click("Settings/settingsPanel/close");

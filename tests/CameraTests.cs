@@ -6,31 +6,40 @@ using Xunit;
 /// <summary>The camera module as boot creates it.</summary>
 public class CameraTests{
 
-	private static Quaternion Drag(string button){
-		Program.Run("mouse 500 500 down" + button);
-		Program.Run("mouse 600 500");
-		Program.Run("mouse 700 500");
-		Program.Run("mouse 700 500 up" + button);
+	/// <summary>Drags the pointer right by the given pixels and returns how many degrees the camera turned.</summary>
+	private static double Drag(int pixels){
+		Quaternion before = CoreCamera.instance.transform.rotation;
+		Program.Run("mouse 500 500 down");
+		Program.Run("mouse " + (500 + pixels) + " 500");
+		Program.Run("mouse " + (500 + pixels) + " 500 up");
 		Program.Frames(90);
-		return CoreCamera.instance.transform.rotation;
+		return Turned(before);
+	}
+
+	private static double Turned(Quaternion a){
+		Quaternion b = CoreCamera.instance.transform.rotation;
+		return 2 * System.Math.Acos(System.Math.Min(1, System.Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w))) * 180 / System.Math.PI;
 	}
 
 	[Fact]
-	public void MouseDragOrbitsTheWheelZoomsAndLockAllStopsInput(){
+	public void MouseDragOrbitsByItsLengthArrowKeysTurnTheWheelZoomsAndLockAllStopsInput(){
 		InProcess.Start();
 		Program.Frames(2);
-		Quaternion start = CoreCamera.instance.transform.rotation;
-		Quaternion rotated = Drag("");
-		Assert.NotEqual(start.eulerAngles, rotated.eulerAngles);
+		double turn = Drag(20);
+		Assert.InRange(turn, 1, 90);
+		Assert.InRange(Drag(40) / turn, 1.95, 2.05);
+		Quaternion before = CoreCamera.instance.transform.rotation;
+		Program.Run("key RightArrow");
+		Program.Frames(90);
+		Assert.InRange(Turned(before), 1, 10);
 		float zoom = CoreCamera.instance.GetValues().zoom;
 		Program.Run("scroll 1");
 		Program.Frames(30);
 		Assert.NotEqual(zoom, CoreCamera.instance.GetValues().zoom);
 		Program.Frames(90);
-		rotated = CoreCamera.instance.transform.rotation;
 		CoreCameraInputManager.lockAll = true;
 		try{
-			Assert.Equal(rotated.eulerAngles, Drag("").eulerAngles);
+			Assert.Equal(0, Drag(20));
 		}
 		finally{
 			CoreCameraInputManager.lockAll = false;
@@ -58,6 +67,7 @@ public class CameraTests{
 		bool finished = false;
 		t.callBackActionWhenFinished = () => finished = true;
 		Image blend = CoreCamera.instance.colorBlend.blendingImage;
+		Assert.False(blend.enabled);
 		Program.Run("call Views/T CoreCameraTransitionInstance Play");
 		Program.Frames(15);
 		Assert.Equal(15, CoreCamera.instance.GetValues().zoom, 0.01f);

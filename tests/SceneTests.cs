@@ -179,7 +179,8 @@ public class SceneTests : IDisposable{
 		CoreUIData.createNavigator = true;
 		try{
 			StartWithGrid();
-			Program.Frames(2);
+			// the navigator takes clicks once it has opened
+			Program.Frames(20);
 			Assert.Equal("Home", CoreUINavigator.instance.textSetter.textField.text);
 			Assert.False(CoreUINavigator.instance.switchLeftButton.interactable);
 			Program.Run("click CoreBase/Modules/CoreUI/CoreUIMainContainer/CoreUINavigator/switchRightButton");

@@ -201,6 +201,8 @@ public class UITests{
 		Assert.Contains("add=Look+at+this", sent);
 		Assert.Contains("subject=Blood+pressure", sent);
 		Assert.Contains("text=%0ABlood+pressure+is+the+pressure", sent);
+		// the panel takes clicks once it has opened
+		Program.Frames(20);
 		Program.Run("click " + path + "sendingPanel/okButton");
 		Program.Frames(20);
 		Assert.Null(CoreUIMainInfoboxContent.instance.infobox.transform.parent.Find("MailInfobox"));
@@ -271,6 +273,7 @@ public class UITests{
 		Program.Frames(20);
 		Options("news");
 		Program.Frames(20);
+		Assert.False(CoreUIMainInfoboxContent.instance.showingOptions);
 		Assert.Equal("1/2 - 2026-12-01", CoreUINewsInfoboxContent.instance.dateText.textField.text);
 	}
 

@@ -61,9 +61,9 @@ public class UserTests{
 		return Program.Find(Panel + "users").GetComponentsInChildren<UserUI>().Select(u => u.textComponent.text + ":" + u.stateComponent.text).ToArray();
 		}
 
-	private static void ClickUser(string name){
-		Program.Find(Panel + "users").GetComponentsInChildren<UserUI>().Single(u => u.userName == name).buttonComponent.onClick.Invoke();
-		Program.Frames(5);
+	/// <summary>Clicks the N-th user of the list, as a person taps it.</summary>
+	private static void ClickUser(int n){
+		Run("click " + Panel + "users/userPrefab(Clone)#" + n + "/buttonComponent", "frames 5");
 		}
 
 	private static int Red(){
@@ -136,12 +136,15 @@ public class UserTests{
 		Assert.Equal(new[]{"Standard:", "Anna:aktiv"}, List());
 		Assert.Empty(Readings("measurements-2.xml"));
 		Assert.Single(BloodPressurePainter.measurements);
-		ClickUser("Standard");
+		ClickUser(1);
 		Assert.Equal(new[]{"Standard:aktiv", "Anna:"}, List());
 		Assert.Equal(2, BloodPressurePainter.measurements.Count);
 		Enter("2025-03-05", "9:05");
 		Assert.Single(Readings("measurements.xml").Skip(1));
 		Assert.Empty(Readings("measurements-2.xml"));
+		ClickUser(2);
+		Assert.Equal(new[]{"Standard:", "Anna:aktiv"}, List());
+		Assert.Single(BloodPressurePainter.measurements);
 		}
 
 	[Fact]
@@ -167,7 +170,7 @@ public class UserTests{
 		OpenUsers();
 		AddUser("Anna");
 		Run("click Settings/settingsPanel/languageButton");
-		ClickUser("Standard");
+		ClickUser(1);
 		Assert.Equal(new[]{"Standard:active", "Anna:"}, List());
 		Assert.Equal(("Change user name", "Cancel", "Delete user"), (Text(Panel + "changeUserDialog/changeUserTitleText"),
 			Text(Panel + "userDialog/cancel/cancelText"), Text(Panel + "deleteUserDialog/deleteUserTitleText")));
