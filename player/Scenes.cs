@@ -108,7 +108,7 @@ public static class Scenes{
 		bool ui = component.transform is RectTransform;
 		for(Type t = component.GetType(); t != typeof(MonoBehaviour); t = t.BaseType){
 			foreach(FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)){
-				bool serialized = (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && !f.IsNotSerialized;
+				bool serialized = (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && !f.IsDefined(typeof(NonSerializedAttribute));
 				if(!serialized || f.GetValue(component) as UnityEngine.Object != null){
 					continue;
 					}

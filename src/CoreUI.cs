@@ -11,13 +11,8 @@ public class CoreUI : MonoBehaviour
 	public const string moduleVersion = "3.0 beta 1";
 
 	public static CoreUI instance;
-	public static GameObject rootGameObject;
 
 	public Canvas canvas;
-	public EventSystem eventSystem;
-	public CoreUIMainContainer mainContainer;
-	public CoreUIMarkerManager markerManager;
-	public CoreUIInfoboxManager infoboxManager;
 
 	//	------------------------------------
 
@@ -38,7 +33,6 @@ public class CoreUI : MonoBehaviour
 		{
 			return;
 		}
-		rootGameObject = root;
 		root.AddComponent<RectTransform>();
 		instance = root.AddComponent<CoreUI>();
 		instance.Init();
@@ -50,11 +44,11 @@ public class CoreUI : MonoBehaviour
 		canvas.renderMode = RenderMode.ScreenSpaceOverlay;
 		UpdateScaleFactor();
 
-		eventSystem = gameObject.AddComponent<EventSystem>();
+		gameObject.AddComponent<EventSystem>();
 
-		mainContainer = CreateChild<CoreUIMainContainer>("CoreUIMainContainer", transform);
-		markerManager = CreateChild<CoreUIMarkerManager>("CoreUIMarkerManager", mainContainer.transform);
-		infoboxManager = CreateChild<CoreUIInfoboxManager>("CoreUIInfoboxManager", mainContainer.transform);
+		CoreUIMainContainer mainContainer = CreateChild<CoreUIMainContainer>("CoreUIMainContainer", transform);
+		CreateChild<CoreUIMarkerManager>("CoreUIMarkerManager", mainContainer.transform);
+		CreateChild<CoreUIInfoboxManager>("CoreUIInfoboxManager", mainContainer.transform);
 
 		if(ReadData("createNavigator", false))
 		{
@@ -116,7 +110,6 @@ public class CoreUI : MonoBehaviour
 		if(instance == this)
 		{
 			instance = null;
-			rootGameObject = null;
 		}
 	}
 }

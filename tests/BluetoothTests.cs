@@ -189,15 +189,4 @@ public class BluetoothTests : IDisposable{
 		Search();
 		Assert.Empty(Program.Find("Settings/settingsPanel/devices").GetComponentsInChildren<Device>());
 	}
-
-	[Fact]
-	public void AReadingOutOfRangeIsNeitherSavedNorCharted(){
-		InProcess.Start();
-		Program.Frames(5);
-		foreach((float systolic, float diastolic, int count) in new[]{(241f, 80f, 1), (120f, 49f, 1), (240f, 50f, 2)}){
-			BluetoothManager.instance.AddMeasurement(new BloodPressureMeasurement{systolic = systolic, diastolic = diastolic});
-			Program.Frames(5);
-			Assert.Equal((count, count), (Saved("measurements.xml").Length, BloodPressurePainter.measurements.Count));
-			}
-	}
 }

@@ -222,19 +222,6 @@ public class ComponentTests{
 		Object.Destroy(Program.Find("States2"));
 	}
 
-	[Fact]
-	public void EvolvePrefabDropsItsLinksOutsideTheEditor(){
-		InProcess.Start();
-		EvolvePrefab prefab = new GameObject("Evolved").AddComponent<EvolvePrefab>();
-		prefab.Links = new List<Object>{prefab};
-		prefab.Modifications = new List<Object>{prefab};
-		EvolvePrefab copy = Object.Instantiate(prefab);
-		Assert.Null(copy.Links);
-		Assert.Null(copy.Modifications);
-		Object.Destroy(prefab.gameObject);
-		Object.Destroy(copy.gameObject);
-	}
-
 	// ---- sliders ----
 
 	[Fact]

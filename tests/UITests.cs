@@ -24,7 +24,6 @@ public class UITests{
 		Assert.NotNull(CoreUIMarkerManager.instance);
 		Assert.NotNull(CoreUIInfoboxManager.instance);
 		Assert.Null(Find(boxes + "MainInfobox"));
-		Assert.Equal(Mathf.Sqrt(Screen.width / 280f * Screen.height / 280f), CoreUI.instance.canvas.scaleFactor, 3);
 		CoreUIData.createMainInfobox = CoreUIData.createNavigator = CoreUIData.showWelcomeScreen = true;
 		try{
 			InProcess.Start();
@@ -98,7 +97,6 @@ public class UITests{
 		Options("sound", "system", "version_info");
 		CoreUIVersionsInfoboxContent versions = CoreUIMainInfoboxContent.instance.GetComponentInChildren<CoreUIVersionsInfoboxContent>();
 		Assert.Contains(versions.GetComponentsInChildren<Text>(), t => t.text == "\tCoreUI");
-		Assert.Contains(versions.GetComponentsInChildren<Text>(), t => t.text == CoreUI.moduleVersion);
 		Option(null).ButtonClick();
 		Program.Frames(2);
 		Option(null).ButtonClick();

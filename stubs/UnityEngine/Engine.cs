@@ -235,7 +235,7 @@ namespace UnityEngine{
 		// ---- instantiate ----
 
 		private static readonly HashSet<string> bookkeeping = new HashSet<string>{
-			"go", "parentValue", "children", "awoken", "started", "onEnableSent", "destroyed", "destroyQueued", "components", "isAsset", "keptOnLoad", "nameValue"
+			"go", "parentValue", "children", "awoken", "started", "onEnableSent", "destroyed", "destroyQueued", "components", "isAsset", "nameValue"
 			};
 
 		internal static Object Instantiate(Object original, Transform parent){
@@ -383,9 +383,7 @@ namespace UnityEngine{
 				return;
 				}
 			foreach(GameObject root in roots.ToArray()){
-				if(!root.keptOnLoad){
-					DestroyNow(root);
-					}
+				DestroyNow(root);
 				}
 			Application.loadedLevelNameValue = name;
 			List<GameObject> before = new List<GameObject>(roots);

@@ -36,9 +36,6 @@ namespace UnityEngine{
 		public override string ToString(){
 			return name + " (" + GetType().FullName + ")";
 			}
-		public int GetInstanceID(){
-			return base.GetHashCode();
-			}
 
 		public static void Destroy(Object obj){
 			if(obj != null){
@@ -54,12 +51,6 @@ namespace UnityEngine{
 			}
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets){
 			Engine.DestroyNow(obj);
-			}
-		public static void DontDestroyOnLoad(Object target){
-			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if(go != null){
-				go.transform.root.gameObject.keptOnLoad = true;
-				}
 			}
 		public static T Instantiate<T>(T original) where T : Object{
 			return (T)Engine.Instantiate(original, null);
@@ -93,7 +84,6 @@ namespace UnityEngine{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelfValue = true;
 		internal bool isAsset;
-		internal bool keptOnLoad;
 		public string tag = "Untagged";
 		public int layer;
 
@@ -320,9 +310,6 @@ namespace UnityEngine{
 	public class MonoBehaviour : Behaviour{
 		public Coroutine StartCoroutine(IEnumerator routine){
 			return Engine.StartCoroutine(this, routine);
-			}
-		public void StopAllCoroutines(){
-			Engine.coroutines.RemoveAll(c => c.owner == this);
 			}
 		public static void print(object message){
 			Debug.Log(message);

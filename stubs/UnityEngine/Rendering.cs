@@ -12,7 +12,6 @@ namespace UnityEngine{
 	public enum TextureFormat{RGB24 = 3, RGBA32 = 4, ARGB32 = 5}
 	public enum RenderTextureFormat{ARGB32 = 0}
 	public enum TextureWrapMode{Repeat, Clamp}
-	public enum FilterMode{Point, Bilinear, Trilinear}
 	public enum ScaleMode{StretchToFill, ScaleAndCrop, ScaleToFit}
 	public enum CameraClearFlags{Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4}
 	public enum LightType{Spot, Directional, Point}
@@ -24,7 +23,6 @@ namespace UnityEngine{
 		public virtual int width{get{return w;}set{w = value;}}
 		public virtual int height{get{return h;}set{h = value;}}
 		public TextureWrapMode wrapMode;
-		public FilterMode filterMode = FilterMode.Bilinear;
 
 		internal Color[] Pixels{get{
 			if(pixels == null || pixels.Length != w * h){
@@ -276,7 +274,6 @@ namespace UnityEngine{
 
 	public sealed class Camera : Behaviour{
 		public float fieldOfView = 60;
-		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000;
 		public int cullingMask = -1;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
@@ -387,7 +384,6 @@ namespace UnityEngine{
 
 	public static class GUI{
 		public static int depth;
-		public static GUISkin skin;
 		public static void DrawTexture(Rect position, Texture image){
 			}
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode){

@@ -92,7 +92,6 @@ namespace UnityEngine{
 
 	public struct Touch{
 		public Vector2 position;
-		public int fingerId;
 		}
 
 	public static class Input{

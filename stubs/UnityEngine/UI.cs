@@ -321,8 +321,6 @@ namespace UnityEngine.UI{
 		}
 
 	public class AspectRatioFitter : UIBehaviour{
-		public enum AspectMode{None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent}
-		public AspectMode aspectMode;
 		public float aspectRatio = 1;
 		}
 
