@@ -220,6 +220,8 @@ public static class UIPrefabs{
 
 	private static void Marker(){
 		CoreUIMarker marker = Scenes.Prefab("CoreUIMarker", typeof(CoreUIMarker)).GetComponent<CoreUIMarker>();
+		RectTransform rt = marker.transform as RectTransform;
+		rt.anchorMin = rt.anchorMax = Vector2.zero;
 		marker.headTransform = Button(marker, "headTransform", marker, nameof(CoreUIMarker.ClosedMarkerClick)).transform as RectTransform;
 		Button text = Button(marker, "textTransform", marker, nameof(CoreUIMarker.MarkerClick));
 		marker.textTransform = text.transform as RectTransform;

@@ -18,8 +18,9 @@ public class CoreUIDraggingSupplier : MonoBehaviour
                 return;
             }
             Rect parentRect = (draggedTransform.parent as RectTransform).rect;
+            Vector3 parentScale = draggedTransform.parent.lossyScale;
             Vector2 offset = draggingSupplier.draggingPosition;
-            offset = new Vector2(offset.x / parentRect.width, offset.y / parentRect.height);
+            offset = new Vector2(offset.x / (parentRect.width * parentScale.x), offset.y / (parentRect.height * parentScale.y));
             draggedTransform.anchorMin = startAnchorMin + offset;
             draggedTransform.anchorMax = startAnchorMax + offset;
         }

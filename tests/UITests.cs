@@ -56,11 +56,14 @@ public class UITests{
 		Vector3[] corners = new Vector3[4];
 		box.titleBar.GetWorldCorners(corners);
 		Vector3 grip = (corners[0] + corners[2]) / 2;
+		Vector3 start = box.titleBar.position;
 		Program.Run(FormattableString.Invariant($"mouse {grip.x} {grip.y} down"));
-		Program.Run(FormattableString.Invariant($"mouse {grip.x + 50} {grip.y}"));
-		Program.Run(FormattableString.Invariant($"mouse {grip.x + 50} {grip.y} up"));
+		Program.Run(FormattableString.Invariant($"mouse {grip.x + 40} {grip.y}"));
+		Program.Run(FormattableString.Invariant($"mouse {grip.x + 40} {grip.y} up"));
 		Assert.True(box.rectTransform.anchorMin.x > 0.1f);
 		Assert.Equal(0.1f, box.rectTransform.anchorMin.y, 3);
+		Assert.Equal(start.x + 40, box.titleBar.position.x, 0.5f);
+		Assert.Equal(start.y, box.titleBar.position.y, 0.5f);
 
 		Program.Run("click " + boxes + "WelcomeInfoBox/panel/CoreUITextButton(Clone)");
 		Program.Frames(20);
@@ -385,10 +388,15 @@ public class UITests{
 		CoreEventSystem.AddEventListener("pin_clicked", count);
 		Func<CoreUIMarker> Pin = () => Array.Find(CoreUIMarkerManager.instance.GetComponentsInChildren<CoreUIMarker>(), m => m.markerInstance == marker);
 		try{
+			// at a scale factor of 1: CoreUIMarker sets its anchoredPosition in pixels, not in canvas units
+			CoreUIData.scaleWithScreenSize = false;
 			Program.Frames(20);
 			CoreUIMarker pin = Pin();
 			Assert.Same(marker, pin.markerInstance);
 			Assert.False(pin.hidden);
+			Vector3 point = Camera.main.WorldToScreenPoint(marker.transform.position);
+			Assert.Equal(point.x, pin.transform.position.x, 1f);
+			Assert.Equal(point.y, pin.transform.position.y, 1f);
 			Assert.Equal("Blood pressure", pin.textSetter.textField.text);
 			pin.textTransform.GetComponent<Button>().onClick.Invoke();
 			Program.Frames(2);
@@ -406,6 +414,7 @@ public class UITests{
 			Assert.False(Pin().hidden);
 		}
 		finally{
+			CoreUIData.scaleWithScreenSize = true;
 			CoreMarker.displayType = CoreMarkerDisplayType.ALL;
 			CoreEventSystem.RemoveEventListener("pin_clicked", count);
 		}

@@ -358,7 +358,7 @@ namespace UnityEngine{
 		internal readonly List<Transform> children = new List<Transform>();
 		internal Vector3 localPositionValue;
 		internal Quaternion localRotationValue = Quaternion.identity;
-		public Vector3 localScale = Vector3.one;
+		internal Vector3 localScaleValue = Vector3.one;
 
 		internal void CopyFrom(Transform other){
 			parentValue = other.parentValue;
@@ -372,6 +372,7 @@ namespace UnityEngine{
 			}
 
 		public virtual Vector3 localPosition{get{return localPositionValue;}set{localPositionValue = value;}}
+		public virtual Vector3 localScale{get{return localScaleValue;}set{localScaleValue = value;}}
 		public Quaternion localRotation{get{return localRotationValue;}set{localRotationValue = value;}}
 		public Vector3 localEulerAngles{get{return localRotationValue.eulerAngles;}set{localRotationValue = Quaternion.Euler(value);}}
 		public Quaternion rotation{

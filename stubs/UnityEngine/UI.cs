@@ -71,6 +71,11 @@ namespace UnityEngine{
 					}
 				}
 			}
+		/// <summary>A root screen-space canvas's scale is its scaleFactor, so that world positions are in screen pixels.</summary>
+		public override Vector3 localScale{get{
+			Canvas canvas = IsRoot ? gameObject.GetComponent<Canvas>() : null;
+			return canvas != null && canvas.renderMode != RenderMode.WorldSpace ? Vector3.one * canvas.scaleFactor : localScaleValue;
+			}}
 		public void GetWorldCorners(Vector3[] fourCornersArray){
 			Rect r = rect;
 			fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0));
