@@ -49,7 +49,7 @@ public class CoreUIMarkerManager : MonoBehaviour
 		{
 			if(CoreUIMainContainer.instance.fullscreen)
 			{
-				markerContainerRect = new Rect(0, 0, Screen.width, Screen.height);
+				markerContainerRect = (CoreUIMainContainer.instance.transform as RectTransform).rect;
 			}
 			else
 			{

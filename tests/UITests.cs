@@ -389,8 +389,6 @@ public class UITests{
 		CoreEventSystem.AddEventListener("pin_clicked", count);
 		Func<CoreUIMarker> Pin = () => Array.Find(CoreUIMarkerManager.instance.GetComponentsInChildren<CoreUIMarker>(), m => m.markerInstance == marker);
 		try{
-			// at a scale factor of 1: CoreUIMarker sets its anchoredPosition in pixels, not in canvas units
-			CoreUIData.scaleWithScreenSize = false;
 			Program.Frames(20);
 			CoreUIMarker pin = Pin();
 			Assert.Same(marker, pin.markerInstance);
@@ -415,7 +413,6 @@ public class UITests{
 			Assert.False(Pin().hidden);
 		}
 		finally{
-			CoreUIData.scaleWithScreenSize = true;
 			CoreMarker.displayType = CoreMarkerDisplayType.ALL;
 			CoreEventSystem.RemoveEventListener("pin_clicked", count);
 		}

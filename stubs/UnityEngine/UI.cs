@@ -90,7 +90,6 @@ namespace UnityEngine{
 		public Camera worldCamera;
 		public float planeDistance = 100;
 		public float scaleFactor = 1;
-		public int sortingOrder;
 		}
 
 	public sealed class CanvasGroup : Behaviour{
