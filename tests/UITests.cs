@@ -222,6 +222,7 @@ public class UITests{
 		FramesUntil(() => mail.okButton.gameObject.activeInHierarchy);
 		Assert.Equal(Color.red, mail.sendingText.textField.color);
 		Assert.Equal("404 Not Found", mail.sendingDetails.textField.text);
+		Program.Frames(20);
 		Program.Run("click " + path + "sendingPanel/okButton");
 		Program.Frames(20);
 		Assert.True(mail.sendingPanel.hidden);
