@@ -48,7 +48,7 @@ public class CoreDataManager{
 				}
 			}
 		File.WriteAllLines(dataPath+fileName+".cs",lines);
-		if(addMarkerLine){
+		if(addMarkerLine && newLine != CoreDataManager.insertMarker){
 			AddDataFileLineBeforeMarker(fileName,CoreDataManager.insertMarker,CoreDataManager.endMarker);
 			}
 		#endif
