@@ -365,6 +365,12 @@ public class CoreUIMailInfoboxContent : CoreUIInfoboxContent
 
         wwwForm = new WWW(mail, form3);
         yield return wwwForm;
+        if (wwwForm.error != null)
+        {
+            sendingDetails.SetNormalText(wwwForm.error);
+            SendingFailed();
+            yield break;
+        }
         SendingAccomplished();
 
         Debug.Log(wwwForm.text);

@@ -227,6 +227,12 @@ public class UITests{
 		Program.Frames(20);
 		Assert.True(mail.sendingPanel.hidden);
 		Assert.True(send.button.interactable);
+		// the image goes up, the mail itself is refused
+		LocalServer.Answer(("/bodyxqmailer/img.php", "ok"));
+		send.button.onClick.Invoke();
+		FramesUntil(() => mail.okButton.gameObject.activeInHierarchy);
+		Assert.Equal(Color.red, mail.sendingText.textField.color);
+		Assert.Equal("404 Not Found", mail.sendingDetails.textField.text);
 	}
 
 	private static CoreUIMailInfoboxContent OpenMail(){
