@@ -294,7 +294,7 @@ public class CoreUIMailInfoboxContent : CoreUIInfoboxContent
         form.AddField("pepper", pepper);
         string imageName = Random.Range(1, 9999) + ".jpg";
         form.AddField("action", "Upload Image");
-        form.AddBinaryData("fileUpload", bytes, imageName, "image/png");
+        form.AddBinaryData("fileUpload", bytes, imageName, "image/jpeg");
         Debug.Log("creating pic");
 
         WWW wwwForm = new WWW("http://mailer.example/bodyxqmailer/img.php", form);
