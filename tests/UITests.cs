@@ -305,6 +305,7 @@ public class UITests{
 		Options("update");
 		FramesUntil(() => CoreUIUpdateInfoboxContent.instance != null);
 		Program.Frames(20);
+		Assert.False(CoreUIMainInfoboxContent.instance.showingOptions);
 		CoreUIUpdateInfoboxContent update = CoreUIUpdateInfoboxContent.instance;
 		if(!newer){
 			Assert.Equal("You are using the latest version.", update.description.textField.text);
