@@ -26,9 +26,7 @@ public class InternetConnection : MonoBehaviour {
 		}
 		
 		if (timeTaken <= maxTime) {
-				if (testPing.time >= 0) {
-						isConnected = true;
-				}
+				isConnected = testPing.time >= 0;
 		} else {
 				isConnected = false;
 		}
