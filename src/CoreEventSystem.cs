@@ -90,19 +90,21 @@ public class CoreEventSystem
 		
 		Debugger.Log("Dispatching " + coreEvent + ": " + coreEvent.eventType + " (current listener count: " + eventListeners.Count + ")", Debugger.DebugLevel.LOW);
 		
+		bool outerDispatch = !dispatchingActive;
+		
 		dispatchingActive = true;
 		
-		eventListenersToRemove.Clear();
+		if(outerDispatch)eventListenersToRemove.Clear();
 		
 		//*** dispatch all found events
-		foreach (CoreEventListener coreEventListener in eventListeners) 
+		foreach (CoreEventListener coreEventListener in eventListeners.ToArray()) 
 		{
 			coreEventListener.Dispatch(coreEvent);
 		}
 		
-		dispatchingActive = false;
+		dispatchingActive = !outerDispatch;
 		
-		if(eventListenersToRemove.Count > 0)
+		if(outerDispatch && eventListenersToRemove.Count > 0)
 		{
 			foreach (CoreEventListener coreEventListener in eventListenersToRemove) 
 			{

@@ -46,10 +46,11 @@ public class BootTests{
 
 	[Fact]
 	public void EventListenersOfBothFormsAreCalledAndRemovedAlsoDuringADispatch(){
-		int plain = 0;
+		int plain = 0, nested = 0;
 		CoreEvent received = null;
 		Action once = null;
-		once = () => {plain++; CoreEventSystem.RemoveEventListener("test_event", once);};
+		// it also adds a listener and dispatches its event while the outer dispatch runs
+		once = () => {plain++; CoreEventSystem.RemoveEventListener("test_event", once); CoreEventSystem.AddEventListener("nested_event", () => nested++); CoreEventSystem.DispatchEvent("nested_event");};
 		Action<CoreEvent> withEvent = e => received = e;
 		CoreEventSystem.AddEventListener("test_event", once);
 		CoreEventSystem.AddEventListener("test_event", withEvent);
@@ -57,6 +58,7 @@ public class BootTests{
 		CoreEventSystem.DispatchEvent(sent);
 		CoreEventSystem.DispatchEvent("test_event");
 		Assert.Equal(1, plain);
+		Assert.Equal(1, nested);
 		Assert.Equal("test_event", received.eventType);
 		Assert.True(CoreEventSystem.HasEventListener("test_event", withEvent));
 		CoreEventSystem.RemoveEventListener("test_event", withEvent);
