@@ -74,7 +74,7 @@ public class CoreLanguageTermContent {
 		if (paragraphs != null) {
 			if (CoreLanguage.actualLanguage.name == "english") {  //check for #
 				foreach (CoreLanguageParagraph paragraph in paragraphs) {
-					if (paragraph.text.StartsWith ("#")) needsEditing = true;
+					if ((!string.IsNullOrEmpty (paragraph.text)) && (paragraph.text.StartsWith ("#"))) needsEditing = true;
 				}
 				if (!published) needsEditing = true;
 			} else { 

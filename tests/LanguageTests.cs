@@ -68,6 +68,14 @@ public class LanguageTests{
 	}
 
 	[Fact]
+	public void InEnglishAPublishedContentWhoseParagraphHasNoTextNeedsNoEditing(){
+		InProcess.Start();
+		CoreLanguage.SetActualLanguage("english");
+		CoreLanguageTermContent content = XMLSupplier.DeserializeObject<CoreLanguageTermContent>("<CoreLanguageTermContent published=\"true\"><Paragraph type=\"PICTURE\" path=\"CoreCameraBackgroundImage\" /></CoreLanguageTermContent>");
+		Assert.False(content.RecalculateNeedsEditing());
+	}
+
+	[Fact]
 	public void DioramaDumpOfEveryLanguageGoesToTheClipboard(){
 		InProcess.Start();
 		GUIUtility.systemCopyBuffer = "";
