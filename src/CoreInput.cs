@@ -348,7 +348,9 @@ public class CoreInputRule{
 				axisValue = (axisRule == AxisRules.RawData ? Input.GetAxisRaw(axisName) : Input.GetAxis(axisName));
 				}catch(Exception){
 					}
-			SetValue(axisValue);
+			if(axisAcceptZeroValues || axisValue != 0){
+				SetValue(axisValue);
+				}
 			break;
 			#endregion
 			}

@@ -187,6 +187,11 @@ public class CameraTests{
 		Program.Run("scroll 0.5");
 		Input.Press("leftshift", false);
 		Assert.Equal(new[]{100f}, fired);
+		// an axis at rest holds only where zero values are accepted
+		fired = Fired(new CoreInputRule{ruleType = CoreInputRule.RuleType.Axis, axisName = "Horizontal"});
+		Program.Run("key d");
+		Program.Frames(2);
+		Assert.Equal(new[]{2f}, fired);
 		}
 
 	[Theory]
