@@ -346,7 +346,9 @@ public class CoreInputRule{
 			case RuleType.Axis:
 			try{
 				axisValue = (axisRule == AxisRules.RawData ? Input.GetAxisRaw(axisName) : Input.GetAxis(axisName));
-				}catch(Exception){
+				}catch(Exception e){
+					axisValue = 0;
+					Debugger.LogError(e.Message);
 					}
 			if(axisAcceptZeroValues || axisValue != 0){
 				SetValue(axisValue);
