@@ -255,6 +255,7 @@ public class CoreLanguageTerm
 		this.title = clone.title;
 		this.isCoreTerm = clone.isCoreTerm;
 		this.needsEditing = clone.needsEditing;
+		this.titleNeedsEditing = clone.titleNeedsEditing;
 		this.contents = clone.contents;
 		
 		IdentifySceneRelatedContent();
