@@ -398,7 +398,7 @@ public class CoreUIInfobox : CoreUIObject, IPointerDownHandler, IEventSystemHand
 	protected float panelHeight, titleHeight;
 
 	public void OnPointerDown (PointerEventData eventData) {
-		if (resizable && !isAnimating && !minimizing && !maximizing && !_maximized && !_minimized && RectTransformUtility.RectangleContainsScreenPoint(resizer.rectTransform, Input.mousePosition, resizer.GetComponent<Camera>())) {
+		if (resizable && !isAnimating && !minimizing && !maximizing && !_maximized && !_minimized && RectTransformUtility.RectangleContainsScreenPoint(resizer.rectTransform, Input.mousePosition, resizer.canvas.worldCamera)) {
 			sizeDraggingSupplier.StartDrag(Vector2.zero);
 			resizing = true;
 		}
