@@ -10,7 +10,7 @@ public class CoreUIMainContainer : MonoBehaviour
 		instance = this;
 	}
 
-	private void OnDestoy()
+	private void OnDestroy()
 	{
 		instance = null;
 	}
