@@ -26,6 +26,8 @@ public class CoreUpdateManager : MonoBehaviour
 
 	private static IEnumerator LoadVersionsXMLFromURL(string url, bool dispatchEventIfFails)
 	{
+		CoreUpdateManager manager = instance;
+
 		newVersion = null;
 		
 		// Start a download of the given URL
@@ -64,7 +66,7 @@ public class CoreUpdateManager : MonoBehaviour
 
 		versionsLoaded = true;
 
-		Destroy(instance);
+		Destroy(manager);
 
 		instance = null;
 	}
