@@ -51,15 +51,13 @@ public class CoreUpdateManager : MonoBehaviour
 						if(CheckNewVersion(versionEntry.version))
 						{
 							newVersion = versionEntry;
-
-							CoreEventSystem.DispatchEvent("coreBase_newVersion");
 						}
 					}
 				}	
 			}			
 		}
 
-		if(newVersion == null && dispatchEventIfFails)
+		if(newVersion != null || dispatchEventIfFails)
 		{
 			CoreEventSystem.DispatchEvent("coreBase_newVersion");
 		}
@@ -73,7 +71,7 @@ public class CoreUpdateManager : MonoBehaviour
 
 	private static bool CheckNewVersion(string newVersionString)
 	{
-		string[] currentVersion = CoreBase.applicationVersion.Split('.');
+		string[] currentVersion = (CoreUpdateManager.newVersion == null ? CoreBase.applicationVersion : CoreUpdateManager.newVersion.version).Split('.');
 		string[] newVersion = newVersionString.Split('.');
 
 		int[] currentVersionSplit = new int[Mathf.Max(currentVersion.Length, newVersion.Length)];
