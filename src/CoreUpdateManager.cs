@@ -79,12 +79,12 @@ public class CoreUpdateManager : MonoBehaviour
 
 		for ( int i = 0; i < currentVersion.Length; i++)
 		{
-			currentVersionSplit[i] = int.Parse(currentVersion[i]);
+			int.TryParse(currentVersion[i], out currentVersionSplit[i]);
 		}
 
 		for ( int i = 0; i < newVersion.Length; i++)
 		{
-			newVersionSplit[i] = int.Parse(newVersion[i]);
+			int.TryParse(newVersion[i], out newVersionSplit[i]);
 		}
 
 		for ( int i = 0; i < currentVersionSplit.Length; i++)
