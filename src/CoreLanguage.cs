@@ -462,7 +462,8 @@ public class CoreLanguageParagraph
 	
 	public Texture2D GetPicture ()
 	{
-		if (type == CoreLanguageParagraphType.PICTURE) 
+		if (type == CoreLanguageParagraphType.PICTURE 
+			|| type == CoreLanguageParagraphType.EVENT_ICON) 
 		{
 			return picture;
 		}
