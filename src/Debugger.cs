@@ -130,7 +130,7 @@ public class Debugger
             if (start + numberLength > trace.Length)
                 break;
 
-            string lineNumber = trace.Substring(start, trace.Length - start - 5);
+            string lineNumber = trace.Substring(start + 5, trace.Length - start - 5);
             method = trace.Substring(sub + 1, start - sub - 5);
             if (string.IsNullOrEmpty(method) || method == "Debugger")
                 break;
