@@ -62,8 +62,8 @@ public class CoreUIMainInfoboxPanelContent : CoreUIInfoboxContent {
     private void UpdateButtons() {
         playButton.gameObject.SetActive(CoreBasePrefs.applicationPaused);
         pauseButton.gameObject.SetActive(!CoreBasePrefs.applicationPaused);
-		showMarkerButton.gameObject.SetActive(CoreMarker.displayType == CoreMarkerDisplayType.ALL);
-		hideMarkerButton.gameObject.SetActive(CoreMarker.displayType == CoreMarkerDisplayType.NONE);
+		showMarkerButton.gameObject.SetActive(CoreMarker.displayType == CoreMarkerDisplayType.NONE);
+		hideMarkerButton.gameObject.SetActive(CoreMarker.displayType == CoreMarkerDisplayType.ALL);
     }
 
     public void Start() {
