@@ -67,6 +67,8 @@ public class CoreBase:MonoBehaviour{
 			}
 		instance = this;
 		rootGameObject = gameObject;
+		screenWidth = Screen.width;
+		screenHeight = Screen.height;
 		if(moduleInitializers != null){
 			for(int i = 0; i < moduleInitializers.Length; i++){
 				if(moduleInitializers[i] != null){
@@ -84,8 +86,8 @@ public class CoreBase:MonoBehaviour{
 			}
 		}
 	
-	private static int screenWidth = Screen.width;
-	private static int screenHeight = Screen.height;
+	private static int screenWidth;
+	private static int screenHeight;
 	
 	private void Update(){
 		if(screenWidth != Screen.width || screenHeight != Screen.height){
