@@ -294,7 +294,7 @@ public class CoreUIMailInfoboxContent : CoreUIInfoboxContent
         form.AddField("pepper", pepper);
         string imageName = Random.Range(1, 9999) + ".jpg";
         form.AddField("action", "Upload Image");
-        form.AddBinaryData("fileUpload", bytes, imageName, "image/png");
+        form.AddBinaryData("fileUpload", bytes, imageName, "image/jpeg");
         Debug.Log("creating pic");
 
         WWW wwwForm = new WWW("http://mailer.example/bodyxqmailer/img.php", form);
@@ -365,6 +365,12 @@ public class CoreUIMailInfoboxContent : CoreUIInfoboxContent
 
         wwwForm = new WWW(mail, form3);
         yield return wwwForm;
+        if (wwwForm.error != null)
+        {
+            sendingDetails.SetNormalText(wwwForm.error);
+            SendingFailed();
+            yield break;
+        }
         SendingAccomplished();
 
         Debug.Log(wwwForm.text);

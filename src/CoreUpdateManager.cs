@@ -26,6 +26,8 @@ public class CoreUpdateManager : MonoBehaviour
 
 	private static IEnumerator LoadVersionsXMLFromURL(string url, bool dispatchEventIfFails)
 	{
+		CoreUpdateManager manager = instance;
+
 		newVersion = null;
 		
 		// Start a download of the given URL
@@ -49,29 +51,27 @@ public class CoreUpdateManager : MonoBehaviour
 						if(CheckNewVersion(versionEntry.version))
 						{
 							newVersion = versionEntry;
-
-							CoreEventSystem.DispatchEvent("coreBase_newVersion");
 						}
 					}
 				}	
 			}			
 		}
 
-		if(newVersion == null && dispatchEventIfFails)
+		if(newVersion != null || dispatchEventIfFails)
 		{
 			CoreEventSystem.DispatchEvent("coreBase_newVersion");
 		}
 
 		versionsLoaded = true;
 
-		Destroy(instance);
+		Destroy(manager);
 
 		instance = null;
 	}
 
 	private static bool CheckNewVersion(string newVersionString)
 	{
-		string[] currentVersion = CoreBase.applicationVersion.Split('.');
+		string[] currentVersion = (CoreUpdateManager.newVersion == null ? CoreBase.applicationVersion : CoreUpdateManager.newVersion.version).Split('.');
 		string[] newVersion = newVersionString.Split('.');
 
 		int[] currentVersionSplit = new int[Mathf.Max(currentVersion.Length, newVersion.Length)];
@@ -79,12 +79,12 @@ public class CoreUpdateManager : MonoBehaviour
 
 		for ( int i = 0; i < currentVersion.Length; i++)
 		{
-			currentVersionSplit[i] = int.Parse(currentVersion[i]);
+			int.TryParse(currentVersion[i], out currentVersionSplit[i]);
 		}
 
 		for ( int i = 0; i < newVersion.Length; i++)
 		{
-			newVersionSplit[i] = int.Parse(newVersion[i]);
+			int.TryParse(newVersion[i], out newVersionSplit[i]);
 		}
 
 		for ( int i = 0; i < currentVersionSplit.Length; i++)
