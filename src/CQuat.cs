@@ -247,7 +247,7 @@ public class CQuat
 		
 		if(x == 0 && y == 0 && z == 0 && w == 0)
 		{
-			CQuat res = this * new CQuat(0, 1, 0, 0);
+			CQuat res = identity * new CQuat(0, 1, 0, 0);
 			x = res.x;
 			y = res.y;
 			z = res.z;
@@ -259,7 +259,7 @@ public class CQuat
 	
 	public static CQuat operator * (CQuat a, CQuat b)
 	{
-		return new CQuat(a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z, a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y, a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z, a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x);
+		return new CQuat(a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y, a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z, a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x, a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
 	}
 	
 	public static bool operator == (CQuat a, CQuat b)

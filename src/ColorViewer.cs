@@ -31,6 +31,7 @@ public class ColorViewer : MonoBehaviour {
 		
 		mainTexture = new Texture2D(drawTexture.width, drawTexture.height, TextureFormat.RGBA32, false );
 		mainTexture.SetPixels(drawTexture.GetPixels());
+		mainTexture.Apply();
 	}
 	
 	// Update is called once per frame

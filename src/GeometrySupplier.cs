@@ -326,8 +326,6 @@ public static class GeometrySupplier
         float currentAngleToReturn;
         float differenceBetweenX = point2.x - point1.x; // Between the x co-ordinates
         float differenceBetweenY = point2.y - point1.y; // Between the y co-ordinates
-        differenceBetweenX = Mathf.Floor(differenceBetweenX);
-        differenceBetweenY = Mathf.Floor(differenceBetweenY);
         float currentTrianglePart = differenceBetweenX / differenceBetweenY; // Finds out the fraction of the above two
 
         if (differenceBetweenY == 0)

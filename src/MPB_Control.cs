@@ -349,7 +349,7 @@ public class MPB_Control : MonoBehaviour
 		CoreEventSystem.AddEventListener("MuskelzelleMarkerClick", MuskelzelleMarkerClick);
 		CoreEventSystem.AddEventListener("EndothelzelleMarkerClick", EndothelzelleMarkerClick);
 		CoreEventSystem.AddEventListener("HerzmuskelzelleMarkerClick", HerzmuskelzelleMarkerClick);
-		HeartAnimatorBase.globalPlaySounds = false;
+		HeartAnimatorBase.globalPlaySounds = PlayerPrefs.GetInt("Sound") == 1;
 	}
 
 	//bei Klick auf die Belemente

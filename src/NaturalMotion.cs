@@ -69,7 +69,7 @@ public class NaturalMotion : MonoBehaviour
 		}
 		else if(targetTransform != null)
 		{
-			targetTransform.localPosition = basePosition + naturalMotionPosition;
+			targetTransform.localPosition = basePosition + new Vector3 (naturalMotionPosition.x * radius.x, naturalMotionPosition.y * radius.y, naturalMotionPosition.z * radius.z);
 			targetTransform.localEulerAngles = baseEulerAngles + naturalMotionRotation;
 		}
 	}

@@ -55,7 +55,7 @@ public class Provider : MonoBehaviour {
 		}
 	
 	public static void reset(){
-		isHeartAttack = false;
+		stopHeartAttack();
 		isExitus = false;
 		isFlattern = false;
 		verkrampfung = 0;

@@ -85,9 +85,11 @@ public class SettingsMenu : MonoBehaviour
 		isBackgroundBlue = true;
 		isSettingsVisible = false;
 		settingsPanel.SetActive (false);
-		HeartAnimatorBase.globalPlaySounds = false;
+		HeartAnimatorBase.globalPlaySounds = PlayerPrefs.GetInt("Sound") == 1;
 
 		isBackgroundBlue = PlayerPrefs.GetInt("Background") == 0 ? true : false ;
+		background.sprite = isBackgroundBlue ? backgroundBlue : backgroundRed;
+		backgroundButtonText.text = backgroundStateTexts[isBackgroundBlue ? 0 : 1];
 		isHeartComplete = PlayerPrefs.GetInt("Model") == 1 ? false : true ;
 		isLanguageEnglish = PlayerPrefs.GetInt("Language") == 1 ? true : false;
 		if (isLanguageEnglish)

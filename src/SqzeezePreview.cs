@@ -51,7 +51,10 @@ public class SqzeezePreview : MonoBehaviour
 
     private void Update()
     {
-        progress = sliderValue / 100;
+        if (sliderValue != tempSliderValue)
+        {
+            progress = sliderValue / 100;
+        }
 
         r = Mathf.Clamp((progress - rMin) / (rMax - rMin), 0, 1);
         s = Mathf.Clamp((progress - sMin) / (sMax - sMin), 0, 1);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -79,9 +80,9 @@ public static class StringSupplier
 		StringBuilder temp = new StringBuilder();
 		for (int i = 0; i < floatArray.Length - 1; i++)
 		{
-			temp.Append(floatArray[i]).Append(",");
+			temp.Append(floatArray[i].ToString(CultureInfo.InvariantCulture)).Append(",");
 		}
-		temp.Append(floatArray[floatArray.Length - 1]);
+		temp.Append(floatArray[floatArray.Length - 1].ToString(CultureInfo.InvariantCulture));
 		return temp.ToString();
 	}
 
@@ -97,7 +98,7 @@ public static class StringSupplier
 		float[] array = new float[count];
 		for (int i = 0; i < count; i++)
 		{
-			if (!float.TryParse(parts[i], out array[i]))
+			if (!float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out array[i]))
 			{
 				Debugger.LogWarningMedium("string '" + parts[i] + "' could not be parsed as float");
 			}
@@ -164,7 +165,7 @@ public static class StringSupplier
 	
 	public static string Vector2ToString(Vector2 vector) 
 	{
-		return vector.x + "," + vector.y;
+		return vector.x.ToString(CultureInfo.InvariantCulture) + "," + vector.y.ToString(CultureInfo.InvariantCulture);
 	}
 	
 	public static Vector2 StringToVector2(string vectorString) 
@@ -190,7 +191,7 @@ public static class StringSupplier
 	
 	public static string Vector3ToString(Vector3 vector) 
 	{
-		return vector.x + "," + vector.y + "," + vector.z;
+		return vector.x.ToString(CultureInfo.InvariantCulture) + "," + vector.y.ToString(CultureInfo.InvariantCulture) + "," + vector.z.ToString(CultureInfo.InvariantCulture);
 	}
 	
 	public static Vector3 StringToVector3(string vectorString) 

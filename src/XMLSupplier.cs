@@ -23,7 +23,7 @@ public static class XMLSupplier
         
         // The writer encodes as UTF-8 so that the stream bytes match the UTF-8 decoding applied to
         // them below.
-        XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, Encoding.UTF8); //Encoding.UTF8 or Encoding.Unicode
+        XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, new UTF8Encoding(false)); //Encoding.UTF8 or Encoding.Unicode
         serializer.Serialize(xmlTextWriter, classInstance); 
         
         // ToArray copies the whole buffer whatever the stream position, so the stream is not

@@ -89,6 +89,7 @@ public class BootTests{
 	public void XmlRoundTripsAndBadXmlGivesNull(){
 		string xml = XMLSupplier.SerializeObject(new Sample{name = "a", values = new[]{1, 2}});
 		Sample back = XMLSupplier.DeserializeObject<Sample>(xml);
+		Assert.Equal('<', xml[0]);
 		Assert.Equal("a", back.name);
 		Assert.Equal(new[]{1, 2}, back.values);
 		Assert.Null(XMLSupplier.DeserializeObject<Sample>("<Sample><name>", false));
@@ -113,6 +114,17 @@ public class BootTests{
 		Assert.Equal(c, StringSupplier.StringToColor(StringSupplier.ColorToString(c)));
 		Assert.Equal(new Vector3(1, 2, 3), StringSupplier.StringToVector3(StringSupplier.Vector3ToString(new Vector3(1, 2, 3))));
 		Assert.Equal(new Vector2(1, 2), StringSupplier.StringToVector2(StringSupplier.Vector2ToString(new Vector2(1, 2))));
+		// a device whose numbers have a decimal comma
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try{
+			Assert.Equal(new Vector3(1.5f, -2.25f, 3), StringSupplier.StringToVector3(StringSupplier.Vector3ToString(new Vector3(1.5f, -2.25f, 3))));
+			Assert.Equal(new Vector2(0.5f, 2), StringSupplier.StringToVector2(StringSupplier.Vector2ToString(new Vector2(0.5f, 2))));
+			Assert.Equal(new[]{1.5f, -2f}, StringSupplier.StringToFloatArray(StringSupplier.ArrayToString(new[]{1.5f, -2f})));
+		}
+		finally{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]

@@ -216,5 +216,11 @@ public class CameraTests{
 			}
 		Assert.True(moved > 0.1f);
 		Assert.NotEqual(Vector3.zero, t.localEulerAngles);
+		// moving a target instead, within the radius too
+		Program.Run("set Views/N NaturalMotion applyToSelf false");
+		Program.Run("set Views/N NaturalMotion targetTransform Views/N");
+		Program.Run("set Views/N NaturalMotion radius 0,0,0");
+		Program.Frames(5);
+		Assert.Equal(Vector3.zero, t.localPosition);
 		}
 	}

@@ -70,6 +70,10 @@ public class ComponentTests{
 		Near(0.5f, Get<MegaSqueeze>("Art/Squeeze").amount);
 		Assert.Equal(new[]{0f, 85f}, Get<MegaMorph>("Art/Morph").percents);
 		Near(-0.25f, Get<MegaSqueeze>("Art/Glatt").amount);
+		// progress set directly drives the preview while the slider stays where it is
+		Run("set Art SqzeezePreview progress 0.2", "frames 1");
+		Near(0.2f, Get<SqzeezePreview>("Art").progress);
+		Near(-0.05f, Get<MegaSqueeze>("Art/Glatt").amount);
 		Object.Destroy(Program.Find("Art"));
 	}
 
@@ -210,6 +214,8 @@ public class ComponentTests{
 		Assert.True(Provider.isHeartAttack && Provider.isFlattern);
 		Run("call Provider.stopHeartAttack");
 		Assert.Equal(new[]{true, false}, controller.stau);
+		Run("call Provider.setHeartAttack", "call Provider.reset");
+		Assert.Equal(new[]{true, false, true, false}, controller.stau);
 		Object.DestroyImmediate(controller.gameObject);
 		Run("add States2 Provider", "call Provider.setHeartAttack", "call Provider.setExitus");
 		Assert.False(Provider.isHeartAttack || Provider.isFlattern);

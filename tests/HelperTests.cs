@@ -21,6 +21,19 @@ public class HelperTests{
 		Near(1, circle.x);
 		Near(0, circle.y);
 		Near(2, circle.z);
+		Near(45, GeometrySupplier.GetAngleBetweenPoints(Vector2.zero, new Vector2(0.5f, 0.5f)));
+	}
+
+	[Fact]
+	public void QuaternionsMultiplyAndAimAlsoStraightBack(){
+		CQuat turned = CQuat.identity;
+		turned.FromEuler(0, 90, 0);
+		CQuat expected = new CQuat(-90, Vector3.up);
+		Assert.Equal(new[]{expected.x, expected.y, expected.z, expected.w}, new[]{turned.x, turned.y, turned.z, turned.w});
+		CQuat back = CQuat.identity;
+		back.AimZAxis(Vector3.zero, Vector3.back);
+		Vector3 aimed = back.ToQuaternion() * Vector3.forward;
+		Assert.True(Vector3.Distance(Vector3.back, aimed) < 0.001f, "aimed at " + aimed);
 	}
 
 	[Fact]
