@@ -45,7 +45,7 @@ public class ColorAlphaPicker : MonoBehaviour {
 			colors[h] = new Color(c, c, c, 1.0f);
 			h++;
 		}
-		h=0;
+		h=textureLUTwidth;
 		for (float y = stepY; y < 1.0001; y+=stepY) {
 			int k=0;
 			for (float x = 0; x < 1.0001; x+=stepX) {

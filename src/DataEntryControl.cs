@@ -113,7 +113,7 @@ public class DataEntryControl : MonoBehaviour
 	
 	public void PickTime()
 	{
-		NativePicker.Instance.ShowTimePicker(GetUIRect(dateButton.gameObject),
+		NativePicker.Instance.ShowTimePicker(GetUIRect(timeButton.gameObject),
 			NativePicker.DateTimeForTime(System.DateTime.Now.Hour, System.DateTime.Now.Minute, System.DateTime.Now.Second),
 			delegate (long val)
 			{

@@ -170,7 +170,7 @@ public class FloodFill : MonoBehaviour {
 			lFillLoc--; 
 			pxIdx--; 
 			
-			if (lFillLoc <= 0 || visitedPixels[pxIdx]) {
+			if (lFillLoc < 0 || visitedPixels[pxIdx]) {
 				break;
 			}
 			

@@ -84,7 +84,10 @@ public class MicronutrientSlider : MonoBehaviour
     /// </summary>
     void OnDestroy()
     {
-        MicronutrientSlider.instance = null;
+        if (MicronutrientSlider.instance == this)
+        {
+            MicronutrientSlider.instance = null;
+        }
     }
 
     /// <summary>

@@ -184,7 +184,7 @@ public class UserMenuControl : MonoBehaviour
 
 	IEnumerator SaveContainer()
 	{
-		yield return new WaitForSeconds(5);
+		yield return null;
 		userContainer.Save();
 	}
 
