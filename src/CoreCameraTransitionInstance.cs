@@ -75,6 +75,11 @@ public class CoreCameraTransitionInstance : MonoBehaviour
 
 	void Start()
 	{
+		if(!gotValues)
+		{
+			OnEnable();
+		}
+
 		if(playOnAwake && Application.isPlaying && camNotFound)
 		{
 			coreCameraTransition.Play();
@@ -83,7 +88,7 @@ public class CoreCameraTransitionInstance : MonoBehaviour
 
 	void OnEnable()
 	{
-		if(!gotValues)
+		if(!gotValues && CoreCamera.instance != null)
 		{
 			coreCameraTransition.goalValues = CoreCamera.instance.GetValues();
 			Debug.Log(coreCameraTransition.goalValues.CreateCode());

@@ -95,6 +95,26 @@ public class CameraTests{
 		}
 
 	[Fact]
+	public void InstanceEnabledBeforeTheCameraIsSetUpStillPlaysItsNextWhenFinished(){
+		CoreCameraTransition t = Transition();
+		GameObject go = new GameObject("U");
+		go.SetActive(false);
+		CoreCameraTransitionInstance u = go.AddComponent<CoreCameraTransitionInstance>();
+		u.playWhenFinished = Program.Find("Views/T").GetComponent<CoreCameraTransitionInstance>();
+		CoreCamera camera = CoreCamera.instance;
+		CoreCamera.instance = null;
+		try{
+			go.SetActive(true);
+			}
+		finally{
+			CoreCamera.instance = camera;
+			}
+		u.Play();
+		Program.Frames(31);
+		Assert.True(t.isPlaying);
+		}
+
+	[Fact]
 	public void TransitionStarterPlaysTheTransitionOfItsNumberKey(){
 		CoreCameraTransition t = Transition();
 		Program.Run("add Views/S TransitionStarter");
