@@ -3,8 +3,8 @@
  * LateUpdate turns the buffer of the source selected for each channel into the public rotate,
  * move, drag, zoom, tilt and reset-tilt values. User* calls are ignored while the static lockAll
  * is set; Override* calls always accumulate. Calls within a frame add up, and LateUpdate consumes
- * the sums and clears every got-flag, so input must arrive before LateUpdate each frame. A channel
- * without fresh input either eases out or drops to zero.
+ * the sums and clears every buffer and got-flag, so input must arrive before LateUpdate each
+ * frame. A channel without fresh input either eases out or drops to zero.
  */
 using UnityEngine;
 
@@ -27,8 +27,8 @@ public class CoreCameraInputManager : MonoBehaviour
     Vector3 overrideMoveDelta = Vector2.zero;
     float overrideTiltDelta = 0;
     /// <summary>
-    /// Ease-out multiplies the previous delta by 1 - speed * unscaled frame time on each frame
-    /// without input; a speed of 10 at 60 fps keeps about 83% per frame.
+    /// Ease-out multiplies the previous delta by 1 - speed * unscaled frame time, but not below 0,
+    /// on each frame without input; a speed of 10 at 60 fps keeps about 83% per frame.
     /// </summary>
     public bool rotateEaseOut = true; //if no info is given, continue rotating but gradually stop at a high speed
     public bool moveEaseOut = true; //if no info is given, continue rotating but gradually stop
@@ -71,8 +71,8 @@ public class CoreCameraInputManager : MonoBehaviour
     private bool gotOverrideTiltInfo = false;
     private bool gotOverrideResetTiltInfo = false;
     /// <summary>
-    /// Selects which source drives each channel; the buffer of the unselected source is neither
-    /// read nor cleared.
+    /// Selects which source drives each channel; the buffer of the unselected source is not read,
+    /// and LateUpdate clears it.
     /// </summary>
     public InputType rotateType;
     public InputType dragType;
@@ -232,7 +232,7 @@ public class CoreCameraInputManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Override calls skip the lockAll check here; under lockAll, LateUpdate leaves their buffer
+    /// Override calls skip the lockAll check here; under lockAll, LateUpdate clears their buffer
     /// unread and lets the output ease out.
     /// </summary>
     public void OverrideRotateHorizontal(float value)
@@ -320,7 +320,7 @@ public class CoreCameraInputManager : MonoBehaviour
                         userRotateDelta = Vector2.zero;
                     }
                     else
-                        _rotateDelta *= rotateEaseOut ? 1 - rotateEaseOutSpeed * deltaTime : 0;
+                        _rotateDelta *= rotateEaseOut ? Mathf.Max(0, 1 - rotateEaseOutSpeed * deltaTime) : 0;
                     break;
                 }
 
@@ -332,7 +332,7 @@ public class CoreCameraInputManager : MonoBehaviour
                         overrideRotateDelta = Vector2.zero;
                     }
                     else
-                        _rotateDelta *= rotateEaseOut ? 1 - rotateEaseOutSpeed * deltaTime : 0;
+                        _rotateDelta *= rotateEaseOut ? Mathf.Max(0, 1 - rotateEaseOutSpeed * deltaTime) : 0;
                     break;
                 }
         }
@@ -351,7 +351,7 @@ public class CoreCameraInputManager : MonoBehaviour
                         userMoveDelta = Vector3.zero;
                     }
                     else
-                        _moveDelta *= moveEaseOut ? 1 - moveEaseOutSpeed * deltaTime : 0;
+                        _moveDelta *= moveEaseOut ? Mathf.Max(0, 1 - moveEaseOutSpeed * deltaTime) : 0;
                     break;
                 }
 
@@ -363,7 +363,7 @@ public class CoreCameraInputManager : MonoBehaviour
                         overrideMoveDelta = Vector3.zero;
                     }
                     else
-                        _moveDelta *= moveEaseOut ? 1 - moveEaseOutSpeed * deltaTime : 0;
+                        _moveDelta *= moveEaseOut ? Mathf.Max(0, 1 - moveEaseOutSpeed * deltaTime) : 0;
                     break;
                 }
         }
@@ -382,7 +382,7 @@ public class CoreCameraInputManager : MonoBehaviour
                         userDragDelta = Vector2.zero;
                     }
                     else
-                        _dragDelta *= dragEaseOut ? 1 - dragEaseOutSpeed * deltaTime : 0;
+                        _dragDelta *= dragEaseOut ? Mathf.Max(0, 1 - dragEaseOutSpeed * deltaTime) : 0;
                     break;
                 }
 
@@ -394,7 +394,7 @@ public class CoreCameraInputManager : MonoBehaviour
                         overrideDragDelta = Vector2.zero;
                     }
                     else
-                        _dragDelta *= dragEaseOut ? 1 - dragEaseOutSpeed * deltaTime : 0;
+                        _dragDelta *= dragEaseOut ? Mathf.Max(0, 1 - dragEaseOutSpeed * deltaTime) : 0;
                     break;
                 }
         }
@@ -413,7 +413,7 @@ public class CoreCameraInputManager : MonoBehaviour
                         userZoomDelta = 0;
                     }
                     else
-                        _zoomDelta *= zoomEaseOut ? 1 - zoomEaseOutSpeed * deltaTime : 0;
+                        _zoomDelta *= zoomEaseOut ? Mathf.Max(0, 1 - zoomEaseOutSpeed * deltaTime) : 0;
                     break;
                 }
 
@@ -425,7 +425,7 @@ public class CoreCameraInputManager : MonoBehaviour
                         overrideZoomDelta = 0;
                     }
                     else
-                        _zoomDelta *= zoomEaseOut ? 1 - zoomEaseOutSpeed * deltaTime : 0;
+                        _zoomDelta *= zoomEaseOut ? Mathf.Max(0, 1 - zoomEaseOutSpeed * deltaTime) : 0;
                     break;
                 }
         }
@@ -442,7 +442,7 @@ public class CoreCameraInputManager : MonoBehaviour
                         userTiltDelta = 0;
                     }
                     else
-                        _tiltDelta *= tiltEaseOut ? 1 - tiltEaseOutSpeed * deltaTime : 0;
+                        _tiltDelta *= tiltEaseOut ? Mathf.Max(0, 1 - tiltEaseOutSpeed * deltaTime) : 0;
                     break;
                 }
 
@@ -454,15 +454,14 @@ public class CoreCameraInputManager : MonoBehaviour
                         overrideTiltDelta = 0;
                     }
                     else
-                        _tiltDelta *= tiltEaseOut ? 1 - tiltEaseOutSpeed * deltaTime : 0;
+                        _tiltDelta *= tiltEaseOut ? Mathf.Max(0, 1 - tiltEaseOutSpeed * deltaTime) : 0;
                     break;
                 }
         }
         if (lockTilt)
             _tiltDelta = 0;
 
-        // Under lockAll the request is not recomputed, so resetTiltRequest keeps the value from
-        // the last unlocked frame.
+        // Under lockAll no request is read, so resetTiltRequest is false.
         if (!lockAll)
         {
             switch (resetTiltType)
@@ -482,11 +481,13 @@ public class CoreCameraInputManager : MonoBehaviour
                     }
             }
         }
+        else
+            _resetTiltRequest = false;
         if (lockResetTilt)
             _resetTiltRequest = false;
 
-        // Every flag is cleared each frame, including those of the unselected source, so held
-        // input must be sent again each frame to count.
+        // Every flag and buffer is cleared each frame, including those of the unselected source,
+        // so held input must be sent again each frame to count.
         gotUserRotateInfo = false;
         gotUserMoveInfo = false;
         gotUserDragInfo = false;
@@ -499,6 +500,16 @@ public class CoreCameraInputManager : MonoBehaviour
         gotOverrideZoomInfo = false;
         gotOverrideTiltInfo = false;
         gotOverrideResetTiltInfo = false;
+        userRotateDelta = Vector2.zero;
+        userMoveDelta = Vector3.zero;
+        userDragDelta = Vector2.zero;
+        userZoomDelta = 0;
+        userTiltDelta = 0;
+        overrideRotateDelta = Vector2.zero;
+        overrideMoveDelta = Vector3.zero;
+        overrideDragDelta = Vector2.zero;
+        overrideZoomDelta = 0;
+        overrideTiltDelta = 0;
     }
 
     /// <summary>

@@ -46,6 +46,27 @@ public class CameraTests{
 		}
 	}
 
+	[Fact]
+	public void InputSentUnderLockAllIsDroppedAndEasingOutNeverTurnsBack(){
+		InProcess.Start();
+		Program.Frames(2);
+		CoreCameraInputManager input = CoreCamera.instance.cameraInputManager;
+		input.rotateType = CoreCameraInputManager.InputType.OVERRIDE;
+		CoreCameraInputManager.lockAll = true;
+		for(int i = 0; i < 30; i++){
+			input.OverrideRotateHorizontal(1);
+			Program.Frames(1);
+			}
+		CoreCameraInputManager.lockAll = false;
+		input.OverrideRotateHorizontal(1);
+		Program.Frames(1);
+		Assert.Equal(1, input.rotateDelta.x);
+		// a speed of 40 at 30 frames a second eases out within one frame
+		input.rotateEaseOutSpeed = 40;
+		Program.Frames(1);
+		Assert.Equal(0, input.rotateDelta.x);
+		}
+
 	// ---- transitions ----
 
 	/// <summary>A transition instance added to the scene, its goal 20 zoom steps away, eased QUAD IN over one second.</summary>
