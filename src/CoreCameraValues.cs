@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Xml.Serialization;
 
@@ -504,9 +505,9 @@ public class CoreCameraValues {
         result += "\nnewValues.cameraType = " + typeof(CoreCameraType) + "." + cameraType + ";";
         result += CreateQuaternion("localRotation", localRotation);
         result += "\n//or:";
-        result += CreateQuaternion("//rotation", rotation);
-        result += CreateVector3("//localEulerAngles", localEulerAngles);
-        result += CreateVector3("//eulerAngles", eulerAngles);
+        result += CreateQuaternion("rotation", rotation).Replace("\n", "\n//");
+        result += CreateVector3("localEulerAngles", localEulerAngles).Replace("\n", "\n//");
+        result += CreateVector3("eulerAngles", eulerAngles).Replace("\n", "\n//");
         result += CreateVector2("drag", drag);
         result += CreateFloat("zoom", zoom);
         result += CreateVector3("center", center);
@@ -530,9 +531,9 @@ public class CoreCameraValues {
         result += CreateVector2("dragLimitY", dragLimitY);
         result += CreateVector2("zoomLimit", zoomLimit);
         result += "\nnewValues.positionLimitType = " + typeof(CoreCameraPositionLimitType) + "." + positionLimitType + ";";
-        result += "\nnewValues.positionLimitBoxBounds = new Bounds(new Vector3(" + positionLimitBoxBounds.center.x + "f, " +
-            positionLimitBoxBounds.center.y + "f, " + positionLimitBoxBounds.center.z + "f), new Vector3(" +
-            positionLimitBoxBounds.size.x + "f, " + positionLimitBoxBounds.size.y + "f, " + positionLimitBoxBounds.size.z + "f));";
+        result += "\nnewValues.positionLimitBoxBounds = new Bounds(new Vector3(" + positionLimitBoxBounds.center.x.ToString(CultureInfo.InvariantCulture) + "f, " +
+            positionLimitBoxBounds.center.y.ToString(CultureInfo.InvariantCulture) + "f, " + positionLimitBoxBounds.center.z.ToString(CultureInfo.InvariantCulture) + "f), new Vector3(" +
+            positionLimitBoxBounds.size.x.ToString(CultureInfo.InvariantCulture) + "f, " + positionLimitBoxBounds.size.y.ToString(CultureInfo.InvariantCulture) + "f, " + positionLimitBoxBounds.size.z.ToString(CultureInfo.InvariantCulture) + "f));";
         result += CreateVector3("positionLimitSphereCenter", positionLimitSphereCenter);
         result += CreateFloat("positionLimitSphereRadius", positionLimitSphereRadius);
         result += CreateFloat("rotateScale", rotateScale);
@@ -555,18 +556,18 @@ public class CoreCameraValues {
     }
 
     private string CreateFloat(string name, float floatValue) {
-        return "\nnewValues." + name + " = " + floatValue + "f;";
+        return "\nnewValues." + name + " = " + floatValue.ToString(CultureInfo.InvariantCulture) + "f;";
     }
 
     private string CreateVector2(string name, Vector2 vector2Value) {
-        return "\nnewValues." + name + " = new Vector2(" + vector2Value.x + "f, " + vector2Value.y + "f);";
+        return "\nnewValues." + name + " = new Vector2(" + vector2Value.x.ToString(CultureInfo.InvariantCulture) + "f, " + vector2Value.y.ToString(CultureInfo.InvariantCulture) + "f);";
     }
 
     private string CreateVector3(string name, Vector3 vector3Value) {
-        return "\nnewValues." + name + " = new Vector3(" + vector3Value.x + "f, " + vector3Value.y + "f, " + vector3Value.z + "f);";
+        return "\nnewValues." + name + " = new Vector3(" + vector3Value.x.ToString(CultureInfo.InvariantCulture) + "f, " + vector3Value.y.ToString(CultureInfo.InvariantCulture) + "f, " + vector3Value.z.ToString(CultureInfo.InvariantCulture) + "f);";
     }
 
     private string CreateQuaternion(string name, Quaternion qValue) {
-        return "\nnewValues." + name + " = new Quaternion(" + qValue.x + "f, " + qValue.y + "f, " + qValue.z + "f, " + qValue.w + "f);";
+        return "\nnewValues." + name + " = new Quaternion(" + qValue.x.ToString(CultureInfo.InvariantCulture) + "f, " + qValue.y.ToString(CultureInfo.InvariantCulture) + "f, " + qValue.z.ToString(CultureInfo.InvariantCulture) + "f, " + qValue.w.ToString(CultureInfo.InvariantCulture) + "f);";
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -143,6 +144,21 @@ public class CameraTests{
 		Assert.False(t.isPlaying);
 		Program.Run("key 1");
 		Assert.True(t.isPlaying);
+		}
+
+	[Fact]
+	public void CreateCodeCommentsOutWholeLinesAndWritesPointDecimalsInAnyCulture(){
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try{
+			string code = new CoreCameraValues{zoom = 2.5f}.CreateCode();
+			Assert.Contains("\nnewValues.zoom = 2.5f;", code);
+			Assert.Contains("\n//newValues.rotation = new Quaternion(", code);
+			Assert.DoesNotContain("newValues.//", code);
+			}
+		finally{
+			CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 	// ---- setters ----
