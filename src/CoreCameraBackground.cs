@@ -236,10 +236,11 @@ public class CoreCameraBackground : MonoBehaviour
     {
         if (instance != null)
         {
-            // aspectRatio and texture go through their setters, so each assignment also reapplies
-            // the ratio; autoAspect and pivot are left as they are.
+            // aspectRatio, texture and autoAspect go through their setters, so each assignment also
+            // reapplies the ratio; pivot is left as it is.
             aspectRatio = defaultAspectRatio;
             texture = defaultTexture;
+            autoAspect = defaultAutoAspect;
             color = defaultColor;
         }
         // The fillMode and backgroundEnabled setters tolerate a missing instance, so they are set
@@ -295,7 +296,6 @@ public class CoreCameraBackground : MonoBehaviour
         // later re-enables keep whatever callers have set since.
         if (firstExecute)
         {
-            defaultTexture = ResourceSupplier.LoadTexture2D("CoreCameraBackgroundImage");
             ResetToDefaults();
             firstExecute = false;
         }

@@ -164,6 +164,21 @@ public class CameraTests{
 	// ---- setters ----
 
 	[Fact]
+	public void BackgroundStartsWithTheDefaultsSetBeforeIt(){
+		Texture custom = new Texture2D(4, 2);
+		CoreCameraBackground.defaultTexture = custom;
+		try{
+			InProcess.Start();
+			Assert.Same(custom, CoreCameraBackground.texture);
+			// auto aspect is on by default: the ratio is the texture's
+			Assert.Equal(2, CoreCameraBackground.instance.aspectRatioFitter.aspectRatio);
+			}
+		finally{
+			CoreCameraBackground.defaultTexture = null;
+			}
+		}
+
+	[Fact]
 	public void SettersSetTheBackgroundFadeLightAndCamera(){
 		InProcess.Start();
 		foreach(string line in new[]{
