@@ -20,7 +20,8 @@ public class CoreCameraColorBlend : MonoBehaviour
 
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+            instance = null;
     }
 
     public void Update()
