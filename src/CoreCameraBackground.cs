@@ -236,10 +236,10 @@ public class CoreCameraBackground : MonoBehaviour
     {
         if (instance != null)
         {
-            // aspectRatio, texture and autoAspect go through their setters, so each assignment also
-            // reapplies the ratio; pivot is left as it is.
-            aspectRatio = defaultAspectRatio;
+            // texture, aspectRatio and autoAspect go through their setters, so each assignment also
+            // reapplies the ratio, from the new texture first; pivot is left as it is.
             texture = defaultTexture;
+            aspectRatio = defaultAspectRatio;
             autoAspect = defaultAutoAspect;
             color = defaultColor;
         }
