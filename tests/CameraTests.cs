@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -45,6 +46,27 @@ public class CameraTests{
 			CoreCameraInputManager.lockAll = false;
 		}
 	}
+
+	[Fact]
+	public void InputSentUnderLockAllIsDroppedAndEasingOutNeverTurnsBack(){
+		InProcess.Start();
+		Program.Frames(2);
+		CoreCameraInputManager input = CoreCamera.instance.cameraInputManager;
+		input.rotateType = CoreCameraInputManager.InputType.OVERRIDE;
+		CoreCameraInputManager.lockAll = true;
+		for(int i = 0; i < 30; i++){
+			input.OverrideRotateHorizontal(1);
+			Program.Frames(1);
+			}
+		CoreCameraInputManager.lockAll = false;
+		input.OverrideRotateHorizontal(1);
+		Program.Frames(1);
+		Assert.Equal(1, input.rotateDelta.x);
+		// a speed of 40 at 30 frames a second eases out within one frame
+		input.rotateEaseOutSpeed = 40;
+		Program.Frames(1);
+		Assert.Equal(0, input.rotateDelta.x);
+		}
 
 	// ---- transitions ----
 
@@ -95,6 +117,26 @@ public class CameraTests{
 		}
 
 	[Fact]
+	public void InstanceEnabledBeforeTheCameraIsSetUpStillPlaysItsNextWhenFinished(){
+		CoreCameraTransition t = Transition();
+		GameObject go = new GameObject("U");
+		go.SetActive(false);
+		CoreCameraTransitionInstance u = go.AddComponent<CoreCameraTransitionInstance>();
+		u.playWhenFinished = Program.Find("Views/T").GetComponent<CoreCameraTransitionInstance>();
+		CoreCamera camera = CoreCamera.instance;
+		CoreCamera.instance = null;
+		try{
+			go.SetActive(true);
+			}
+		finally{
+			CoreCamera.instance = camera;
+			}
+		u.Play();
+		Program.Frames(31);
+		Assert.True(t.isPlaying);
+		}
+
+	[Fact]
 	public void TransitionStarterPlaysTheTransitionOfItsNumberKey(){
 		CoreCameraTransition t = Transition();
 		Program.Run("add Views/S TransitionStarter");
@@ -104,7 +146,37 @@ public class CameraTests{
 		Assert.True(t.isPlaying);
 		}
 
+	[Fact]
+	public void CreateCodeCommentsOutWholeLinesAndWritesPointDecimalsInAnyCulture(){
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try{
+			string code = new CoreCameraValues{zoom = 2.5f}.CreateCode();
+			Assert.Contains("\nnewValues.zoom = 2.5f;", code);
+			Assert.Contains("\n//newValues.rotation = new Quaternion(", code);
+			Assert.DoesNotContain("newValues.//", code);
+			}
+		finally{
+			CultureInfo.CurrentCulture = culture;
+			}
+		}
+
 	// ---- setters ----
+
+	[Fact]
+	public void BackgroundStartsWithTheDefaultsSetBeforeIt(){
+		Texture custom = new Texture2D(4, 2);
+		CoreCameraBackground.defaultTexture = custom;
+		try{
+			InProcess.Start();
+			Assert.Same(custom, CoreCameraBackground.texture);
+			// auto aspect is on by default: the ratio is the texture's
+			Assert.Equal(2, CoreCameraBackground.instance.aspectRatioFitter.aspectRatio);
+			}
+		finally{
+			CoreCameraBackground.defaultTexture = null;
+			}
+		}
 
 	[Fact]
 	public void SettersSetTheBackgroundFadeLightAndCamera(){
