@@ -264,7 +264,7 @@ public class CoreCamera : MonoBehaviour
 		
 		if(transform.FindChild("CoreCameraInput") == null)
 		{
-			GameObject newObj = (GameObject) GameObject.Instantiate(ResourceSupplier.LoadGameObject("CoreCameraInput"));
+			GameObject newObj = GameObject.Instantiate(ResourceSupplier.LoadGameObject("CoreCameraInput"));
 			newObj.name = "CoreCameraInput";
 			newObj.transform.parent = transform;
 			ResetTransform(newObj.transform);
@@ -272,14 +272,14 @@ public class CoreCamera : MonoBehaviour
 		
 		if(transform.FindChild("CoreCameraBackground") == null)
 		{
-			GameObject newObj = (GameObject) GameObject.Instantiate(ResourceSupplier.LoadGameObject("CoreCameraBackground"));
+			GameObject newObj = GameObject.Instantiate(ResourceSupplier.LoadGameObject("CoreCameraBackground"));
 			newObj.name = "CoreCameraBackground";
 			newObj.transform.parent = transform;
 		}
 
 		if(transform.FindChild("CoreCameraLight") == null)
 		{
-			GameObject newObj = (GameObject) GameObject.Instantiate(ResourceSupplier.LoadGameObject("CoreCameraLight"));
+			GameObject newObj = GameObject.Instantiate(ResourceSupplier.LoadGameObject("CoreCameraLight"));
 			newObj.name = "CoreCameraLight";
 			newObj.transform.parent = transform;
 			ResetTransform(newObj.transform);
@@ -288,7 +288,7 @@ public class CoreCamera : MonoBehaviour
 
 		if(transform.FindChild("CoreCameraColorBlend") == null)
 		{
-			GameObject newObj = (GameObject) GameObject.Instantiate(ResourceSupplier.LoadGameObject("CoreCameraColorBlend"));
+			GameObject newObj = GameObject.Instantiate(ResourceSupplier.LoadGameObject("CoreCameraColorBlend"));
 			newObj.name = "CoreCameraColorBlend";
 			newObj.transform.parent = transform;
 			ResetTransform(newObj.transform);
