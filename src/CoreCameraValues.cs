@@ -287,7 +287,7 @@ public class CoreCameraValues {
             }
             float screenMulti = 1;
             if (screenRect.width != 0) {
-                screenMulti = (float)screenRect.width / Screen.width;
+                screenMulti = screenRect.width / Screen.width;
             }
             if (useZoomLimit) {
                 zoom = Mathf.Clamp(zoom, zoomLimit.x, zoomLimit.y * screenMulti);
