@@ -179,7 +179,7 @@ public class CoreEventSystem
 			return;
 		}
 		
-		bool removed = true;
+		bool noneRemoved = true;
 				
 		List<CoreEventListener> eventListenersToDestroy = new List<CoreEventListener>();
 		
@@ -191,7 +191,7 @@ public class CoreEventSystem
 				
 				Debugger.LogHigh("CoreEventListener removed for event type: " + eventType);
 				
-				removed = false;
+				noneRemoved = false;
 				
 				if(!removeAll)break;
 			}
@@ -202,7 +202,7 @@ public class CoreEventSystem
 			eventListeners.Remove(coreEventListener);
 		}
 		
-		if(removed)Debugger.LogMedium("No event-listener found to remove for event type: " + eventType);
+		if(noneRemoved)Debugger.LogMedium("No event-listener found to remove for event type: " + eventType);
 	}
 }
 
