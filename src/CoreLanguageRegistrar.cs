@@ -21,7 +21,7 @@ public class CoreLanguageRegistrar
 
 		for (int i = 0; i < dataLines.Length; i++) 
 		{
-			CoreDataManager.AddDataFileLineBeforeMarker("CoreLanguageData", "\t"+dataLines[i], "//endMarker - do not alter or delete this line!", checkingDataLines[i]);
+			CoreDataManager.AddDataFileLineBeforeMarker("CoreLanguageData", "\t"+dataLines[i], CoreDataManager.endMarker, checkingDataLines[i]);
 
 		}
 

@@ -60,7 +60,7 @@ public class CoreSceneManagerRegistrar {
         CoreDataManager.CreateDataFile ("CoreSceneData", dataLines);
 		// Each line is indented with a tab and added before the end marker; its paired checking
 		// line is passed along so a setting that is already there can be recognised.
-		for (int i = 0; i < dataLines.Length; i++) CoreDataManager.AddDataFileLineBeforeMarker ("CoreSceneData", "\t" + dataLines[i], "//endMarker - do not alter or delete this line!", checkingDataLines[i]);
+		for (int i = 0; i < dataLines.Length; i++) CoreDataManager.AddDataFileLineBeforeMarker ("CoreSceneData", "\t" + dataLines[i], CoreDataManager.endMarker, checkingDataLines[i]);
 		CoreModuleManager.AddModuleInitializer ("CoreSceneManager");
 	}
 	
