@@ -93,7 +93,7 @@ public class CoreBase:MonoBehaviour{
 		if(screenWidth != Screen.width || screenHeight != Screen.height){
 			screenWidth = Screen.width;
 			screenHeight = Screen.height;
-			CoreEventSystem.DispatchEvent("CoreScreenEvent_resolutionChange");
+			CoreEventSystem.DispatchEvent(CoreScreenEvent.RESOLUTION_CHANGE);
 			}
 		}
 	}

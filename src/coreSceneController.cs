@@ -57,7 +57,7 @@ public class CoreSceneController : MonoBehaviour {
 		for (int i =  0; i < activeControllers.Count; i++) {
 			activeControllers [i].SetState (stateName, false);
 		}
-		CoreEventSystem.DispatchEvent (new CoreSceneEvent ("CoreSceneEvent_sceneStateChange"));
+		CoreEventSystem.DispatchEvent (new CoreSceneEvent (CoreSceneEvent.STATE_CHANGE));
 	}
 
 	public static void TriggerGlobalEvent (string eventName) {
