@@ -72,7 +72,7 @@ public class CoreLanguageTermContent {
 	public bool RecalculateNeedsEditing () {
 		needsEditing = false;
 		if (paragraphs != null) {
-			if (CoreLanguage.actualLanguage.name == "english") {  //check for #
+			if (CoreLanguage.actualLanguage.name == CoreLanguage.ENGLISH) {  //check for #
 				foreach (CoreLanguageParagraph paragraph in paragraphs) {
 					if ((!string.IsNullOrEmpty (paragraph.text)) && (paragraph.text.StartsWith ("#"))) needsEditing = true;
 				}
@@ -83,12 +83,12 @@ public class CoreLanguageTermContent {
 				}
 			}
 		} else {
-			if (CoreLanguage.actualLanguage.name == "english") {	
+			if (CoreLanguage.actualLanguage.name == CoreLanguage.ENGLISH) {	
 				if (!published) needsEditing = true;
 			}
 		}
 
-		if (CoreLanguage.actualLanguage.name == "english") {	//check for #
+		if (CoreLanguage.actualLanguage.name == CoreLanguage.ENGLISH) {	//check for #
 			if ((!string.IsNullOrEmpty (title)) && (title.StartsWith ("#"))) needsEditing = true;
 		} else {
 			if (titleNeedsEditing) needsEditing = true;
