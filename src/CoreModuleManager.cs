@@ -50,7 +50,7 @@ public class CoreModuleManager:MonoBehaviour{
 	
 	public static T GetOrCreateRootGameObject<T>(string moduleName) where T:Component{
 		if(CoreBase.rootGameObject == null){
-			return (T) null;
+			return null;
 			}
 		if(rootGameObject == null){
 			rootGameObject = TransformSupplier.GetOrCreateChild("Modules", CoreBase.rootGameObject);

@@ -29,7 +29,7 @@ public class CoreLanguageTermUser {
 	/// </summary>
 	public static void ReloadAllTerms () {
 		for (int a = 0; a < languageTermUsers.Count; a++) {
-			((ICoreLanguageTermUser) languageTermUsers[a]).ReloadTerm ();
+			languageTermUsers[a].ReloadTerm ();
 		}
 	}
 }
