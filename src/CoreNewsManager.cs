@@ -13,9 +13,9 @@ public class CoreNewsManager:MonoBehaviour{
 		if(newsLoaded){
 			return;
 			}
-		string c = ClassSupplier.GetStaticFieldOfClass("CoreBaseData","newsLocation","http://data-server.example/data/news.xml").ToString();
+		string newsLocation = ClassSupplier.GetStaticFieldOfClass("CoreBaseData","newsLocation","http://data-server.example/data/news.xml").ToString();
 		instance = CoreBase.instance.gameObject.AddComponent<CoreNewsManager>();
-		instance.StartCoroutine(LoadNewsXMLFromURL(c+"?r="+UnityEngine.Random.Range(0,100000)));
+		instance.StartCoroutine(LoadNewsXMLFromURL(newsLocation+"?r="+UnityEngine.Random.Range(0,100000)));
 		}
 	
 	private static IEnumerator LoadNewsXMLFromURL (string url) {
@@ -25,9 +25,9 @@ public class CoreNewsManager:MonoBehaviour{
 			CoreNewsEntryContainer newsContainer = XMLSupplier.DeserializeObject<CoreNewsEntryContainer>(xmlText.text,true);
 			List<CoreNewsEntry> relevantNews = new List<CoreNewsEntry>();
 			if(newsContainer.news != null){
-				foreach(CoreNewsEntry n in newsContainer.news){
-					if(n.IsRelevant()){
-						relevantNews.Add(n);
+				foreach(CoreNewsEntry newsEntry in newsContainer.news){
+					if(newsEntry.IsRelevant()){
+						relevantNews.Add(newsEntry);
 						}
 					}
 				}
