@@ -153,13 +153,13 @@ public class CoreLanguage
 			{
 				string languageDataFile = ResourceSupplier.LoadText (resourcesToImport [i]);
 				if(languageDataFile == null) continue;
-				CoreLanguageContainer ld = XMLSupplier.DeserializeObject<CoreLanguageContainer>(languageDataFile, true);
+				CoreLanguageContainer languageContainer = XMLSupplier.DeserializeObject<CoreLanguageContainer>(languageDataFile, true);
 
-				if (ld == null || ld.languages == null) continue;
+				if (languageContainer == null || languageContainer.languages == null) continue;
 
-				for (int n = 0; n < ld.languages.Length; n++) 
+				for (int n = 0; n < languageContainer.languages.Length; n++) 
 				{
-					CoreLanguage lang = ld.languages[n];
+					CoreLanguage lang = languageContainer.languages[n];
 
 
 					if(Array.IndexOf(supportedLanguages, lang.name) == -1 && lang.name != fallbackLanguage) continue;
