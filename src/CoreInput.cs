@@ -299,12 +299,12 @@ public class CoreInputRule{
 				break;
 				case TouchRules.TwoFingerZoom:
 				if(touchCount == 2){
-					float d = Vector2.Distance(touches[0].position,touches[1].position);
+					float fingerDistance = Vector2.Distance(touches[0].position,touches[1].position);
 					if(lastTouchCount != 2){
-						touchZoomStartValue = d;
+						touchZoomStartValue = fingerDistance;
 						}
-					SetValue((d - touchZoomStartValue) / (screenRelativeValues ? Mathf.Max(Screen.height,Screen.width)*2 : 1));					
-					touchZoomStartValue = d;
+					SetValue((fingerDistance - touchZoomStartValue) / (screenRelativeValues ? Mathf.Max(Screen.height,Screen.width)*2 : 1));					
+					touchZoomStartValue = fingerDistance;
 					}
 				break;
 				case TouchRules.TwoFingerRotate:
