@@ -31,8 +31,8 @@ public class CoreUIMainInfoboxContent : CoreUIInfoboxContent {
 
         set {
             if(instance != null) {
-                bool b = instance.infobox != null ? instance.infobox.content.gameObject.activeSelf : true;
-                if(!b) {
+                bool contentWasActive = instance.infobox != null ? instance.infobox.content.gameObject.activeSelf : true;
+                if(!contentWasActive) {
                     instance.infobox.content.gameObject.SetActive(true);
                 }
                 instance.ShowLanguageTermContent();
@@ -41,7 +41,7 @@ public class CoreUIMainInfoboxContent : CoreUIInfoboxContent {
                 if(instance.infobox) {
                     instance.infobox.titleTextSetter.SetTermText(value.name);
                 }
-                if(!b) {
+                if(!contentWasActive) {
                     instance.infobox.content.gameObject.SetActive(false);
                 }
             }
