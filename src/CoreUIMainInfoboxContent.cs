@@ -65,7 +65,7 @@ public class CoreUIMainInfoboxContent : CoreUIInfoboxContent {
         CoreUIOptionsMenu.currentOptionsEntry = CoreUIOptionsMenu.root;
         optionsContent.gameObject.SetActive(true);
         optionsContent.UpdateContent();
-        optionsContent.GetComponentInChildren<Scrollbar>().handleRect.anchoredPosition = new Vector2(0.0f, 0.0f);
+        optionsContent.GetComponentInChildren<Scrollbar>().handleRect.anchoredPosition = Vector2.zero;
         languageTermContent.gameObject.SetActive(false);
         _showingOptions = true;
         infobox.titleTextSetter.SetTermText("core_options");
