@@ -37,7 +37,7 @@ public class CoreUIMailInfoboxContent : CoreUIInfoboxContent
     {
         yield return new UnityEngine.WaitForEndOfFrame();
         tex = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
-        tex.ReadPixels(new UnityEngine.Rect(0, 0, (float)(Screen.width), (float)(Screen.height)), 0, 0);
+        tex.ReadPixels(new UnityEngine.Rect(0, 0, Screen.width, Screen.height), 0, 0);
         tex.Apply();
         preview.texture = tex;
     }
