@@ -323,12 +323,12 @@ public class CoreUIMailInfoboxContent : CoreUIInfoboxContent
 
         Debug.Log("pic created");
         sendingDetails.SetNormalText("sending mail");
-        WWWForm form3 = new WWWForm();
-        string mail = "http://mailer.example/bodyxqmailer/mail.php";
-        form3.AddField("salt", salt);
-        form3.AddField("pepper", pepper);
-        form3.AddField("titel", term.title);
-        form3.AddField("add", commentInputField.text);
+        WWWForm mailForm = new WWWForm();
+        string mailUrl = "http://mailer.example/bodyxqmailer/mail.php";
+        mailForm.AddField("salt", salt);
+        mailForm.AddField("pepper", pepper);
+        mailForm.AddField("titel", term.title);
+        mailForm.AddField("add", commentInputField.text);
 
         string content = string.Empty;
         if(term.sceneRelatedContent.paragraphs != null)
@@ -355,15 +355,15 @@ public class CoreUIMailInfoboxContent : CoreUIInfoboxContent
             }
         }
 
-        form3.AddField("text", content);
-        form3.AddField("img", imageName);
-        form3.AddField("adr", toInputField.text);
-        form3.AddField("from", fromInputField.text);
-        form3.AddField("subject", subjectInputField.text);
-        form3.AddField("fromInfo", languageTerm.GetParagraphText("sent_from_info"));
-        form3.AddField("mlink", languageTerm.GetParagraphText("bxq_available_here"));
+        mailForm.AddField("text", content);
+        mailForm.AddField("img", imageName);
+        mailForm.AddField("adr", toInputField.text);
+        mailForm.AddField("from", fromInputField.text);
+        mailForm.AddField("subject", subjectInputField.text);
+        mailForm.AddField("fromInfo", languageTerm.GetParagraphText("sent_from_info"));
+        mailForm.AddField("mlink", languageTerm.GetParagraphText("bxq_available_here"));
 
-        wwwForm = new WWW(mail, form3);
+        wwwForm = new WWW(mailUrl, mailForm);
         yield return wwwForm;
         if (wwwForm.error != null)
         {
