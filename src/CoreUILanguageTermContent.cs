@@ -53,32 +53,32 @@ public class CoreUILanguageTermContent : CoreUIInfoboxContent, ICoreLanguageTerm
         _languageTerm = CoreLanguage.GetLanguageTerm(termID);
 
         CoreLanguageParagraph[] paragraphs = _languageTerm.sceneRelatedContent.paragraphs;
-        List<CoreLanguageParagraph> xml_paragraphs;
+        List<CoreLanguageParagraph> selectedParagraphs;
         if (paragraphIDs != null && paragraphIDs.Length > 0)
         {
-            xml_paragraphs = new List<CoreLanguageParagraph>();
+            selectedParagraphs = new List<CoreLanguageParagraph>();
             for(int i=0; i<paragraphIDs.Length; i++)
             {
                 CoreLanguageParagraph paragraph = _languageTerm.sceneRelatedContent.GetParagraphByID(paragraphIDs[i]);
                 if(paragraph != CoreLanguageParagraph.emptyParagraph)
                 {
-                    xml_paragraphs.Add(paragraph);
+                    selectedParagraphs.Add(paragraph);
                 }
             }
-            paragraphs = xml_paragraphs.ToArray();
+            paragraphs = selectedParagraphs.ToArray();
         }
         else if (paragraphIndices != null && paragraphIndices.Length > 0)
         {
-            xml_paragraphs = new List<CoreLanguageParagraph>();
+            selectedParagraphs = new List<CoreLanguageParagraph>();
             for (int i = 0; i < paragraphIndices.Length; i++)
             {
                 int paragraphIndex = paragraphIndices[i];
                 if(paragraphIndex >= 0 && paragraphIndex < paragraphs.Length)
                 {
-                    xml_paragraphs.Add(paragraphs[paragraphIndex]);
+                    selectedParagraphs.Add(paragraphs[paragraphIndex]);
                 }
             }
-            paragraphs = xml_paragraphs.ToArray();
+            paragraphs = selectedParagraphs.ToArray();
         }
 
         if (paragraphs != null)
