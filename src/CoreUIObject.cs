@@ -87,7 +87,7 @@ public class CoreUIObject : MonoBehaviour
 			if(CoreBase.isMobile)
 			{
 				if(Input.touchCount==0) return false;
-				position=(Vector3)Input.GetTouch(0).position;
+				position=Input.GetTouch(0).position;
 			}
 			else
 			{
