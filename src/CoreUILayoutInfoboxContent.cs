@@ -53,7 +53,7 @@ public class CoreUILayoutInfoboxContent : CoreUIInfoboxContent
     {
         if (resetAnimation)
         {
-            float percent = Transition.Calc(4, 2, timer.percent);
+            float percent = Transition.Calc((int)TransitionType.QUART, (int)TransitionEase.IN_OUT, timer.percent);
             layoutScrollBar.value = Mathf.Lerp(currentLayoutSize, origLayoutSize, percent);
             textScrollBar.value = Mathf.Lerp(currentTextSize, origTextSize, percent);
 

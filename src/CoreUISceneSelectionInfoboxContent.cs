@@ -95,7 +95,7 @@ public class CoreUISceneSelectionInfoboxContent : CoreUIInfoboxContent {
 
         if(moveToGoal) {
 
-            float percent = Transition.Calc(4, 2, highlightMovementTimer.percent);
+            float percent = Transition.Calc((int)TransitionType.QUART, (int)TransitionEase.IN_OUT, highlightMovementTimer.percent);
 
             Vector2 goalAnchoredPos = new Vector2(goalPositionX * CoreUILayout.layoutSize * 8.0f + CoreUILayout.layoutSize * 0.5f, goalPositionY * CoreUILayout.layoutSize * -8.0f + CoreUILayout.layoutSize * -0.5f);
             highLight.anchoredPosition = MathSupplier.LerpWithOverflow(anchoredPos, goalAnchoredPos, percent);
