@@ -44,14 +44,14 @@ public class CoreUIRawImageAspectRatio : MonoBehaviour
     {
         if(rawImage!=null)
         {
-            Texture t=rawImage.texture;
+            Texture texture=rawImage.texture;
 
-            if(t!=null)
+            if(texture!=null)
             {
                 if(direction==Direction.VERTICAL_BY_HORIZONTAL)
                 {
-                    layoutElement.preferredWidth = t.width;
-                    layoutElement.preferredHeight = 1f*t.height/t.width * rectTransform.rect.width;
+                    layoutElement.preferredWidth = texture.width;
+                    layoutElement.preferredHeight = 1f*texture.height/texture.width * rectTransform.rect.width;
 
                 }
 
