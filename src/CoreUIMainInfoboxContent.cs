@@ -31,8 +31,8 @@ public class CoreUIMainInfoboxContent : CoreUIInfoboxContent {
 
         set {
             if(instance != null) {
-                bool b = instance.infobox != null ? instance.infobox.content.gameObject.activeSelf : true;
-                if(!b) {
+                bool contentWasActive = instance.infobox != null ? instance.infobox.content.gameObject.activeSelf : true;
+                if(!contentWasActive) {
                     instance.infobox.content.gameObject.SetActive(true);
                 }
                 instance.ShowLanguageTermContent();
@@ -41,7 +41,7 @@ public class CoreUIMainInfoboxContent : CoreUIInfoboxContent {
                 if(instance.infobox) {
                     instance.infobox.titleTextSetter.SetTermText(value.name);
                 }
-                if(!b) {
+                if(!contentWasActive) {
                     instance.infobox.content.gameObject.SetActive(false);
                 }
             }
@@ -65,7 +65,7 @@ public class CoreUIMainInfoboxContent : CoreUIInfoboxContent {
         CoreUIOptionsMenu.currentOptionsEntry = CoreUIOptionsMenu.root;
         optionsContent.gameObject.SetActive(true);
         optionsContent.UpdateContent();
-        optionsContent.GetComponentInChildren<Scrollbar>().handleRect.anchoredPosition = new Vector2(0.0f, 0.0f);
+        optionsContent.GetComponentInChildren<Scrollbar>().handleRect.anchoredPosition = Vector2.zero;
         languageTermContent.gameObject.SetActive(false);
         _showingOptions = true;
         infobox.titleTextSetter.SetTermText("core_options");
