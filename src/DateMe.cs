@@ -6,9 +6,9 @@ public class DateMe : MonoBehaviour
 {
     public void Start()
     {
-        string cultureInfo = CultureInfo.CurrentCulture.EnglishName;
-        Debug.Log(cultureInfo);
-        IFormatProvider cultureThree = CultureInfo.CurrentCulture;
-        Debug.Log(Convert.ToDateTime("2009/12/24", cultureThree).ToString());
+        string cultureName = CultureInfo.CurrentCulture.EnglishName;
+        Debug.Log(cultureName);
+        IFormatProvider culture = CultureInfo.CurrentCulture;
+        Debug.Log(Convert.ToDateTime("2009/12/24", culture).ToString());
     }
 }
