@@ -202,10 +202,10 @@ public class BloodPressurePainter : MonoBehaviour {
 
 		start = selectedMeasurements.Count-1;
 		int i = 1;
-		float ys1y = 0;
-		float x1x1 = 0;
-		float xy1y = 0;
-		float ym = 0;
+		float sumYi = 0;
+		float sumXiSquare = 0;
+		float sumXi = 0;
+		float sumYiMalXi = 0;
 
 		while (selectedMeasurements[start].timeStamp.Ticks > leftmostDay.Ticks){
 
@@ -225,10 +225,10 @@ public class BloodPressurePainter : MonoBehaviour {
 
 			}
 
-			ys1y += (selectedMeasurements [start].systolic + selectedMeasurements [start].diastolic) / 2f;
-			x1x1 += i * i;
-			xy1y += i;
-			ym += (selectedMeasurements [start].systolic + selectedMeasurements [start].diastolic) / 2f * i;
+			sumYi += (selectedMeasurements [start].systolic + selectedMeasurements [start].diastolic) / 2f;
+			sumXiSquare += i * i;
+			sumXi += i;
+			sumYiMalXi += (selectedMeasurements [start].systolic + selectedMeasurements [start].diastolic) / 2f * i;
 
 			start--;
 			i++;
@@ -237,10 +237,10 @@ public class BloodPressurePainter : MonoBehaviour {
 		i--;
 
 		if (i > 1) {
-			float d = xy1y * xy1y;
+			float d = sumXi * sumXi;
 			//gerade: y= mx + n
-			float n = (ys1y * x1x1 - xy1y * ym) / (i * x1x1 - d);
-			float slope = (i * ym - ys1y * xy1y) / (i * x1x1 - d);
+			float n = (sumYi * sumXiSquare - sumXi * sumYiMalXi) / (i * sumXiSquare - d);
+			float slope = (i * sumYiMalXi - sumYi * sumXi) / (i * sumXiSquare - d);
 			//line of least square error: y= mx +n
 		}
 
