@@ -295,9 +295,9 @@ public class BloodPressurePainter : MonoBehaviour {
 	}
 
 	public static void PaintMatrix() {
-		DateTime mondayThisWeek = DateTime.Now;
-				mondayThisWeek = new DateTime (mondayThisWeek.Year, mondayThisWeek.Month, mondayThisWeek.Day, 0, 0, 1);
-				mondayThisWeek = mondayThisWeek.AddDays (versatz);
+		DateTime day = DateTime.Now;
+				day = new DateTime (day.Year, day.Month, day.Day, 0, 0, 1);
+				day = day.AddDays (versatz);
 
 		Diagram.DrawLine (new Vector2 (-100, pos150), new Vector2 (100, pos150), matrixThicknessHorizontal, matrixColorStatic, 1);
 		Diagram.DrawLine (new Vector2 (-100, pos100), new Vector2 (100, pos100), matrixThicknessHorizontal, matrixColorStatic, 1);
@@ -308,14 +308,14 @@ public class BloodPressurePainter : MonoBehaviour {
 
 		Color lineColor;
 		for (int i = 0; i < DiagramControl.timeSpan; i++) {
-			if (mondayThisWeek.DayOfWeek == DayOfWeek.Sunday) {
+			if (day.DayOfWeek == DayOfWeek.Sunday) {
 				lineColor = matrixColorBoldStatic;
 			} else {
 				lineColor = matrixColorStatic;
 
 			}
-			Diagram.DrawLine (new Vector2 (GetXValue (mondayThisWeek), -100), new Vector2 (GetXValue (mondayThisWeek), 95), matrixThickness, lineColor, 1);
-			mondayThisWeek = mondayThisWeek.AddDays(-1);
+			Diagram.DrawLine (new Vector2 (GetXValue (day), -100), new Vector2 (GetXValue (day), 95), matrixThickness, lineColor, 1);
+			day = day.AddDays(-1);
 		}
 	} 
 		
