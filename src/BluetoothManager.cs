@@ -592,17 +592,17 @@ public class BluetoothManager : MonoBehaviour
 		{// heart rate bluetooth device has sent new data
 
 			// The second byte is read as the rate (0 to 255); a zero is ignored.
-			int b1 = data[1];
+			int heartRate = data[1];
 
 			
-			if(b1 != 0)
+			if(heartRate != 0)
 			{
 				
-				OscilloControl.SetHeartRate(b1); 
+				OscilloControl.SetHeartRate(heartRate); 
 				
 				if(MPB_Control.instance != null)
 				{
-					MPB_Control.instance.SetPulseRate(b1);
+					MPB_Control.instance.SetPulseRate(heartRate);
 				}
 			}
 		}
