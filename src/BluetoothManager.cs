@@ -138,9 +138,8 @@ public class BluetoothManager : MonoBehaviour
 			// timestamp and default values, and it is saved at once so the file exists on the next
 			// call.
 			this.bpmContainer = new BloodPressureMeasurementContainer();
-			DateTime dList = new DateTime(2000,1,1);
 			BloodPressureMeasurement bpmBegin = new BloodPressureMeasurement();
-			bpmBegin.timeStamp = dList;
+			bpmBegin.timeStamp = new DateTime(2000,1,1);
 			bpmContainer.bloodPressureMeasurements.Add(bpmBegin);
 			BloodPressurePainter.SetMeasurements(bpmContainer.bloodPressureMeasurements);
 			this.bpmContainer.Save(path);
@@ -186,9 +185,8 @@ public class BluetoothManager : MonoBehaviour
 	public void ClearMeasurements()
 	{
 		this.bpmContainer = new BloodPressureMeasurementContainer();
-		DateTime dList = new DateTime(2000,1,1);
 		BloodPressureMeasurement bpmBegin = new BloodPressureMeasurement();
-		bpmBegin.timeStamp = dList;
+		bpmBegin.timeStamp = new DateTime(2000,1,1);
 		bpmContainer.bloodPressureMeasurements.Add(bpmBegin);
 		this.bpmContainer.Save(path);
 		BloodPressurePainter.SetMeasurements(bpmContainer.bloodPressureMeasurements);
