@@ -159,7 +159,7 @@ public class BluetoothManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Switches users: GetMeasurements rebuilds path and loads that user's file, then HelpMe
+	/// Switches users: GetMeasurements rebuilds path and loads that user's file, then ScheduleRepaint
 	/// schedules a repaint a few frames later.
 	/// </summary>
 	public void SetUser(int id)
@@ -175,7 +175,7 @@ public class BluetoothManager : MonoBehaviour
 		GetMeasurements(id);
 		
 		// tell painter to refresh content
-		HelpMe();
+		ScheduleRepaint();
 	}
 	
 	/// <summary>
@@ -627,7 +627,7 @@ public class BluetoothManager : MonoBehaviour
 	/// <summary>
 	/// Schedules the same deferred repaint that AddMeasurement uses.
 	/// </summary>
-	public void HelpMe()
+	public void ScheduleRepaint()
 	{
 		paintCounter = 2;
 	}

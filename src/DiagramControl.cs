@@ -176,7 +176,7 @@ public class DiagramControl : MonoBehaviour
         Screen.orientation = ScreenOrientation.Landscape;
         this.EnableDiagram(true);
 
-        BluetoothManager.instance.HelpMe();
+        BluetoothManager.instance.ScheduleRepaint();
     }
     public void CloseDiagram()
     {
@@ -224,7 +224,7 @@ public class DiagramControl : MonoBehaviour
 
         paintBloodPressure = true;
 
-        BluetoothManager.instance.HelpMe();
+        BluetoothManager.instance.ScheduleRepaint();
         PaintXAxis();
     }
     public void SetTimeSpan7()
@@ -242,7 +242,7 @@ public class DiagramControl : MonoBehaviour
 
         paintBloodPressure = true;
 
-        BluetoothManager.instance.HelpMe();
+        BluetoothManager.instance.ScheduleRepaint();
         PaintXAxis();
     }
     public void SetTimeSpan28()
@@ -261,7 +261,7 @@ public class DiagramControl : MonoBehaviour
         paintBloodPressure = true;
 
         if(BluetoothManager.instance != null)
-            BluetoothManager.instance.HelpMe();
+            BluetoothManager.instance.ScheduleRepaint();
         PaintXAxis();
     }
     public void SetTimeSpan84()
@@ -279,7 +279,7 @@ public class DiagramControl : MonoBehaviour
 
         paintBloodPressure = true;
 
-        BluetoothManager.instance.HelpMe();
+        BluetoothManager.instance.ScheduleRepaint();
         PaintXAxis();
     }
     public void SetTimeSpan365()
@@ -297,7 +297,7 @@ public class DiagramControl : MonoBehaviour
 
         paintBloodPressure = true;
 
-        BluetoothManager.instance.HelpMe();
+        BluetoothManager.instance.ScheduleRepaint();
         PaintXAxis();
     }
     
@@ -311,7 +311,7 @@ public class DiagramControl : MonoBehaviour
 
         activeTextTimeChooser = timeChooserMorgensText;
 
-        BluetoothManager.instance.HelpMe();
+        BluetoothManager.instance.ScheduleRepaint();
         paintBloodPressure = true;
     }
     public void SetTimeChooserMittags()
@@ -324,7 +324,7 @@ public class DiagramControl : MonoBehaviour
 
         activeTextTimeChooser = timeChooserMittagsText;
 
-        BluetoothManager.instance.HelpMe();
+        BluetoothManager.instance.ScheduleRepaint();
         paintBloodPressure = true;
     }
     public void SetTimeChooserAbends()
@@ -337,7 +337,7 @@ public class DiagramControl : MonoBehaviour
 
         activeTextTimeChooser = timeChooserAbendsText;
 
-        BluetoothManager.instance.HelpMe();
+        BluetoothManager.instance.ScheduleRepaint();
         paintBloodPressure = true;
     }
     public void SetTimeChooser24h()
@@ -351,7 +351,7 @@ public class DiagramControl : MonoBehaviour
         activeTextTimeChooser = timeChooser24hText;
 
         if (BluetoothManager.instance != null)
-            BluetoothManager.instance.HelpMe();
+            BluetoothManager.instance.ScheduleRepaint();
         paintBloodPressure = true;
     }
 
@@ -359,14 +359,14 @@ public class DiagramControl : MonoBehaviour
     {
         BloodPressurePainter.versatz -= timeSpan;
 
-        BluetoothManager.instance.HelpMe();
+        BluetoothManager.instance.ScheduleRepaint();
         PaintXAxis();
     }
     public void GoRight()
     {
         BloodPressurePainter.versatz += timeSpan;
 
-        BluetoothManager.instance.HelpMe();
+        BluetoothManager.instance.ScheduleRepaint();
         PaintXAxis();
     }
 
