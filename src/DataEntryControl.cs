@@ -190,8 +190,7 @@ public class DataEntryControl : MonoBehaviour
 	{
 		BloodPressureMeasurement bpm = new BloodPressureMeasurement();
 		// The seconds also come from selectedTime.
-		DateTime dt = new DateTime(selectedDate.Year,selectedDate.Month,selectedDate.Day,selectedTime.Hour,selectedTime.Minute,selectedTime.Second);
-		bpm.timeStamp = dt;
+		bpm.timeStamp = new DateTime(selectedDate.Year,selectedDate.Month,selectedDate.Day,selectedTime.Hour,selectedTime.Minute,selectedTime.Second);
 		// float.Parse throws FormatException if a label holds non-numeric text, and the dialog
 		// then stays open.
 		bpm.systolic = float.Parse(systolicValueText.text);
