@@ -281,8 +281,8 @@ public class MPB_Control : MonoBehaviour
 		{
 			this.isMeasuring = false;
 			BluetoothManager.instance.StopMeasurement();
-			var foetusMeasurement = new BloodPressureMeasurement() { systolic = 0f, diastolic = 0f, pulseRate = 0f };
-			SetNewMeasurementData( foetusMeasurement, true );
+			var zeroMeasurement = new BloodPressureMeasurement() { systolic = 0f, diastolic = 0f, pulseRate = 0f };
+			SetNewMeasurementData( zeroMeasurement, true );
 			SetState( this.currentState );
 		}
 	}
