@@ -161,7 +161,7 @@ public class MPB_Control : MonoBehaviour
 
 			case TALVIRIXState.Info:
                 CoreUIMainInfoboxContent.languageTerm = CoreLanguage.GetLanguageTerm("talvirix_information");
-                transTime = ( int )currentState == ( int )TALVIRIXState.Messung ? 0f : 1f;
+                transTime = currentState == TALVIRIXState.Messung ? 0f : 1f;
                 transitionBaseView.Apply();
                 myBloodPressureTitle.SetActive(true);
                 break;
@@ -247,14 +247,14 @@ public class MPB_Control : MonoBehaviour
 
 		//Buttons enablen / disablen
 		this.messungsButton.interactable 	= currentState != TALVIRIXState.Messung;
-		this.messungsButton.gameObject.SetActive( ( int )state != ( int )TALVIRIXState.Messung && this.isMeasuring == false );
-		this.playButton.gameObject.SetActive( ( int )state == ( int )TALVIRIXState.Messung && this.isMeasuring == false );
+		this.messungsButton.gameObject.SetActive( state != TALVIRIXState.Messung && this.isMeasuring == false );
+		this.playButton.gameObject.SetActive( state == TALVIRIXState.Messung && this.isMeasuring == false );
 		this.stopButton.gameObject.SetActive( this.isMeasuring == true );
 		this.playButton.interactable		= this.isConnected;
 		this.infoButton.interactable 		= state != TALVIRIXState.Info && this.isMeasuring == false;
 		this.diagrammButton.interactable	= state != TALVIRIXState.Diagramm && this.isMeasuring == false;
 		var buttonColors 					= this.playButton.colors;
-		buttonColors.normalColor 			= isConnected && ( int )state == ( int )TALVIRIXState.Messung ? MPB_Control.valuebox_green : normalButtonColor;
+		buttonColors.normalColor 			= isConnected && state == TALVIRIXState.Messung ? MPB_Control.valuebox_green : normalButtonColor;
 		this.playButton.colors 				= buttonColors;
 	}
 
@@ -266,7 +266,7 @@ public class MPB_Control : MonoBehaviour
 
 	public void PlayButtonClick()
 	{
-		if( ( int )currentState == ( int )TALVIRIXState.Messung && this.isConnected == true && this.isMeasuring == false )
+		if( currentState == TALVIRIXState.Messung && this.isConnected == true && this.isMeasuring == false )
 		{
 			this.isMeasuring = true;
 			BluetoothManager.instance.StartMeasurement();
@@ -435,7 +435,7 @@ public class MPB_Control : MonoBehaviour
 
 		
 
-		if( ( int )this.currentState == ( int )TALVIRIXState.Messung ) //Transition für die Layoutänderung
+		if( this.currentState == TALVIRIXState.Messung ) //Transition für die Layoutänderung
 		{
 			if( this.transTime > 0f )
 				this.transTime = Mathf.MoveTowards( this.transTime, 0f, Time.unscaledDeltaTime );
