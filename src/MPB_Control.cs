@@ -592,8 +592,7 @@ public class MPB_Control : MonoBehaviour
 		}
 
 		//maximum ist zutreffend
-		var percent = Mathf.Max(systPercent, diastPercent);
-		return percent;
+		return Mathf.Max(systPercent, diastPercent);
 	}
 
 	private BloodPressureMeasurement GetMeasurementByPercent(float percent)
