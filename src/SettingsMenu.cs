@@ -252,8 +252,8 @@ public class SettingsMenu : MonoBehaviour
 			CoreLanguage.SetActualLanguage("german");
 			modelButtonText.GetComponent<CoreUITextSetter>().SetTermText("talvirix_texts", "german");
 		}
-		int e = isLanguageEnglish ? 1 : 0;
-		PlayerPrefs.SetInt("Language", e);
+		int languageValue = isLanguageEnglish ? 1 : 0;
+		PlayerPrefs.SetInt("Language", languageValue);
 		RefreshTexts();
 		DiagramControl.instance.RefreshTexts();
 		MPB_Control.instance.RefreshTexts();
