@@ -273,9 +273,7 @@ public class SettingsMenu : MonoBehaviour
 
 	public void ModelChange(float v)
 	{
-		bool e = v == 1;
-	  
-		if (e)
+		if (v == 1)
 		{
 			if (isHeartComplete)
 			{
