@@ -209,8 +209,8 @@ public class UserMenuControl : MonoBehaviour
 
 	void Start () 
 	{
-		bool isNew = false;
-		userContainer = BloodPressureUserContainer.Load(out isNew);
+		bool isUsersExistent = false;
+		userContainer = BloodPressureUserContainer.Load(out isUsersExistent);
 		foreach(BloodPressureUser item in userContainer.bloodPressureUsers)
 		{
 			userPrefab.gameObject.SetActive(true);
@@ -229,7 +229,7 @@ public class UserMenuControl : MonoBehaviour
 			SetUserActive(userContainer.activeUser);
 		}
 
-		if (isNew)
+		if (isUsersExistent)
 		{
 			BluetoothManager.instance.GetMeasurements(userContainer.activeUser);
 		}
