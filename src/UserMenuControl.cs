@@ -92,7 +92,7 @@ public class UserMenuControl : MonoBehaviour
 		userContainer.SetActiveUser(user.id);
 		userContainer.Save();
 		userPrefab.gameObject.SetActive(true);
-		GameObject obj = (GameObject)Instantiate(userPrefab.gameObject);
+		GameObject obj = Instantiate(userPrefab.gameObject);
 		userUiObjectContainer.Add(obj);
 		UserUI userUiComponent = obj.GetComponent<UserUI>();
 		userUiComponent.userName = user.name;
@@ -214,7 +214,7 @@ public class UserMenuControl : MonoBehaviour
 		foreach(BloodPressureUser item in userContainer.bloodPressureUsers)
 		{
 			userPrefab.gameObject.SetActive(true);
-			GameObject obj = (GameObject)Instantiate(userPrefab.gameObject);
+			GameObject obj = Instantiate(userPrefab.gameObject);
 			UserUI userUiComponent = obj.GetComponent<UserUI>();
 			userUiComponent.userName = item.name;
 			userUiComponent.callBackActionActive = SetUserActive;
