@@ -114,13 +114,13 @@ public class UserMenuControl : MonoBehaviour
 
 	public void ButtonChangeOkPressed()
 	{
-		string tempName = userContainer.Get(userContainer.activeUser).name;
+		string oldName = userContainer.Get(userContainer.activeUser).name;
 		userContainer.Get(userContainer.activeUser).name = changeName.text;
 		userContainer.Save();
 
 		foreach(UserUI item in userUiContainer)
 		{
-			if(item.userName.Equals(tempName))
+			if(item.userName.Equals(oldName))
 			{
 				item.userName = changeName.text;
 				item.textComponent.text = changeName.text;
