@@ -9,13 +9,13 @@ public class Provider : MonoBehaviour {
 	public static float pulse;
 	public static bool isTraditional;
 	private static GameObject go;
-	private static Component c;
+	private static Component bloodController;
 	public static bool exit;
 	
 	public void Awake(){
 		go = GameObject.Find("_BloodFlowController");
 		if(go != null){
-			c = go.GetComponent("BloodController");
+			bloodController = go.GetComponent("BloodController");
 			}
 		}
 	
@@ -30,15 +30,15 @@ public class Provider : MonoBehaviour {
 		if(isHeartAttack){
 			return;
 			}
-		if(c != null){
-			c.SendMessage("EnableStau",true);
+		if(bloodController != null){
+			bloodController.SendMessage("EnableStau",true);
 			}
 		isHeartAttack = true;		
 		}
 	
 	public static void stopHeartAttack(){
-		if(c != null){
-			c.SendMessage("EnableStau",false);
+		if(bloodController != null){
+			bloodController.SendMessage("EnableStau",false);
 			}
 		isHeartAttack = false;	
 		}
