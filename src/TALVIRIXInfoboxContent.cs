@@ -14,7 +14,7 @@ public class TALVIRIXInfoboxContent : CoreUIMainInfoboxContent
 		languageTermContent.gameObject.SetActive(value: true);
 		_showingOptions = false;
 		// The title is replaced only while the infobox exists and is minimized.
-		if ((bool)infobox && infobox.minimized)
+		if (infobox && infobox.minimized)
 		{
 			infobox.titleTextSetter.SetTermText(languageTermContent.termID);
 		}
