@@ -119,18 +119,18 @@ public class SqzeezePreview : MonoBehaviour
 
             foreach (Transform child in endo.transform)
             {
-                GameObject girlEndo = child.gameObject;
-                foreach (Transform girlChild in girlEndo.transform)
+                GameObject childEndo = child.gameObject;
+                foreach (Transform grandchild in childEndo.transform)
                 {
-                    GameObject boyEndo = girlChild.gameObject;
-                    boyEndo.GetComponent<Renderer>().sharedMaterial.SetFloat("_Blend", s);
+                    GameObject grandchildEndo = grandchild.gameObject;
+                    grandchildEndo.GetComponent<Renderer>().sharedMaterial.SetFloat("_Blend", s);
                 }
             }
         }
         foreach (Transform child in endothelTopFarbe.transform)
         {
-            GameObject boyEndo = child.gameObject;
-            boyEndo.GetComponent<Renderer>().sharedMaterial.SetFloat("_Blend", s);
+            GameObject childEndo = child.gameObject;
+            childEndo.GetComponent<Renderer>().sharedMaterial.SetFloat("_Blend", s);
         }
         kollagen.GetComponent<Renderer>().sharedMaterial.SetFloat("_Cutoff", Mathf.Clamp(c * 2, 0, 1) * (0.39f - 0.25f) + 0.25f);
 
