@@ -146,9 +146,8 @@ public class BloodPressurePainter : MonoBehaviour {
 		leftmostDay = new DateTime (leftmostDay.Year, leftmostDay.Month, leftmostDay.Day, 0, 0, 1);
 		timeSpanInTicks = rightmostDay.Ticks - leftmostDay.Ticks;
 
-		DateTime m = new DateTime (2000, 1, 1);
 		BloodPressureMeasurement artificialMeasurement = new BloodPressureMeasurement ();
-		artificialMeasurement.timeStamp = m;
+		artificialMeasurement.timeStamp = new DateTime (2000, 1, 1);
 		measurements.Sort ();
 		start = measurements.Count-1;
 		PaintMatrix ();
@@ -185,9 +184,8 @@ public class BloodPressurePainter : MonoBehaviour {
 			start--;
 		}
 			
-		m = new DateTime (2000, 1, 1);
 		artificialMeasurement = new BloodPressureMeasurement ();
-		artificialMeasurement.timeStamp = m;
+		artificialMeasurement.timeStamp = new DateTime (2000, 1, 1);
 		selectedMeasurements.Add (artificialMeasurement);
 
 
