@@ -146,9 +146,8 @@ public class BloodPressurePainter : MonoBehaviour {
 		leftmostDay = new DateTime (leftmostDay.Year, leftmostDay.Month, leftmostDay.Day, 0, 0, 1);
 		timeSpanInTicks = rightmostDay.Ticks - leftmostDay.Ticks;
 
-		DateTime m = new DateTime (2000, 1, 1);
 		BloodPressureMeasurement artificialMeasurement = new BloodPressureMeasurement ();
-		artificialMeasurement.timeStamp = m;
+		artificialMeasurement.timeStamp = new DateTime (2000, 1, 1);
 		measurements.Sort ();
 		start = measurements.Count-1;
 		PaintMatrix ();
@@ -185,9 +184,8 @@ public class BloodPressurePainter : MonoBehaviour {
 			start--;
 		}
 			
-		m = new DateTime (2000, 1, 1);
 		artificialMeasurement = new BloodPressureMeasurement ();
-		artificialMeasurement.timeStamp = m;
+		artificialMeasurement.timeStamp = new DateTime (2000, 1, 1);
 		selectedMeasurements.Add (artificialMeasurement);
 
 
@@ -202,10 +200,10 @@ public class BloodPressurePainter : MonoBehaviour {
 
 		start = selectedMeasurements.Count-1;
 		int i = 1;
-		float ys1y = 0;
-		float x1x1 = 0;
-		float xy1y = 0;
-		float ym = 0;
+		float sumYi = 0;
+		float sumXiSquare = 0;
+		float sumXi = 0;
+		float sumYiMalXi = 0;
 
 		while (selectedMeasurements[start].timeStamp.Ticks > leftmostDay.Ticks){
 
@@ -225,10 +223,10 @@ public class BloodPressurePainter : MonoBehaviour {
 
 			}
 
-			ys1y += (selectedMeasurements [start].systolic + selectedMeasurements [start].diastolic) / 2f;
-			x1x1 += i * i;
-			xy1y += i;
-			ym += (selectedMeasurements [start].systolic + selectedMeasurements [start].diastolic) / 2f * i;
+			sumYi += (selectedMeasurements [start].systolic + selectedMeasurements [start].diastolic) / 2f;
+			sumXiSquare += i * i;
+			sumXi += i;
+			sumYiMalXi += (selectedMeasurements [start].systolic + selectedMeasurements [start].diastolic) / 2f * i;
 
 			start--;
 			i++;
@@ -237,10 +235,10 @@ public class BloodPressurePainter : MonoBehaviour {
 		i--;
 
 		if (i > 1) {
-			float d = xy1y * xy1y;
+			float d = sumXi * sumXi;
 			//gerade: y= mx + n
-			float n = (ys1y * x1x1 - xy1y * ym) / (i * x1x1 - d);
-			float slope = (i * ym - ys1y * xy1y) / (i * x1x1 - d);
+			float n = (sumYi * sumXiSquare - sumXi * sumYiMalXi) / (i * sumXiSquare - d);
+			float slope = (i * sumYiMalXi - sumYi * sumXi) / (i * sumXiSquare - d);
 			//line of least square error: y= mx +n
 		}
 
@@ -295,9 +293,9 @@ public class BloodPressurePainter : MonoBehaviour {
 	}
 
 	public static void PaintMatrix() {
-		DateTime mondayThisWeek = DateTime.Now;
-				mondayThisWeek = new DateTime (mondayThisWeek.Year, mondayThisWeek.Month, mondayThisWeek.Day, 0, 0, 1);
-				mondayThisWeek = mondayThisWeek.AddDays (versatz);
+		DateTime day = DateTime.Now;
+				day = new DateTime (day.Year, day.Month, day.Day, 0, 0, 1);
+				day = day.AddDays (versatz);
 
 		Diagram.DrawLine (new Vector2 (-100, pos150), new Vector2 (100, pos150), matrixThicknessHorizontal, matrixColorStatic, 1);
 		Diagram.DrawLine (new Vector2 (-100, pos100), new Vector2 (100, pos100), matrixThicknessHorizontal, matrixColorStatic, 1);
@@ -308,14 +306,14 @@ public class BloodPressurePainter : MonoBehaviour {
 
 		Color lineColor;
 		for (int i = 0; i < DiagramControl.timeSpan; i++) {
-			if (mondayThisWeek.DayOfWeek == DayOfWeek.Sunday) {
+			if (day.DayOfWeek == DayOfWeek.Sunday) {
 				lineColor = matrixColorBoldStatic;
 			} else {
 				lineColor = matrixColorStatic;
 
 			}
-			Diagram.DrawLine (new Vector2 (GetXValue (mondayThisWeek), -100), new Vector2 (GetXValue (mondayThisWeek), 95), matrixThickness, lineColor, 1);
-			mondayThisWeek = mondayThisWeek.AddDays(-1);
+			Diagram.DrawLine (new Vector2 (GetXValue (day), -100), new Vector2 (GetXValue (day), 95), matrixThickness, lineColor, 1);
+			day = day.AddDays(-1);
 		}
 	} 
 		

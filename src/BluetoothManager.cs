@@ -138,9 +138,8 @@ public class BluetoothManager : MonoBehaviour
 			// timestamp and default values, and it is saved at once so the file exists on the next
 			// call.
 			this.bpmContainer = new BloodPressureMeasurementContainer();
-			DateTime dList = new DateTime(2000,1,1);
 			BloodPressureMeasurement bpmBegin = new BloodPressureMeasurement();
-			bpmBegin.timeStamp = dList;
+			bpmBegin.timeStamp = new DateTime(2000,1,1);
 			bpmContainer.bloodPressureMeasurements.Add(bpmBegin);
 			BloodPressurePainter.SetMeasurements(bpmContainer.bloodPressureMeasurements);
 			this.bpmContainer.Save(path);
@@ -160,7 +159,7 @@ public class BluetoothManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Switches users: GetMeasurements rebuilds path and loads that user's file, then HelpMe
+	/// Switches users: GetMeasurements rebuilds path and loads that user's file, then ScheduleRepaint
 	/// schedules a repaint a few frames later.
 	/// </summary>
 	public void SetUser(int id)
@@ -176,7 +175,7 @@ public class BluetoothManager : MonoBehaviour
 		GetMeasurements(id);
 		
 		// tell painter to refresh content
-		HelpMe();
+		ScheduleRepaint();
 	}
 	
 	/// <summary>
@@ -186,9 +185,8 @@ public class BluetoothManager : MonoBehaviour
 	public void ClearMeasurements()
 	{
 		this.bpmContainer = new BloodPressureMeasurementContainer();
-		DateTime dList = new DateTime(2000,1,1);
 		BloodPressureMeasurement bpmBegin = new BloodPressureMeasurement();
-		bpmBegin.timeStamp = dList;
+		bpmBegin.timeStamp = new DateTime(2000,1,1);
 		bpmContainer.bloodPressureMeasurements.Add(bpmBegin);
 		this.bpmContainer.Save(path);
 		BloodPressurePainter.SetMeasurements(bpmContainer.bloodPressureMeasurements);
@@ -592,17 +590,17 @@ public class BluetoothManager : MonoBehaviour
 		{// heart rate bluetooth device has sent new data
 
 			// The second byte is read as the rate (0 to 255); a zero is ignored.
-			int b1 = data[1];
+			int heartRate = data[1];
 
 			
-			if(b1 != 0)
+			if(heartRate != 0)
 			{
 				
-				OscilloControl.SetHeartRate(b1); 
+				OscilloControl.SetHeartRate(heartRate); 
 				
 				if(MPB_Control.instance != null)
 				{
-					MPB_Control.instance.SetPulseRate(b1);
+					MPB_Control.instance.SetPulseRate(heartRate);
 				}
 			}
 		}
@@ -629,7 +627,7 @@ public class BluetoothManager : MonoBehaviour
 	/// <summary>
 	/// Schedules the same deferred repaint that AddMeasurement uses.
 	/// </summary>
-	public void HelpMe()
+	public void ScheduleRepaint()
 	{
 		paintCounter = 2;
 	}

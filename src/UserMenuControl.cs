@@ -92,7 +92,7 @@ public class UserMenuControl : MonoBehaviour
 		userContainer.SetActiveUser(user.id);
 		userContainer.Save();
 		userPrefab.gameObject.SetActive(true);
-		GameObject obj = (GameObject)Instantiate(userPrefab.gameObject);
+		GameObject obj = Instantiate(userPrefab.gameObject);
 		userUiObjectContainer.Add(obj);
 		UserUI userUiComponent = obj.GetComponent<UserUI>();
 		userUiComponent.userName = user.name;
@@ -114,13 +114,13 @@ public class UserMenuControl : MonoBehaviour
 
 	public void ButtonChangeOkPressed()
 	{
-		string tempName = userContainer.Get(userContainer.activeUser).name;
+		string oldName = userContainer.Get(userContainer.activeUser).name;
 		userContainer.Get(userContainer.activeUser).name = changeName.text;
 		userContainer.Save();
 
 		foreach(UserUI item in userUiContainer)
 		{
-			if(item.userName.Equals(tempName))
+			if(item.userName.Equals(oldName))
 			{
 				item.userName = changeName.text;
 				item.textComponent.text = changeName.text;
@@ -209,12 +209,12 @@ public class UserMenuControl : MonoBehaviour
 
 	void Start () 
 	{
-		bool isNew = false;
-		userContainer = BloodPressureUserContainer.Load(out isNew);
+		bool isUsersExistent = false;
+		userContainer = BloodPressureUserContainer.Load(out isUsersExistent);
 		foreach(BloodPressureUser item in userContainer.bloodPressureUsers)
 		{
 			userPrefab.gameObject.SetActive(true);
-			GameObject obj = (GameObject)Instantiate(userPrefab.gameObject);
+			GameObject obj = Instantiate(userPrefab.gameObject);
 			UserUI userUiComponent = obj.GetComponent<UserUI>();
 			userUiComponent.userName = item.name;
 			userUiComponent.callBackActionActive = SetUserActive;
@@ -229,7 +229,7 @@ public class UserMenuControl : MonoBehaviour
 			SetUserActive(userContainer.activeUser);
 		}
 
-		if (isNew)
+		if (isUsersExistent)
 		{
 			BluetoothManager.instance.GetMeasurements(userContainer.activeUser);
 		}
