@@ -219,8 +219,8 @@ public static class StringSupplier
 	public static bool ValidateEmailAddress(string address)
 	{
 		EmailValidationResult dummyResult;
-		char dummyChecapikarakter;
-		return ValidateEmailAddress(address, out dummyResult, out dummyChecapikarakter);
+		char dummyInvalidCharacter;
+		return ValidateEmailAddress(address, out dummyResult, out dummyInvalidCharacter);
 	}
 	public static bool ValidateEmailAddress(string address, out EmailValidationResult validationResult, out char invalidCharacter)
 	{
