@@ -336,7 +336,7 @@ public static class GeometrySupplier
         else
         {
 
-            currentAngleToReturn = Mathf.Atan(currentTrianglePart) * 57.29578f + (differenceBetweenY < 0 ? 180 : 0);  //https://en.wikipedia.org/wiki/Inverse_trigonometric_functions
+            currentAngleToReturn = Mathf.Atan(currentTrianglePart) * Mathf.Rad2Deg + (differenceBetweenY < 0 ? 180 : 0);  //https://en.wikipedia.org/wiki/Inverse_trigonometric_functions
 
         }
 
