@@ -343,16 +343,16 @@ public static class GeometrySupplier
         return (currentAngleToReturn);
     }
     
-    public static Vector2 GetWorldSizeToFillScreen(Camera camera, float diatance)
+    public static Vector2 GetWorldSizeToFillScreen(Camera camera, float distance)
     {
-        float height = 2.0f * Mathf.Tan (0.5f * camera.fieldOfView * Mathf.Deg2Rad) * diatance;
+        float height = 2.0f * Mathf.Tan (0.5f * camera.fieldOfView * Mathf.Deg2Rad) * distance;
         float width = height * Screen.width / Screen.height;
         return new Vector2 (width, height);
     }
     
-    public static Vector2 GetWorldSizeToFillScreen(Vector2 screenSize, Camera camera, float diatance)
+    public static Vector2 GetWorldSizeToFillScreen(Vector2 screenSize, Camera camera, float distance)
     {
-        float height = 2.0f * Mathf.Tan (0.5f * camera.fieldOfView * Mathf.Deg2Rad) * diatance;
+        float height = 2.0f * Mathf.Tan (0.5f * camera.fieldOfView * Mathf.Deg2Rad) * distance;
         float width = height * screenSize.x / screenSize.y;
         return new Vector2 (width, height);
     }
