@@ -100,17 +100,17 @@ public class CamScript : MonoBehaviour {
 
 	void Start () {
 		// Render Texture is created by camera
-		cam = GameObject.Find ("CameraHPDrawing").GetComponent<Camera> () as Camera;	
+		cam = GameObject.Find ("CameraHPDrawing").GetComponent<Camera> ();	
 		renderTexture = cam.targetTexture;
 		actualRenderTexture = renderTexture;
 		
-		cam = GameObject.Find ("CameraHPDrawing_temp").GetComponent<Camera> () as Camera;	
+		cam = GameObject.Find ("CameraHPDrawing_temp").GetComponent<Camera> ();	
 		tempRenderTexture = cam.targetTexture;	
 		
-		cam = GameObject.Find ("CameraHPDrawing_rubber").GetComponent<Camera> () as Camera;	
+		cam = GameObject.Find ("CameraHPDrawing_rubber").GetComponent<Camera> ();	
 		cam.targetTexture = actualFloodFillTexture;
 
-		camForMaskedRubber = GameObject.Find ("CameraHPDrawing_rubber2").GetComponent<Camera> () as Camera;	
+		camForMaskedRubber = GameObject.Find ("CameraHPDrawing_rubber2").GetComponent<Camera> ();	
 		camForMaskedRubber.targetTexture = maskedRenderTexture;
 
 		outlineTexture = new RenderTexture (drawingTextureSize, drawingTextureSize, 0, RenderTextureFormat.ARGB32);
@@ -281,7 +281,7 @@ public class CamScript : MonoBehaviour {
 	public static Texture2D GetActualLinePainting2D() {
 		Rect rect = new Rect(0.0f, 0.0f, drawingTextureSize, drawingTextureSize);
 		Texture2D tt = new Texture2D(drawingTextureSize, drawingTextureSize, TextureFormat.ARGB32, false);
-		Camera cam = GameObject.Find ("CameraHPDrawing").GetComponent<Camera> () as Camera;	
+		Camera cam = GameObject.Find ("CameraHPDrawing").GetComponent<Camera> ();	
 		cam.Render ();
 		RenderTexture.active = cam.targetTexture;
 		tt.ReadPixels(rect, 0, 0);
@@ -305,7 +305,7 @@ public class CamScript : MonoBehaviour {
 	}
 
 	public static void SetActualLinePainting(Texture texture) {
-		Camera cam = GameObject.Find ("CameraHPDrawing").GetComponent<Camera> () as Camera;
+		Camera cam = GameObject.Find ("CameraHPDrawing").GetComponent<Camera> ();
 		RenderTargetCopier.CopyTexturesNoBlending (texture, cam.targetTexture);
 		Destroy (texture);
 	}
@@ -331,7 +331,7 @@ public class CamScript : MonoBehaviour {
 		} else {
 			outline = false;
 		}
-		FloodFill f = GameObject.Find ("PainterCamera").GetComponent<FloodFill> () as FloodFill;
+		FloodFill f = GameObject.Find ("PainterCamera").GetComponent<FloodFill> ();
 		if (!f.FillRenderTarget (x, y, color, debugColor, floodFillOutline, tempFloodFillTexture, actualRenderTexture, 1, outline)) {
 			CreateFinalTexture ();
 			return;
