@@ -320,7 +320,7 @@ public class CamScript : MonoBehaviour {
 		if (x < 0 || y < 0) {
 			return;
 		}
-		Color debugColor = new Color (0.1f, 0.1f, 0.1f, 0.1f);
+		Color colorTolerance = new Color (0.1f, 0.1f, 0.1f, 0.1f);
 		RenderTargetCopier.CopyTexturesNoBlending (DrawingTemplateHolder.actualTexture, floodFillOutline);
 		RenderTargetCopier.CopyTexturesAlphaBlending (actualFloodFillTexture, floodFillOutline);
 		RenderTargetCopier.CopyTexturesAlphaBlending (actualRenderTexture, floodFillOutline);
@@ -332,7 +332,7 @@ public class CamScript : MonoBehaviour {
 			outline = false;
 		}
 		FloodFill f = GameObject.Find ("PainterCamera").GetComponent<FloodFill> ();
-		if (!f.FillRenderTarget (x, y, color, debugColor, floodFillOutline, tempFloodFillTexture, actualRenderTexture, 1, outline)) {
+		if (!f.FillRenderTarget (x, y, color, colorTolerance, floodFillOutline, tempFloodFillTexture, actualRenderTexture, 1, outline)) {
 			CreateFinalTexture ();
 			return;
 		}
