@@ -79,9 +79,9 @@ public class FloodFill : MonoBehaviour {
 			FloodFillRange range = ranges[ranges.Count - 1];
 			ranges.RemoveAt(ranges.Count - 1);
 			
-			int downPxIdx = (bitmapWidth * range.Y) + range.StartX;
-			int upPxIdx = downPxIdx + bitmapWidth;
-			int downPxIdxWOffset = downPxIdx - bitmapWidth;
+			int rangePxIdx = (bitmapWidth * range.Y) + range.StartX;
+			int downPxIdx = rangePxIdx + bitmapWidth;
+			int upPxIdx = rangePxIdx - bitmapWidth;
 
 			int upY = range.Y - 1;
 			int downY = range.Y + 1;
@@ -93,7 +93,7 @@ public class FloodFill : MonoBehaviour {
 				//Check Up
 				if(range.Y > 0)
 				{
-					if(!visitedPixels[downPxIdxWOffset])
+					if(!visitedPixels[upPxIdx])
 					{
 						col = colorMapRead[bitmapWidth * upY + i];
 						
@@ -117,7 +117,7 @@ public class FloodFill : MonoBehaviour {
 				//Check Down
 				if(range.Y < bitmapHeight - 1)
 				{
-					if(!visitedPixels[upPxIdx])
+					if(!visitedPixels[downPxIdx])
 					{
 						col = colorMapRead[bitmapWidth * downY + i]; 
 						
@@ -139,8 +139,8 @@ public class FloodFill : MonoBehaviour {
 					}
 				}
 				
+				downPxIdx++;
 				upPxIdx++;
-				downPxIdxWOffset++;
 			}
 		}
 
