@@ -416,8 +416,7 @@ public class FloodFill : MonoBehaviour {
 		RenderTexture.active = pixelRenderTexture;
 		pixelTexture.ReadPixels( pixelRect, 0, 0 );
 		RenderTexture.active = null;
-		Color color = pixelTexture.GetPixel( 0, 0 );
-		return color;
+		return pixelTexture.GetPixel( 0, 0 );
 	}
 	
 	private void SetPixel(int x, int y) {
