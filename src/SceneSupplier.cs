@@ -4,8 +4,7 @@ public class SceneSupplier : MonoBehaviour {
 	
 	public static string currentScene {
 		get {
-			string level = Application.loadedLevelName;
-			return level;
+			return Application.loadedLevelName;
 		}
 	}
 }
