@@ -34,8 +34,8 @@ public class ColorAlphaPicker : MonoBehaviour {
 		}
 		drawTexture = new Texture2D(textureLUTwidth, textureLUTheight, TextureFormat.ARGB32, false);
 
-		float stepX = 1.0f / ((float)(textureLUTwidth - 1));
-		float stepY = 1.0f / ((float)(textureLUTheight - 1));
+		float stepX = 1.0f / (textureLUTwidth - 1);
+		float stepY = 1.0f / (textureLUTheight - 1);
 
 
 		colors = new Color[textureLUTwidth * textureLUTheight];

@@ -45,8 +45,8 @@ public class ColorPicker : MonoBehaviour {
 	
 	// Create Color Picker Texture
 	void CreateColorPicker() {
-		float stepX = 1.0f / ((float)(textureLUTwidth - 1));
-		float stepY = 1.0f / ((float)(textureLUTheight - 1));
+		float stepX = 1.0f / (textureLUTwidth - 1);
+		float stepY = 1.0f / (textureLUTheight - 1);
 		float X,Y,L,R,G,B,D,U,C;
 		int i,j;
 
