@@ -16,7 +16,7 @@ public static class ColorSupplier
 		}
 		float hue=h/60;
 		int i=(int)(hue);
-		float f=hue-(float)i;
+		float f=hue-i;
 		float p=v*(1-s);
 		float q=v*(1-s*f);
 		float t=v*(1-s*(1-f));
