@@ -307,7 +307,7 @@ public static class StringSupplier
 	}
 
 	public static bool IsValidEmailCharacter(char character, bool isInLocalPart) {
-		int asciiValue = (int)character;
+		int asciiValue = character;
 		if (asciiValue > 0x3F && asciiValue < 0x5B) {// A - Z
 			return true;
 		}
