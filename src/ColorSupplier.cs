@@ -156,20 +156,20 @@ public static class ColorSupplier
 	/// Changes to luminosity.
 	/// </summary>
 	/// <returns>The to luminosity.</returns>
-	/// <param name="value">Value between 0 and 1.</param>
+	/// <param name="luminosity">Value between 0 and 1.</param>
 	/// <param name="maxVariance">How precises is the change</param>
-	public static Color ChangeColorLuminosity(Color color, float lumiosity, float maxVariance = 0.001f)
+	public static Color ChangeColorLuminosity(Color color, float luminosity, float maxVariance = 0.001f)
 	{ 
 		float startLuminosity = GetLuminosity(color);
 
-		if(startLuminosity == lumiosity)
+		if(startLuminosity == luminosity)
 		{
 			return color;
 		}
 		
-		bool makeDarker = startLuminosity > lumiosity;
+		bool makeDarker = startLuminosity > luminosity;
 		
-		float variance = startLuminosity - lumiosity;
+		float variance = startLuminosity - luminosity;
 		
 		float range = 0.5f;
 		
@@ -187,7 +187,7 @@ public static class ColorSupplier
 			
 			startLuminosity = GetLuminosity(tempColor);
 			
-			variance = startLuminosity - lumiosity;
+			variance = startLuminosity - luminosity;
 			
 			if((makeDarker && variance < 0) || (!makeDarker && variance > 0))
 			{
