@@ -6,7 +6,7 @@ public static class _Scenarios
 	{
 	}
 	
-	public static void ModuleCommunicaiton()
+	public static void ModuleCommunication()
 	{
 	}
 	
