@@ -42,17 +42,16 @@ public class DrawingTemplateHolder : MonoBehaviour {
 	public static void LoadTemplates(int package) {
 	  
 
-		int i = level;
 	  
-		if (i == 0) {
+		if (level == 0) {
 			RenderTargetCopier.CopyTexturesNoBlending (blankTexture, resizedTexture);
 		} else {
 		
-		  if (i < nLevels - 2) {
-				originTexture = Resources.Load<Texture2D> ("Vorlagen/Fisch " + (i + 7 * package));
+		  if (level < nLevels - 2) {
+				originTexture = Resources.Load<Texture2D> ("Vorlagen/Fisch " + (level + 7 * package));
 		  }
 		  else {
-				originTexture = Resources.Load<Texture2D> ("Vorlagen/Objekt " + (i - (nLevels - 3) + 2 * package));
+				originTexture = Resources.Load<Texture2D> ("Vorlagen/Objekt " + (level - (nLevels - 3) + 2 * package));
 		  }
 			RenderTargetCopier.CopyTexturesNoBlending (originTexture, resizedTexture);
 		UnityEngine.Resources.UnloadAsset(originTexture);
