@@ -8,12 +8,12 @@ public class SimpleLayoutDPISetter : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		LayoutElement l = GetComponent<LayoutElement>();
+		LayoutElement layoutElement = GetComponent<LayoutElement>();
 
 		if( Screen.dpi > 0 )
 		{
-			l.preferredWidth = l.preferredWidth * Screen.dpi / dpi;
-			l.preferredHeight = l.preferredHeight * Screen.dpi / dpi;
+			layoutElement.preferredWidth = layoutElement.preferredWidth * Screen.dpi / dpi;
+			layoutElement.preferredHeight = layoutElement.preferredHeight * Screen.dpi / dpi;
 		}
 	}
 }
