@@ -42,13 +42,13 @@ public static class StringSupplier
 		{
 			return string.Empty;
 		}
-		StringBuilder temp = new StringBuilder();
+		StringBuilder builder = new StringBuilder();
 		for (int i = 0; i < intArray.Length - 1; i++)
 		{
-			temp.Append(intArray[i]).Append(",");
+			builder.Append(intArray[i]).Append(",");
 		}
-		temp.Append(intArray[intArray.Length - 1]);
-		return temp.ToString();
+		builder.Append(intArray[intArray.Length - 1]);
+		return builder.ToString();
 	}
 
 	public static int[] StringToIntArray(string arrayString)
@@ -77,13 +77,13 @@ public static class StringSupplier
 		{
 			return string.Empty;
 		}
-		StringBuilder temp = new StringBuilder();
+		StringBuilder builder = new StringBuilder();
 		for (int i = 0; i < floatArray.Length - 1; i++)
 		{
-			temp.Append(floatArray[i].ToString(CultureInfo.InvariantCulture)).Append(",");
+			builder.Append(floatArray[i].ToString(CultureInfo.InvariantCulture)).Append(",");
 		}
-		temp.Append(floatArray[floatArray.Length - 1].ToString(CultureInfo.InvariantCulture));
-		return temp.ToString();
+		builder.Append(floatArray[floatArray.Length - 1].ToString(CultureInfo.InvariantCulture));
+		return builder.ToString();
 	}
 
 	public static float[] StringToFloatArray(string arrayString)
