@@ -50,14 +50,14 @@ public class ColorPicker : MonoBehaviour {
 		float X,Y,L,R,G,B,D,U,C;
 		int i,j;
 
-		Color[] temp = new Color[textureLUTwidth];
+		Color[] hues = new Color[textureLUTwidth];
 		i = 0;
 		for (X = 0.0f; X < 1.0001f; X+=stepX){
 			C = Mathf.Sin(2.0f * Mathf.PI * X) * 0.5f;
 			R = 0.5f + C;
 			G = 0.5f - Mathf.Cos(2.0f * Mathf.PI * X) * 0.5f;
 			B = 0.5f - C;
-			temp[i++] = new Color(R,G,B,1.0f);
+			hues[i++] = new Color(R,G,B,1.0f);
 		}
 
 		colors = new Color[textureLUTwidth*textureLUTheight];
@@ -73,9 +73,9 @@ public class ColorPicker : MonoBehaviour {
 			}
 			U = 1.0f - L;
 			for (X = 0.0f; X < 1.0001f; X+=stepX){
-				R = temp[j].r;
-				G = temp[j].g;
-				B = temp[j].b;
+				R = hues[j].r;
+				G = hues[j].g;
+				B = hues[j].b;
 				j++;
 				// desaturate according to Y
 				R = R * U + D;
