@@ -425,7 +425,7 @@ public class MPB_Control : MonoBehaviour
 
 		//läuft Schleifenartig durch die 0-1 state aus dem Dockingstate
 		this.dockingTransPercent = Mathf.MoveTowards( this.dockingTransPercent, ( this.dockingOffTransition ) ? 0f : 1f, Time.unscaledDeltaTime ); 
-		this.schnittControl.dockedPercent = Transition.Calc( 2, 2, dockingTransPercent );
+		this.schnittControl.dockedPercent = Transition.Calc( (int)TransitionType.QUAD, (int)TransitionEase.IN_OUT, dockingTransPercent );
 		var c = CoreCamera.instance;
 		c.fullscreen = false;
 		c.screenRect = new Rect( 0, 

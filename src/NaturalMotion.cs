@@ -53,14 +53,14 @@ public class NaturalMotion : MonoBehaviour
 			goal.z = Random.Range (-1f, 1f);
 		}
 
-		naturalMotionPosition.x = Mathf.Lerp (start.x, goal.x, Transition.Calc (2, 2, actualTime.x / duration.x));
-		naturalMotionPosition.y = Mathf.Lerp (start.y, goal.y, Transition.Calc (2, 2, actualTime.y / duration.y));
-		naturalMotionPosition.z = Mathf.Lerp (start.z, goal.z, Transition.Calc (2, 2, actualTime.z / duration.z));
+		naturalMotionPosition.x = Mathf.Lerp (start.x, goal.x, Transition.Calc ((int)TransitionType.QUAD, (int)TransitionEase.IN_OUT, actualTime.x / duration.x));
+		naturalMotionPosition.y = Mathf.Lerp (start.y, goal.y, Transition.Calc ((int)TransitionType.QUAD, (int)TransitionEase.IN_OUT, actualTime.y / duration.y));
+		naturalMotionPosition.z = Mathf.Lerp (start.z, goal.z, Transition.Calc ((int)TransitionType.QUAD, (int)TransitionEase.IN_OUT, actualTime.z / duration.z));
 
 		naturalMotionRotation = new Vector3 (
-			Transition.Calc (2, 2, actualTime.z / duration.z, 2) * (start.z < goal.z ? -1 : 1) * Mathf.Abs (start.z - goal.z) * - rotationStrength.z,
-			Transition.Calc (2, 2, actualTime.y / duration.y, 2) * (start.y < goal.y ? -1 : 1) * Mathf.Abs (start.y - goal.y) * - rotationStrength.y,
-			Transition.Calc (2, 2, actualTime.x / duration.x, 2) * (start.x < goal.x ? -1 : 1) * Mathf.Abs (start.x - goal.x) *  	rotationStrength.x);
+			Transition.Calc ((int)TransitionType.QUAD, (int)TransitionEase.IN_OUT, actualTime.z / duration.z, (int)TransitionPingPong.MIRROR) * (start.z < goal.z ? -1 : 1) * Mathf.Abs (start.z - goal.z) * - rotationStrength.z,
+			Transition.Calc ((int)TransitionType.QUAD, (int)TransitionEase.IN_OUT, actualTime.y / duration.y, (int)TransitionPingPong.MIRROR) * (start.y < goal.y ? -1 : 1) * Mathf.Abs (start.y - goal.y) * - rotationStrength.y,
+			Transition.Calc ((int)TransitionType.QUAD, (int)TransitionEase.IN_OUT, actualTime.x / duration.x, (int)TransitionPingPong.MIRROR) * (start.x < goal.x ? -1 : 1) * Mathf.Abs (start.x - goal.x) *  	rotationStrength.x);
 
 		if(applyToSelf)
 		{
