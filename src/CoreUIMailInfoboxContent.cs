@@ -297,15 +297,15 @@ public class CoreUIMailInfoboxContent : CoreUIInfoboxContent
         form.AddBinaryData("fileUpload", bytes, imageName, "image/jpeg");
         Debug.Log("creating pic");
 
-        WWW wwwForm = new WWW("http://mailer.example/bodyxqmailer/img.php", form);
-        yield return wwwForm;
+        WWW request = new WWW("http://mailer.example/bodyxqmailer/img.php", form);
+        yield return request;
 
         bool failed = false;
         try
         {
-            if (wwwForm.error != null)
+            if (request.error != null)
             {
-                sendingDetails.SetNormalText(wwwForm.error.ToString());
+                sendingDetails.SetNormalText(request.error.ToString());
                 SendingFailed();
                 failed = true;
             }
@@ -363,16 +363,16 @@ public class CoreUIMailInfoboxContent : CoreUIInfoboxContent
         mailForm.AddField("fromInfo", languageTerm.GetParagraphText("sent_from_info"));
         mailForm.AddField("mlink", languageTerm.GetParagraphText("bxq_available_here"));
 
-        wwwForm = new WWW(mailUrl, mailForm);
-        yield return wwwForm;
-        if (wwwForm.error != null)
+        request = new WWW(mailUrl, mailForm);
+        yield return request;
+        if (request.error != null)
         {
-            sendingDetails.SetNormalText(wwwForm.error);
+            sendingDetails.SetNormalText(request.error);
             SendingFailed();
             yield break;
         }
         SendingAccomplished();
 
-        Debug.Log(wwwForm.text);
+        Debug.Log(request.text);
     }
 }
