@@ -317,13 +317,13 @@ public class CoreCamera : MonoBehaviour
 			return null;
 		}
 		
-		Texture2D backgroundScreeenshot = null;
+		Texture2D backgroundScreenshot = null;
 		GameObject targetBackgroundGO = null;
 		bool targetBackgroundGOactive = false;
 
 		if(includeBackground && cropEmptySpace)
 		{
-			backgroundScreeenshot = CameraSupplier.CreateScreenshot(width, height, instance.GetComponent<Camera>());		
+			backgroundScreenshot = CameraSupplier.CreateScreenshot(width, height, instance.GetComponent<Camera>());		
 		}
 		
 		if(!includeBackground || cropEmptySpace)
@@ -342,10 +342,10 @@ public class CoreCamera : MonoBehaviour
 		if(cropEmptySpace)
 		{
 			Texture2D tmpTex;
-			if(backgroundScreeenshot != null)
+			if(backgroundScreenshot != null)
 			{				
-				tmpTex = TextureSupplier.CropEmptySpace(backgroundScreeenshot, tex, 0.1f);
-				GameObject.DestroyImmediate(backgroundScreeenshot);
+				tmpTex = TextureSupplier.CropEmptySpace(backgroundScreenshot, tex, 0.1f);
+				GameObject.DestroyImmediate(backgroundScreenshot);
 			}
 			else
 			{
