@@ -27,7 +27,7 @@ public class CoreUIRegistrar
 		
 		for (int i=0; i<dataLines.Length; i++)
 		{
-			CoreDataManager.AddDataFileLineBeforeMarker ("CoreUIData","\t"+dataLines[i],"//endMarker - do not alter or delete this line!",checkingDataLines[i]);
+			CoreDataManager.AddDataFileLineBeforeMarker ("CoreUIData","\t"+dataLines[i],CoreDataManager.endMarker,checkingDataLines[i]);
 		}		
 
         CoreDataManager.AddSceneToBuildSettings("Assets/_core/_modules/ui/LoadingScene",0);
