@@ -79,7 +79,11 @@ public static class AppScene{
 			}
 		foreach(Button b in new[]{settings.soundButton, settings.backgroundButton, settings.modelButton, settings.languageButton, settings.userButton}){
 			Setter(Scenes.Child<Text>(b, "Text1"));
-			Setter(Scenes.Child<Text>(b, "Text2"));
+			Text value = Scenes.Child<Text>(b, "Text2");
+			// SettingsMenu writes the background's value straight into its Text, so that one has no setter to blank it
+			if(b != settings.backgroundButton){
+				Setter(value);
+				}
 			}
 		Setter(settings.titleText, settings.devicesText, settings.searchText);
 		On(settings.soundButton, settings.SoundButtonClicked);

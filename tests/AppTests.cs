@@ -35,7 +35,7 @@ public class AppTests{
 		Assert.Contains("MPB_Control/infoButton: button (not interactable)", first);
 		Assert.Contains("MPB_Control/heartRateDescTextSetter: text \"Herzfrequenz\"", first);
 		Assert.Contains("MPB_Control/playButton: button (not interactable)", first);
-		string next = player.Run("frames 5", "show MPB_Control/heartRateDescTextSetter", "show Heart", "click MPB_Control/settingsButton", "show Settings", "click Settings/settingsPanel/backgroundButton", "show Settings/background");
+		string next = player.Run("frames 5", "show MPB_Control/heartRateDescTextSetter", "show Heart", "click MPB_Control/settingsButton", "frames 3", "show Settings", "click Settings/settingsPanel/backgroundButton", "show Settings/background");
 		Assert.Contains("MPB_Control/heartRateDescTextSetter: text \"Heart rate\"", next);
 		Assert.Contains("Heart/HeartCut", next);
 		Assert.DoesNotContain("Heart/HeartComplete", next);
